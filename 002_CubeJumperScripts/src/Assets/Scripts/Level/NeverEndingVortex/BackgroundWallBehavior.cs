@@ -1,0 +1,13 @@
+using CubeJumper.Scripts.Cube;
+using DormeNix.Common.GameManager;
+using UnityEngine;
+
+namespace Assets.Scripts.Level.NeverEndingVortex
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    class BackgroundWallBehavior
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace CubeJumper.Scripts.Constants
+{
+    public enum CubeContactSource
+    {
+        Jumper,
+        FireWork
+    }
+}

@@ -1,0 +1,10 @@
+namespace CubeJumper.Scripts.Constants
+{
+    public enum JumperDeathType
+    {
+        RegularFall,
+        Slinky,
+        Electron,
+        Pill
+    }
+}

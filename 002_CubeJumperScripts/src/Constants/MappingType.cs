@@ -1,0 +1,11 @@
+namespace CubeJumper.Scripts.Constants
+{
+    public enum MappingType
+    {
+        None,
+        TopLeft,
+        TopRight,
+        BottomLeft,
+        BottomRight
+    }
+}

@@ -1,0 +1,13 @@
+namespace CubeJumper.Scripts.Constants
+{
+    /// <summary>
+    /// None means no power-up is held.
+    /// </summary>
+    public enum PowerUpType
+    {
+        None,
+        Bomb,
+        TimeWarp,
+        Firework
+    }
+}

@@ -1,0 +1,8 @@
+namespace CubeJumper.Scripts.Constants
+{
+    public enum RotationPlatformType
+    {
+        Traveling,
+        Springboard,
+    }
+}

@@ -1,0 +1,9 @@
+namespace CubeJumper.Scripts.Constants
+{
+    public enum UIIconType
+    {
+        ExtraLife,
+        CubeInstruction,
+        ArrowInstruction
+    }
+}

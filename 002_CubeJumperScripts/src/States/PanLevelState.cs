@@ -1,0 +1,38 @@
+using DormeNix.Common.GameManager;
+using DormeNix.Common.CameraManager;
+
+using CubeJumper.Scripts.LevelXml;
+
+using UnityEngine;
+
+
+namespace CubeJumper.Scripts.States
+{
+  /// <summary>
+  /// Pans the camera over the level, then places the jumper, starts play, shows the live HUD and
+  /// starts the timer.
+  /// </summary>
+  public class PanLevelState : MonoState
+  {
+    public Level currentLevel;
+
+    public void Pan()
+    {
+      CameraController<CubeJumperCameraController>.Instance.PanLevel(this.currentLevel, OnComplete);
+    }
+
+    public void OnComplete()
+    {
+      GameManagerController<CubeJumperGameManager>.Instance.Jumper.ReleaseToStartLevel();
+
+      // Placed after release so the spawn point is the jumper's final start position.
+      GameManagerController<CubeJumperGameManager>.Instance.Jumper.transform.position = this.currentLevel.JumperSpawnPoint;
+
+      GameManagerController<CubeJumperGameManager>.Instance.SetMonoState<StartGameState>();
+
+      GameManagerController<CubeJumperGameManager>.Instance.LevelHud.ActivateLiveGameLevelHud();
+
+      GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.SetAndStartTimer();
+    }
+  }
+}

@@ -1,0 +1,33 @@
+using System.Collections;
+using CubeJumper.Scripts.Cube;
+using UnityEngine;
+
+namespace CubeJumper.Scripts.UI
+{
+    /// <summary>
+    /// Menu decoration that keeps the jumper alternating front and back flips.
+    /// </summary>
+    public class JumperMenuPerformanceBehaviour : MonoBehaviour
+    {
+        private bool flipSide;
+        public Animator AnimationController;
+        public MenuCube MenuCube;
+
+        private void Start()
+        {
+            this.StartCoroutine(this.Perform());
+        }
+
+        private IEnumerator Perform()
+        {
+            // Toggling first makes the first flip a front flip, then the two alternate.
+            this.flipSide = !this.flipSide;
+            var animationName = this.flipSide ? "FrontFlip" : "BackFlip";
+            this.AnimationController.Play(animationName);
+            yield return new WaitForSeconds(2.2f);
+            // Each cycle starts a nested coroutine that waits on the next, so the chain never ends
+            // while the object lives and nests one level deeper every 2.2 seconds.
+            yield return this.Perform();
+        }
+    }
+}
