@@ -1,5 +1,4 @@
 using DormeNix.Common.Behaviours;
-using DormeNix.Common.Behaviours.RotateBehavior;
 using DormeNix.Common.GameManager;
 using UnityEngine;
 

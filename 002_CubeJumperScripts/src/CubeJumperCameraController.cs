@@ -73,7 +73,7 @@ namespace CubeJumper.Scripts
             this.platformTransitionEffect.StartBehaviour();
         }
 
-        public void PanLevel(Level level, Action onComplete)
+        public void PanLevel(LevelXml.Level level, Action onComplete)
         {
             this.panLevel.LevelXML = level;
             this.panLevel.OnCompleteAction = onComplete;

@@ -101,7 +101,7 @@ namespace CubeJumper.Scripts
             set
             {
                 trainingLevelsComplete = value;
-                EventManager.Publish(EventTypeConstants.TrainingLevelCountChanged);
+                EventManager.Publish(Constants.EventKey.TrainingLevelCountChangedEvent);
             }
         }
 

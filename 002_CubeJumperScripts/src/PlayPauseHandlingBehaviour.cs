@@ -1,7 +1,7 @@
 using System;
 using DormeNix.Common.Events;
 using UnityEngine;
-using EventType = DormeNix.Common.Events.EventType;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts
 {
@@ -17,8 +17,8 @@ namespace CubeJumper.Scripts
 
         private void Awake()
         {
-            pauseEventToken = EventManager.Subscribe(EventType.Pause, OnPauseEvent);
-            unPauseEventToken = EventManager.Subscribe(EventType.UnPause, OnUnPauseEvent);
+            pauseEventToken = EventManager.Subscribe(EventKey.PauseEvent, OnPauseEvent);
+            unPauseEventToken = EventManager.Subscribe(EventKey.UnPauseEvent, OnUnPauseEvent);
         }
 
         private void OnPauseEvent()
@@ -37,8 +37,8 @@ namespace CubeJumper.Scripts
         /// </summary>
         private void OnDestroy()
         {
-            EventManager.UnSubscribe(EventType.Pause, pauseEventToken);
-            EventManager.UnSubscribe(EventType.UnPause, unPauseEventToken);
+            EventManager.UnSubscribe(EventKey.PauseEvent, pauseEventToken);
+            EventManager.UnSubscribe(EventKey.UnPauseEvent, unPauseEventToken);
         }
     }
 }

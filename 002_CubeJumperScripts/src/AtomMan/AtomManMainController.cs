@@ -296,7 +296,7 @@ namespace CubeJumper.Scripts.AtomMan
         private void AddPossibleTarget(BaseCube mappedCube, List<ScoringCube> targets)
         {
             // Throws if mappedCube is null, since neighbours are passed in unchecked.
-            if (mappedCube.JumperCubeType == BaseCube.CubeType.Scoring || mappedCube.JumperCubeType == BaseCube.CubeType.NeverEnding)
+            if (mappedCube.JumperCubeType == BaseCube.CubeType.ScoringCube || mappedCube.JumperCubeType == BaseCube.CubeType.NeverEnding)
             {
                 ScoringCube cube = mappedCube as ScoringCube;
 
@@ -310,7 +310,7 @@ namespace CubeJumper.Scripts.AtomMan
                 {
                     // Occupant is a bit mask; the cube may be empty or hold the player, but
                     // nothing else.
-                    if (mappedCube.Occupant == (int)Constants.CubeOccupantType.Empty || (mappedCube.Occupant & (int)Constants.CubeOccupantType.Player) == (int)Constants.CubeOccupantType.Player)
+                    if (mappedCube.Occupant == (int)Constants.CubeOccupantType.None || (mappedCube.Occupant & (int)Constants.CubeOccupantType.Jumper) == (int)Constants.CubeOccupantType.Jumper)
                         targets.Add(cube);
                 }
             }

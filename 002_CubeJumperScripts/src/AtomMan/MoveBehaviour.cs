@@ -84,7 +84,7 @@ namespace CubeJumper.Scripts.AtomMan
         {
             if (TargetCube)
             {
-                TargetCube.Occupant |= (int)(Constants.CubeOccupantType.Enemy);
+                TargetCube.Occupant |= (int)(Constants.CubeOccupantType.Electron);
             }
         }
 
@@ -94,7 +94,7 @@ namespace CubeJumper.Scripts.AtomMan
             {
                 // XOR toggles the enemy bit, so it clears the bit only if it is set; calling this
                 // twice sets it again.
-                CurrentCube.Occupant ^= (int)(Constants.CubeOccupantType.Enemy);
+                CurrentCube.Occupant ^= (int)(Constants.CubeOccupantType.Electron);
             }
         }
     }

@@ -60,9 +60,9 @@ namespace CubeJumper.Scripts.AtomMan
 
 
             // This claims the target cube only if no other occupant flag is set.
-            if (main.moveBehaviour.TargetCube.Occupant == (int)Constants.CubeOccupantType.Empty)
+            if (main.moveBehaviour.TargetCube.Occupant == (int)Constants.CubeOccupantType.None)
             {
-                main.moveBehaviour.TargetCube.Occupant = (int)Constants.CubeOccupantType.Enemy;
+                main.moveBehaviour.TargetCube.Occupant = (int)Constants.CubeOccupantType.Electron;
             }
 
             time += Time.deltaTime;

@@ -15,7 +15,7 @@ namespace CubeJumper.Scripts.CameraEffects
       /// <summary>
       /// The level xml file
       /// </summary>
-      public Level LevelXML;
+      public LevelXml.Level LevelXML;
       /// <summary>
       /// The game object of the jumper
       /// </summary>

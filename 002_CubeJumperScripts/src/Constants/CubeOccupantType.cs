@@ -17,6 +17,15 @@ namespace CubeJumper.Scripts.Constants
         RascalStart   = 0x80, // 1000 0000
         RascalEnd     = 0x100, // 1 0000 0000
         RascalPill    = 0x200, // 0010 0000 0000
-        PlatformLocked = 0x400 //0100 0000 0000
+        PlatformLocked = 0x400, //0100 0000 0000
+        Barrier       = 0x800,
+        Bomber        = 0x1000,
+        Voided        = 0x2000,
+        IndexCard     = 0x4000,
+        Drawr         = 0x8000,
+        Cardboard     = 0x10000,
+        Firework      = 0x20000,
+        Fly           = 0x40000,
+        GoldenInfinity = 0x80000
     }
 }

@@ -3,6 +3,7 @@ namespace CubeJumper.Scripts.Constants
     public enum FloatingBomberShotType
     {
         Pill,
-        Rascal
+        Rascal,
+        CubeDestroyer
     }
 }

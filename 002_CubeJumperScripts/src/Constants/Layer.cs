@@ -5,6 +5,9 @@ namespace CubeJumper.Scripts.Constants
     /// </summary>
     public enum Layer
     {
+        Jumper = 10,
+        FlyingCube = 13,
+        BombCube = 14,
         BlackholeSingularityPlane = 16
     }
 }

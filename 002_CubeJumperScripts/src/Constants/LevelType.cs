@@ -7,6 +7,7 @@ namespace CubeJumper.Scripts.Constants
     {
         Training,
         Standard,
-        NeverEnding
+        NeverEnding,
+        Menu
     }
 }

@@ -34,7 +34,8 @@ namespace CubeJumper.Scripts.Cube
             TravelingPlatform,
             SpringBoard,
             NeverEnding,
-            Void
+            Void,
+            Bonus
         }
 
         public bool IsActive { get; set; }

@@ -1,9 +1,7 @@
 namespace CubeJumper.Scripts.Cube
 {
     using Blackhole;
-    using Componenets.Controllers;
     using UnityEngine;
-    using DormeNix.Common.Vfx.Controllers;
     using CubeJumper.Scripts.Cube.Behaviours;
 
     /// <summary>

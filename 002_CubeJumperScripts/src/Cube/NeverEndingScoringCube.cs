@@ -98,7 +98,7 @@ namespace CubeJumper.Scripts.Cube
             neverEndingGroup.DestroyedCubeCount++;
             // A player standing here who can still jump falls backwards with the cube and is
             // handed to the event-horizon behaviour.
-            if ((Occupant & (int)Constants.JumperOccupiedCubeMask.Occupied) == (int)Constants.JumperOccupiedCubeMask.Occupied && GameManagerController<CubeJumperGameManager>.Instance.Jumper.CanJump == true)
+            if ((Occupant & (int)Constants.CubeOccupantType.Jumper) == (int)Constants.CubeOccupantType.Jumper && GameManagerController<CubeJumperGameManager>.Instance.Jumper.CanJump == true)
             {
                 GameManagerController<CubeJumperGameManager>.Instance.Jumper.CanJump = false;
                 GameManagerController<CubeJumperGameManager>.Instance.Jumper.AnimationController.Play("FallingBackwards");

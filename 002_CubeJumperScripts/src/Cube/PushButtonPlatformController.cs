@@ -79,7 +79,7 @@ namespace CubeJumper.Scripts.Cube
 
             // The preferred return is the cube the player came from, as long as it is occupied by
             // nothing but the lock flag.
-            Func<BaseCube, bool> predicate = t => t != null && t.CubeIndex == CubeIndexJumpedFrom && t.Occupant == (int)Constants.JumperOccupiedCubeMask.LockMove;
+            Func<BaseCube, bool> predicate = t => t != null && t.CubeIndex == CubeIndexJumpedFrom && t.Occupant == (int)Constants.CubeOccupantType.PlatformLocked;
 
             BaseCube targetCube = returnMoves.FirstOrDefault(predicate);
             //IF YOU DIDN'T HAVE THE CORRECT CUBE BELOW YOU, THEN CHECK AGAINST THE OTHER ONES
@@ -93,7 +93,7 @@ namespace CubeJumper.Scripts.Cube
                     if (cube != null)
                     {
                         // Otherwise any cube that is only locked or is empty is taken.
-                        if (cube.Occupant == (int)Constants.JumperOccupiedCubeMask.LockMove || cube.Occupant == 0)
+                        if (cube.Occupant == (int)Constants.CubeOccupantType.PlatformLocked || cube.Occupant == 0)
                         {
                             targetCube = cube;
                             break;
@@ -134,7 +134,7 @@ namespace CubeJumper.Scripts.Cube
                 if (cube != null)
                 {
                     // Locks every adjacent cube while the button is pressed.
-                    cube.Occupant |= (int)Constants.JumperOccupiedCubeMask.LockMove;
+                    cube.Occupant |= (int)Constants.CubeOccupantType.PlatformLocked;
                 }
             }
 
@@ -171,7 +171,7 @@ namespace CubeJumper.Scripts.Cube
                 {
                     // XOR clears the flag only because the press step set it; running this twice
                     // without a press would set it again.
-                    cube.Occupant ^= (int)Constants.JumperOccupiedCubeMask.LockMove;
+                    cube.Occupant ^= (int)Constants.CubeOccupantType.PlatformLocked;
                 }
             }
         }

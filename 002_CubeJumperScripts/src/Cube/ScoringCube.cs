@@ -1,7 +1,7 @@
 using UnityEngine;
 using DormeNix.Common.GameManager;
 using DormeNix.Common.Events;
-using CubeJumper.Scripts.Cube.Events;
+using CubeJumper.Scripts.Cube.Behaviours;
 using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Cube
@@ -136,9 +136,9 @@ namespace CubeJumper.Scripts.Cube
 
             // XOR clears only the Voided bit, and only after the check shows it is set, so other
             // occupants stay.
-            if ((Occupant & CubePieceType.Voided) == CubePieceType.Voided)
+            if ((Occupant & (int)CubeOccupantType.Voided) == (int)CubeOccupantType.Voided)
             {
-                Occupant ^= CubePieceType.Voided;
+                Occupant ^= (int)CubeOccupantType.Voided;
             }
 
             if (EnablePlatformNotification)
@@ -156,7 +156,7 @@ namespace CubeJumper.Scripts.Cube
             {
                 GameManagerController<CubeJumperGameManager>.Instance.LastCubeContactSource = CubeContactSource.FireWork;
             }
-            EventManager.Publish(DormeNix.Common.Events.EventType.ADVENTURE_AWARD_LOOT_ALERT);
+            EventManager.Publish(EventKey.FireworkPieceLandedEvent);
         }
 
         /// <summary>
@@ -209,7 +209,7 @@ namespace CubeJumper.Scripts.Cube
                         // Platforms are notified only when the level was started from a menu
                         // launch. The cast assumes all three platform types derive from
                         // RotationPlatformController.
-                        if (GameManagerController<CubeJumperGameManager>.Instance.MenuLevelLaunch != MenuLevelLaunch.None)
+                        if (GameManagerController<CubeJumperGameManager>.Instance.MenuLevelLaunch != MenuLaunchType.Debug)
                         {
                             (connection as RotationPlatformController).NotifyAvailableConnection(this);
                         }
@@ -226,7 +226,7 @@ namespace CubeJumper.Scripts.Cube
         {
             if (this.StepsCompleted > 0)
             {
-                if ((Occupant & CubePieceType.IndexCard) == CubePieceType.IndexCard)
+                if ((Occupant & (int)CubeOccupantType.IndexCard) == (int)CubeOccupantType.IndexCard)
                 {
                     if (StepsCompleted == StepTargetCount)
                     {
@@ -250,52 +250,52 @@ namespace CubeJumper.Scripts.Cube
         /// </summary>
         protected override void OnOccupantChanged()
         {
-            if (GameManagerController<CubeJumperGameManager>.Instance.MenuLevelLaunch == MenuLevelLaunch.None)
+            if (GameManagerController<CubeJumperGameManager>.Instance.MenuLevelLaunch == MenuLaunchType.Debug)
             {
                 if (Occupant > 0)
                 {
                     var list = new System.Collections.Generic.List<Color>();
-                    if ((Occupant & CubePieceType.Drawr) == CubePieceType.Drawr)
+                    if ((Occupant & (int)CubeOccupantType.Drawr) == (int)CubeOccupantType.Drawr)
                     {
                         list.Add(new Color(0f, 0.59f, 1f));
                     }
 
-                    if ((Occupant & CubePieceType.Cardboard) == CubePieceType.Cardboard)
+                    if ((Occupant & (int)CubeOccupantType.Cardboard) == (int)CubeOccupantType.Cardboard)
                     {
                         list.Add(new Color(0f, 0.58f, 0.39f));
                     }
 
-                    if ((Occupant & CubePieceType.CubeBarrier) == CubePieceType.CubeBarrier)
+                    if ((Occupant & (int)CubeOccupantType.Barrier) == (int)CubeOccupantType.Barrier)
                     {
                         list.Add(new Color(0.6f, 0.38f, 0.95f));
                     }
 
-                    if ((Occupant & CubePieceType.IndexCard) == CubePieceType.IndexCard)
+                    if ((Occupant & (int)CubeOccupantType.IndexCard) == (int)CubeOccupantType.IndexCard)
                     {
                         list.Add(new Color(1f, 0.49f, 0f));
                     }
 
-                    if ((Occupant & CubePieceType.Firework) == CubePieceType.Firework)
+                    if ((Occupant & (int)CubeOccupantType.Firework) == (int)CubeOccupantType.Firework)
                     {
                         list.Add(new Color(1f, 0.29f, 0.2f));
                     }
 
-                    if ((Occupant & CubePieceType.Rascal) == CubePieceType.Rascal)
+                    if ((Occupant & (int)CubeOccupantType.Rascal) == (int)CubeOccupantType.Rascal)
                     {
                         list.Add(new Color(0.63f, 0.03f, 0.03f));
                     }
 
-                    if ((Occupant & CubePieceType.Fly) == CubePieceType.Fly)
+                    if ((Occupant & (int)CubeOccupantType.Fly) == (int)CubeOccupantType.Fly)
                     {
                         list.Add(new Color(0.12f, 0.82f, 0.92f));
                     }
 
-                    if ((Occupant & CubePieceType.GoldenInfinity) == CubePieceType.GoldenInfinity)
+                    if ((Occupant & (int)CubeOccupantType.GoldenInfinity) == (int)CubeOccupantType.GoldenInfinity)
                     {
                         list.Add(new Color(1f, 0.78f, 0f));
                     }
 
-                    if ((Occupant & CubePieceType.Voided) == CubePieceType.Voided)
+                    if ((Occupant & (int)CubeOccupantType.Voided) == (int)CubeOccupantType.Voided)
                     {
                         list.Add(new Color(0, 0f, 0f));
                     }

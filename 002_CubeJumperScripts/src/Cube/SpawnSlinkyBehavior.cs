@@ -64,7 +64,7 @@ namespace CubeJumper.Scripts.Cube
             }
 
             // Marks the cube as occupied so nothing else claims it until the animation completes.
-            mainController.Occupant = BaseCube.CubeOccupancy.Slinky;
+            mainController.Occupant = (int)Constants.CubeOccupantType.Slinky;
 
             normalAnchor = new GameObject("SlinkySpawnNormalAnchor");
             normalAnchor.transform.position = transform.position;
@@ -163,7 +163,7 @@ namespace CubeJumper.Scripts.Cube
         /// </summary>
         protected override void OnComplete()
         {
-            mainController.Occupant = BaseCube.CubeOccupancy.Empty;
+            mainController.Occupant = (int)Constants.CubeOccupantType.None;
 
             transform.rotation = normalAnchor.transform.rotation;
             Destroy(normalAnchor);

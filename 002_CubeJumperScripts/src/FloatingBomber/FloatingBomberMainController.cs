@@ -261,9 +261,9 @@ namespace CubeJumper.Scripts.FloatingBomber {
                         CurrentShotTarget = nextTarget;
                         // Marks the cube as incoming at once so later cycles exclude it before the
                         // shot lands.
-                        CurrentShotTarget.Occupant |= CurrentShotType == FloatingBomberShotType.Pill ? (int)CubeJumperPillDestinations.IncommingPill : (int)CubeJumperPillDestinations.IncommingRascal;
+                        CurrentShotTarget.Occupant |= CurrentShotType == FloatingBomberShotType.Pill ? (int)CubeOccupantType.Pill : (int)CubeOccupantType.RascalPill;
  
-                        if ((CurrentShotTarget.Occupant & (int)CubeJumperPillDestinations.IncommingRascal) == (int)CubeJumperPillDestinations.IncommingRascal) {
+                        if ((CurrentShotTarget.Occupant & (int)CubeOccupantType.RascalPill) == (int)CubeOccupantType.RascalPill) {
                             setupRascalGuard(CurrentShotTarget, resourceBarrier);
                         }
                     

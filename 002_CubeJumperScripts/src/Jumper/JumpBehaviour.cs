@@ -30,7 +30,7 @@ namespace CubeJumper.Scripts.Jumper
         {
             // Occupant is a bit flag, so the move is only blocked when the Jumper bit is set,
             // whatever else occupies the cube.
-            return (targetCube.Occupant & CubeOccupantType.Jumper) != CubeOccupantType.Jumper;
+            return (targetCube.Occupant & (int)CubeOccupantType.Jumper) != (int)CubeOccupantType.Jumper;
         }
 
         protected override void OnStartBehaviour()

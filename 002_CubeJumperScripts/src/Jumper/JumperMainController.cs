@@ -117,16 +117,16 @@ namespace CubeJumper.Scripts.Jumper
             // Registers itself with the game manager in Start rather than Awake, so the manager
             // instance is looked up after every object's Awake has run.
             GameManagerController<CubeJumperGameManager>.Instance.Jumper = this;
-            pauseEventToken = EventManager.Subscribe(ApplicationStates.Pause, OnPauseEvent);
-            unPauseEventToken = EventManager.Subscribe(ApplicationStates.Unpause, OnUnPauseEvent);
+            pauseEventToken = EventManager.Subscribe(EventKey.PauseEvent, OnPauseEvent);
+            unPauseEventToken = EventManager.Subscribe(EventKey.UnPauseEvent, OnUnPauseEvent);
         }
 
         private void OnDestroy()
         {
             // Tokens from Start are needed to unsubscribe; without this the event manager would
             // keep calling a destroyed object.
-            EventManager.UnSubscribe(ApplicationStates.Pause, pauseEventToken);
-            EventManager.UnSubscribe(ApplicationStates.Unpause, unPauseEventToken);
+            EventManager.UnSubscribe(EventKey.PauseEvent, pauseEventToken);
+            EventManager.UnSubscribe(EventKey.UnPauseEvent, unPauseEventToken);
         }
 
         /// <summary>
@@ -336,7 +336,7 @@ namespace CubeJumper.Scripts.Jumper
             RigidBody.centerOfMass = Vector3.zero;
             // Only Regular and NeverEnding cubes score on contact and remove invulnerability; the
             // cast assumes both are ScoringCube.
-            if (startCube.JumperCubeType == BaseCube.CubeType.Regular || startCube.JumperCubeType == BaseCube.CubeType.NeverEnding)
+            if (startCube.JumperCubeType == BaseCube.CubeType.ScoringCube || startCube.JumperCubeType == BaseCube.CubeType.NeverEnding)
             {
                 if (!CanBeKilled)
                 {
@@ -408,13 +408,13 @@ namespace CubeJumper.Scripts.Jumper
         public void JumpToNextTarget(BaseCube targetCube, float time = 0f)
         {
             CurrentJumpTime = time <= 0f ? JumpTime : time;
-            if ((targetCube.Occupant & BaseCube.Occupants.Barrier) == BaseCube.Occupants.Barrier)
+            if ((targetCube.Occupant & (int)CubeOccupantType.Barrier) == (int)CubeOccupantType.Barrier)
             {
                 AnimationController.Play("BarrierReaction");
                 return;
             }
-            if ((targetCube.Occupant & BaseCube.Occupants.Rascal) == BaseCube.Occupants.Rascal
-                && (targetCube.Occupant & BaseCube.Occupants.Bomber) != BaseCube.Occupants.Bomber)
+            if ((targetCube.Occupant & (int)CubeOccupantType.Rascal) == (int)CubeOccupantType.Rascal
+                && (targetCube.Occupant & (int)CubeOccupantType.Bomber) != (int)CubeOccupantType.Bomber)
             {
                 // The stomp keeps an existing target and only fills it in when there is none.
                 if (jumpBehaviour.TargetCube == null)

@@ -3,7 +3,6 @@ namespace CubeJumper.Scripts.Level
 	using CogLevel;
 	using CubeJumper.Scripts.Constants;
 	using CubeJumper.Scripts.Cube;
-	using CubeJumper.Scripts.GameManager;
 	using DormeNix.Common.GameManager;
 	using UnityEngine;
 

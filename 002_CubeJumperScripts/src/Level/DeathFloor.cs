@@ -12,7 +12,7 @@ namespace CubeJumper.Scripts.Level
 			{
 				switch (collisionObject.collider.gameObject.layer)
 				{
-					case (int)JumperLayer.Jumper:
+					case (int)Layer.Jumper:
 						// Assumes anything on the Jumper layer has a JumperMainController.
 						JumperMainController jumper = collisionObject.gameObject.GetComponent<JumperMainController>();
 						jumper.RunDeathType(JumperDeathType.RegularFall);
@@ -24,8 +24,8 @@ namespace CubeJumper.Scripts.Level
 						collisionObject.gameObject.transform.position = new Vector3(pos.x, this.transform.position.y - 5.0f, pos.z);
 
 						break;
-					case (int)CubeEffectsLayer.FlyingCube:
-					case (int)CubeEffectsLayer.BombCube:
+					case (int)Layer.FlyingCube:
+					case (int)Layer.BombCube:
 						// Stray flying and bomb cubes are removed when they reach the floor.
 						Destroy(collisionObject.collider.gameObject);
 						break;

@@ -3,14 +3,9 @@ namespace CubeJumper.Scripts.Level
 	using System.Collections.Generic;
 	using System.Xml.Serialization;
 	using CubeJumper.Scripts.Cube;
-	using CubeJumper.Scripts.Hud;
 	using CubeJumper.Scripts.LevelXml;
-	using CubeJumper.Scripts.Utilities;
 	using DoubleSwitch;
-    using Persistence;
-    using DormeNix.Common.DataAccess;
     using DormeNix.Common.GameManager;
-	using DormeNix.Common.Level;
 	using UnityEngine;
 
 	/// <summary>

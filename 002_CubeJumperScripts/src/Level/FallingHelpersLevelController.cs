@@ -38,7 +38,7 @@ namespace CubeJumper.Scripts.Level
     {
       base.Awake();
       undoCubeWait = new WaitForSeconds(0.1f);
-      fireworkLandedEventToken = EventManager.Subscribe(EventManager.Event.FireworkLanded, OnFireworkLanded);
+      fireworkLandedEventToken = EventManager.Subscribe(EventKey.FireworkPieceLandedEvent, OnFireworkLanded);
     }
 
     protected override void SetPowerUpParameters()
@@ -96,7 +96,7 @@ namespace CubeJumper.Scripts.Level
         ScoringCube cube = gameManager.ActiveGroup[i];
 
         // if the player occupies the cube, skip over
-        if((cube.Occupant & ScoringCube.OccupantType.Player) == ScoringCube.OccupantType.Player)
+        if((cube.Occupant & (int)CubeOccupantType.Jumper) == (int)CubeOccupantType.Jumper)
         {
           continue;
         }
@@ -202,7 +202,7 @@ namespace CubeJumper.Scripts.Level
 
     protected override void OnDestroy()
     {
-      EventManager.UnSubscribe(EventManager.Event.FireworkLanded, fireworkLandedEventToken);
+      EventManager.UnSubscribe(EventKey.FireworkPieceLandedEvent, fireworkLandedEventToken);
       base.OnDestroy();
     }
 

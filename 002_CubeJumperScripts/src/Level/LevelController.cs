@@ -108,8 +108,8 @@ namespace CubeJumper.Scripts.Level
 
             // Each call adds a fresh subscription and overwrites the saved tokens, so only the
             // latest pair is removed in OnDestroy.
-            pauseEventToken = EventManager.Subscribe(StandardEvents.Game_Pause, () => { isTimerAlive = false; });
-            unPauseEventToken = EventManager.Subscribe(StandardEvents.Game_UnPause, () => { isTimerAlive = true; });
+            pauseEventToken = EventManager.Subscribe(EventKey.PauseEvent, () => { isTimerAlive = false; });
+            unPauseEventToken = EventManager.Subscribe(EventKey.UnPauseEvent, () => { isTimerAlive = true; });
             cleanUpObjects.Clear();
 
             genericTheme = level.GenericTheme;
@@ -344,7 +344,7 @@ namespace CubeJumper.Scripts.Level
                 for (var j = 0; j < group.Count; j++)
                 {
                     var cube = group[j];
-                    cube.Occupant = CubeOccupant.None;
+                    cube.Occupant = (int)CubeOccupantType.None;
                     cube.IsSlinkySpawnTrigger = false;
                     cube.IsElectronSpawnTrigger = false;
                 }
@@ -703,8 +703,8 @@ namespace CubeJumper.Scripts.Level
 
         protected virtual void OnDestroy()
         {
-            EventManager.UnSubscribe(StandardEvents.Game_Pause, pauseEventToken);
-            EventManager.UnSubscribe(StandardEvents.Game_UnPause, unPauseEventToken);
+            EventManager.UnSubscribe(EventKey.PauseEvent, pauseEventToken);
+            EventManager.UnSubscribe(EventKey.UnPauseEvent, unPauseEventToken);
         }
 
         public virtual void OnSlinkySpawn()

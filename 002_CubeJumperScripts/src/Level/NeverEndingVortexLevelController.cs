@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using CubeJumper.Scripts.Blackhole;
 using CubeJumper.Scripts.Cube;
-using CubeJumper.Scripts.HUD;
 using CubeJumper.Scripts.Level.NeverEndingVortex;
 using CubeJumper.Scripts.LevelXml;
 using CubeJumper.Scripts.States;

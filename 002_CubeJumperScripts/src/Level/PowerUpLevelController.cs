@@ -159,9 +159,9 @@ namespace CubeJumper.Scripts.Level
             for (int index = 0; index < group.Count; index++)
             {
                 var item = group[index];
-                if (item.BottomLeft != null && (item.BottomLeft.JumperCubeType == BaseCube.CubeType.Normal || item.BottomLeft.JumperCubeType == BaseCube.CubeType.NeverEnding))
+                if (item.BottomLeft != null && (item.BottomLeft.JumperCubeType == BaseCube.CubeType.ScoringCube || item.BottomLeft.JumperCubeType == BaseCube.CubeType.NeverEnding))
                 {
-                    if (item.BottomRight != null && ( item.BottomRight.JumperCubeType == BaseCube.CubeType.Normal || item.BottomRight.JumperCubeType == BaseCube.CubeType.NeverEnding))
+                    if (item.BottomRight != null && ( item.BottomRight.JumperCubeType == BaseCube.CubeType.ScoringCube || item.BottomRight.JumperCubeType == BaseCube.CubeType.NeverEnding))
                     {
                         var rascalValue = 1;
                         // A cube qualifies only if it is empty, both bottom neighbours are Normal

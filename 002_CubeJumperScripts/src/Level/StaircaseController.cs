@@ -3,7 +3,6 @@ using CubeJumper.Scripts.Cube.Behaviours;
 using CubeJumper.Scripts.Jumper;
 using CubeJumper.Scripts.LevelXml;
 using CubeJumper.Scripts.PowerUp.BombPowerUp;
-using CubeJumper.Scripts.PowerUp.Cloak;
 using CubeJumper.Scripts.PowerUp.FireWorks;
 using CubeJumper.Scripts.PowerUp.TimeWarp;
 using CubeJumper.Scripts.UI;

@@ -35,7 +35,7 @@ namespace CubeJumper.Scripts.Pill
         {
             // Relies on the enum order of CubeOccupantType: only values up to CubeJumper count as
             // free, so a cube holding another pill blocks the move.
-            return targetCube.Occupant <= CubeOccupantType.CubeJumper;
+            return targetCube.Occupant <= (int)CubeOccupantType.Jumper;
         }
 
         protected override void OnStartBehaviour()

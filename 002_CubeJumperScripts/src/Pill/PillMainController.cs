@@ -253,7 +253,7 @@ namespace CubeJumper.Scripts.Pill
             yield return new WaitForSeconds(1.0f);
             // After the fall, the XOR clears the Pill flag on the start cube; this assumes the
             // flag is still set, since XOR on a cleared flag sets it again.
-            jumpBehaviour.StartCube.Occupant ^= Constants.CubeOccupantType.Pill;
+            jumpBehaviour.StartCube.Occupant ^= (int)Constants.CubeOccupantType.Pill;
             if (jumpBehaviour.StartCube.JumperCubeType == BaseCube.CubeType.NeverEnding)
             {
                 eventHorizonBehaviour.enabled = true;

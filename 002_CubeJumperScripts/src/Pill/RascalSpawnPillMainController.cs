@@ -69,14 +69,14 @@ namespace CubeJumper.Scripts.Pill
         {
             // Both occupant flags are cleared only when set, because XOR on a cleared flag would
             // set it.
-            if ((spawnCube.Occupant & CubeOccupantType.RascalPill) == CubeOccupantType.RascalPill)
+            if ((spawnCube.Occupant & (int)CubeOccupantType.RascalPill) == (int)CubeOccupantType.RascalPill)
             {
-                spawnCube.Occupant ^= CubeOccupantType.RascalPill;
+                spawnCube.Occupant ^= (int)CubeOccupantType.RascalPill;
             }
 
-            if ((spawnCube.Occupant & CubeOccupantType.Pill) == CubeOccupantType.Pill)
+            if ((spawnCube.Occupant & (int)CubeOccupantType.Pill) == (int)CubeOccupantType.Pill)
             {
-                spawnCube.Occupant ^= CubeOccupantType.Pill;
+                spawnCube.Occupant ^= (int)CubeOccupantType.Pill;
             }
 
             if (lastKnownCubeGroup == GameManagerController<CubeJumperGameManager>.Instance.ActiveGroup.name)

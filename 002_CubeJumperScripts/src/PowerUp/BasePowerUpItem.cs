@@ -133,11 +133,11 @@ namespace CubeJumper.Scripts.PowerUp
                 // landings choose a cube below.
                 if (bounceCount > 1)
                 {
-                    if (sc.BottomLeft.Occupant == BaseCube.OccupantType.None || sc.BottomLeft.Occupant == BaseCube.OccupantType.Player)
+                    if (sc.BottomLeft.Occupant == (int)Constants.CubeOccupantType.None || sc.BottomLeft.Occupant == (int)Constants.CubeOccupantType.Jumper)
                     {
                         possibleTargets[0] = sc.BottomLeft as ScoringCube;
                     }
-                    if (sc.BottomRight.Occupant == BaseCube.OccupantType.None || sc.BottomRight.Occupant  == BaseCube.OccupantType.Player)
+                    if (sc.BottomRight.Occupant == (int)Constants.CubeOccupantType.None || sc.BottomRight.Occupant  == (int)Constants.CubeOccupantType.Jumper)
                     {
                         possibleTargets[1] = sc.BottomRight as ScoringCube;
                     }
@@ -160,12 +160,12 @@ namespace CubeJumper.Scripts.PowerUp
                     
                     // A cube holding the player wins over the random pick, so the pickup heads
                     // toward the player.
-                    if (possibleTargets[0] != null && possibleTargets[0].Occupant == BaseCube.OccupantType.Player)
+                    if (possibleTargets[0] != null && possibleTargets[0].Occupant == (int)Constants.CubeOccupantType.Jumper)
                     {
                         TargetCube = possibleTargets[0];
                     }
                     
-                    if (possibleTargets[1] != null && possibleTargets[1].Occupant == BaseCube.OccupantType.Player)
+                    if (possibleTargets[1] != null && possibleTargets[1].Occupant == (int)Constants.CubeOccupantType.Jumper)
                     {
                         TargetCube = possibleTargets[1];
                     }
@@ -226,12 +226,12 @@ namespace CubeJumper.Scripts.PowerUp
         /// </summary>
         public void SetTargetCubeOccupant()
         {
-            TargetCube.Occupant = BaseCube.OccupantType.PowerUp;
+            TargetCube.Occupant = (int)Constants.CubeOccupantType.PowerUp;
         }
         
         public void SetCurrentCubeOccupant()
         {
-            CurrentCube.Occupant = BaseCube.OccupantType.None;
+            CurrentCube.Occupant = (int)Constants.CubeOccupantType.None;
         }
     }
 }

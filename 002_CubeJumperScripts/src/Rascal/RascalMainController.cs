@@ -4,7 +4,6 @@ using CubeJumper.Scripts.Blackhole;
 using CubeJumper.Scripts.Constants;
 using CubeJumper.Scripts.Cube;
 using CubeJumper.Scripts.Jumper;
-using DormeNix.Common.CommonActions;
 using DormeNix.Common.GameManager;
 using DormeNix.Common.Math.Trajectory;
 using UnityEngine;
@@ -222,7 +221,7 @@ namespace CubeJumper.Scripts.Rascal
             {
                 if (possibleMoves[i].Occupant <= 0)
                 {
-                    if (possibleMoves[i].JumperCubeType == BaseCube.CubeType.Scoring || possibleMoves[i].JumperCubeType == BaseCube.CubeType.NeverEnding)
+                    if (possibleMoves[i].JumperCubeType == BaseCube.CubeType.ScoringCube || possibleMoves[i].JumperCubeType == BaseCube.CubeType.NeverEnding)
                     {
                         NextCubeIndex = FindGroupIndex(possibleMoves[i]);
                     }
@@ -235,7 +234,7 @@ namespace CubeJumper.Scripts.Rascal
             {
                 if (possibleMoves[i].Occupant <= 0)
                 {
-                    if (possibleMoves[i].JumperCubeType == BaseCube.CubeType.Scoring || possibleMoves[i].JumperCubeType == BaseCube.CubeType.NeverEnding)
+                    if (possibleMoves[i].JumperCubeType == BaseCube.CubeType.ScoringCube || possibleMoves[i].JumperCubeType == BaseCube.CubeType.NeverEnding)
                     {
                         if (!CheckIfJumperCanJumpToTarget(possibleMoves[i]))
                         {

@@ -216,7 +216,7 @@ namespace CubeJumper.Scripts.Services
         {
             string token = string.Empty;
             // Any leaderboard other than the standard one posts to the endless-mode board.
-            if (leaderboard == LeaderboardToken.StandardHighScore)
+            if (leaderboard == LeaderboardToken.StandardGame)
             {
                 token = StandardGameHighScoreToken;
             }

@@ -35,6 +35,12 @@ namespace CubeJumper.Scripts.Slinky
 
     Vector3 feetToGroundOffset;
 
+    Vector3 upRightHeadToGroundOffset;
+
+    Vector3 upsideDownHeadToGroundOffset;
+
+    Vector3 upRightHandToGroundOffset;
+
     bool isUpRight;
 
     bool isSlinking;
@@ -149,6 +155,39 @@ namespace CubeJumper.Scripts.Slinky
       }
     }
 
+    /// <summary>
+    /// Height of the head above the ground while upright.
+    /// </summary>
+    public Vector3 UpRightHeadToGroundOffset
+    {
+      get
+      {
+        return upRightHeadToGroundOffset;
+      }
+    }
+
+    /// <summary>
+    /// Height of the head above the ground while upside down, where it rests as the feet do.
+    /// </summary>
+    public Vector3 UpsideDownHeadToGroundOffset
+    {
+      get
+      {
+        return upsideDownHeadToGroundOffset;
+      }
+    }
+
+    /// <summary>
+    /// Height of the hands above the ground while upright.
+    /// </summary>
+    public Vector3 UpRightHandToGroundOffset
+    {
+      get
+      {
+        return upRightHandToGroundOffset;
+      }
+    }
+
     List<SlinkyGroupConnection> groupConnections;
 
     void Awake()
@@ -233,6 +272,7 @@ namespace CubeJumper.Scripts.Slinky
 
       // Points from the feet down to the ground; other parts use it to place the feet on a cube.
       feetToGroundOffset = currentCube.ActiveTarget.transform.position - position;
+      upsideDownHeadToGroundOffset = feetToGroundOffset * -1;
 
       position.y += .15f;
 
@@ -252,6 +292,7 @@ namespace CubeJumper.Scripts.Slinky
       // Head goes .12 above the top ring, and the empty part .4 above the head.
       position.y += .12f;
       this.transform.position = position;
+      upRightHeadToGroundOffset = position - currentCube.ActiveTarget.transform.position;
 
       position.y += .4f;
 
@@ -305,6 +346,7 @@ namespace CubeJumper.Scripts.Slinky
 
       // Hands offset recorded while upright, measured from the feet.
       upRightHandsOffset = feet.transform.position - handsPosition;
+      upRightHandToGroundOffset = handsPosition - currentCube.ActiveTarget.transform.position;
 
       hands.transform.position = handsPosition;
       hands.transform.rotation = rotation;

@@ -5,6 +5,7 @@ using DormeNix.Common.CameraManager;
 
 using CubeJumper.Scripts;
 using CubeJumper.Scripts.Constants;
+using CubeJumper.Scripts.Jumper;
 using CubeJumper.Scripts.Services;
 
 using UnityEngine;

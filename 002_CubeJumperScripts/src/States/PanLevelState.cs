@@ -14,7 +14,7 @@ namespace CubeJumper.Scripts.States
   /// </summary>
   public class PanLevelState : MonoState
   {
-    public Level currentLevel;
+    public LevelXml.Level currentLevel;
 
     public void Pan()
     {

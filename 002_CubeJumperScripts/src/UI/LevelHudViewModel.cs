@@ -59,7 +59,7 @@ namespace CubeJumper.Scripts.UI
         {
             // Pause subscribers are notified before the HUD switches to the paused layout and the
             // game manager pauses.
-            EventManager.Publish(GameEvents.GamePaused);
+            EventManager.Publish(Constants.EventKey.PauseEvent);
             this.cubeInstructionPanel.SetActive(false);
             this.exitButton.gameObject.SetActive(true);
             this.exitButton.enabled = true;
@@ -272,7 +272,7 @@ namespace CubeJumper.Scripts.UI
             // The game manager resumes before the resume event goes out, so listeners see an
             // unpaused game.
             GameManagerController<CubeJumperGameManager>.Instance.ResumeFromPause();
-            EventManager.Publish(GameEvents.GameResumed);
+            EventManager.Publish(Constants.EventKey.UnPauseEvent);
         }
     }
 }

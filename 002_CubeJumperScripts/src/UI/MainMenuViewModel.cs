@@ -49,7 +49,7 @@ namespace CubeJumper.Scripts.UI
 
             // The token is kept so OnDisable can remove exactly this subscription; without it,
             // each enable would add another handler.
-            this.trainingLevelCompletedChangedToken = EventManager.Subscribe(EventTypes.TrainingLevelCompletedChanged, this.OnTrainingLevelCompletedCountChanged);
+            this.trainingLevelCompletedChangedToken = EventManager.Subscribe(EventKey.TrainingLevelCountChangedEvent, this.OnTrainingLevelCompletedCountChanged);
 
             // Called once directly so the lock state is right at enable, not only after the next
             // event.
@@ -69,7 +69,7 @@ namespace CubeJumper.Scripts.UI
             this.cubesterTextTransform.anchoredPosition = this.cubesterTextFinishedPosition;
             this.cubesterTextTransform.rotation = Quaternion.identity;
 
-            EventManager.UnSubscribe(EventTypes.TrainingLevelCompletedChanged, this.trainingLevelCompletedChangedToken);
+            EventManager.UnSubscribe(EventKey.TrainingLevelCountChangedEvent, this.trainingLevelCompletedChangedToken);
         }
 
         /// <summary>

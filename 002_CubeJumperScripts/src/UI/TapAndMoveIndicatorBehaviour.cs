@@ -1,4 +1,3 @@
-using CubeJumper.Scripts.Entities;
 using CubeJumper.Scripts.Level;
 using DormeNix.Common.Behaviours;
 using UnityEngine;
@@ -22,8 +21,8 @@ namespace CubeJumper.Scripts.UI
         {
             return new []
             { 
-                new StateFunction { Function = OnTurnVisibleUpdate, TotalTime = 1.5f, FunctionType = StateFunctionType.Normal },
-                new StateFunction { Function = OnFadeVisibilityUpdate, TotalTime = 1.5f, FunctionType = StateFunctionType.Normal }
+                new StateFunction { Function = OnTurnVisibleUpdate, TotalTime = 1.5f, FunctionType = StateFunctionType.Update },
+                new StateFunction { Function = OnFadeVisibilityUpdate, TotalTime = 1.5f, FunctionType = StateFunctionType.Update }
             };
         }
 

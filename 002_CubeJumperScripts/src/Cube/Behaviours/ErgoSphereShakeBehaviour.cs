@@ -1,4 +1,3 @@
-using DormeNix.Common.Math.ExtensionMethods;
 using UnityEngine;
 
 namespace CubeJumper.Scripts.Cube.Behaviours

@@ -1,6 +1,5 @@
 using DormeNix.Common.Behaviours;
 using DormeNix.Common.Math.Curves;
-using DormeNix.Common.TypeExtensions;
 using UnityEngine;
 
 namespace CubeJumper.Scripts.Cube.Behaviours

@@ -1,6 +1,5 @@
 using CubeJumper.Scripts.Constants;
 using CubeJumper.Scripts.Level;
-using CubeJumper.Scripts.Math;
 namespace CubeJumper.Scripts.Cube.Behaviours
 {
     using DormeNix.Common.Behaviours;

@@ -95,7 +95,7 @@ namespace CubeJumper.Scripts.Cube.Behaviours
             CameraController<CubeJumperCameraController>.Instance.FollowJumperOnPlatform(mainController, targetCube, TotalTime);
 
             // This is a bitwise OR, so any existing occupancy flags on the target cube are kept.
-            targetCube.Occupant |= BaseCube.CubeOccupancy.Platform;
+            targetCube.Occupant |= (int)CubeOccupantType.PlatformLocked;
         }
 
         protected override void TimedUpdate(float pct)

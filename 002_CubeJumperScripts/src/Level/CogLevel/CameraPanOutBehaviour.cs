@@ -33,13 +33,13 @@ namespace CubeJumper.Scripts.Level.CogLevel
 				new StateFunction() 
 				{
 					Function = this.OnPanOutUpdate,
-					FunctionType = StateFunctionType.Timed,
+					FunctionType = StateFunctionType.LateUpdate,
 					TotalTime = 1f
 				},
 				new StateFunction()
 				{
 					Function = this.OnIdleUpdate,
-					FunctionType = StateFunctionType.Timed,
+					FunctionType = StateFunctionType.LateUpdate,
 					TotalTime = 3f
 				}
 			};

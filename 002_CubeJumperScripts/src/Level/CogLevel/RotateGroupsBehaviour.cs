@@ -2,11 +2,9 @@ namespace CubeJumper.Scripts.Level.CogLevel
 {
 	using CubeJumper.Scripts.Cube;
 	using DormeNix.Common;
-	using DormeNix.Common.Audio;
 	using DormeNix.Common.Behaviours;
 	using DormeNix.Common.Behaviours.Movement;
 	using DormeNix.Common.GameManager;
-	using DormeNix.Common.Level;
 	using DormeNix.Common.Math.Curves;
 	using UnityEngine;
 

@@ -27,13 +27,13 @@ namespace CubeJumper.Scripts.Level.Elevator
         new StateFunction
         {
           Function = OnPanOutUpdate,
-          FunctionType = StateFunctionType.Complete,
+          FunctionType = StateFunctionType.LateUpdate,
           TotalTime = 1.25f
         },
         new StateFunction
         {
           Function = OnWatchUpdate,
-          FunctionType = StateFunctionType.Complete,
+          FunctionType = StateFunctionType.LateUpdate,
           TotalTime = 2.5f
         }
       };

@@ -34,7 +34,7 @@ namespace CubeJumper.Scripts.PowerUp.FireWorks
 			for (int i = 0; i < cg.Count; ++i)
 			{
 				// Only empty cubes qualify, so the box never lands on the player or another item.
-				if (cg[i].Occupant == BaseCube.OccupantType.None)
+				if (cg[i].Occupant == (int)Constants.CubeOccupantType.None)
 				{
 					cubes.Add(cg[i]);
 				}
@@ -47,7 +47,7 @@ namespace CubeJumper.Scripts.PowerUp.FireWorks
 				if (randCube != null && randCube.ActiveTarget!=null)
 				{
 					// Reserved so other pickups do not target the same cube.
-					randCube.Occupant = BaseCube.OccupantType.PowerUp;
+					randCube.Occupant = (int)Constants.CubeOccupantType.PowerUp;
 					
 					FireworkMainController fmc = Instantiate(Fireworks).GetComponent<FireworkMainController>();
 					

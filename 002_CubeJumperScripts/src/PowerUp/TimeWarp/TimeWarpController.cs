@@ -3,7 +3,7 @@ using DormeNix.Common;
 using DormeNix.Common.Events;
 using DormeNix.Common.GameManager;
 using UnityEngine;
-using EventType = DormeNix.Common.Events.EventType;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.PowerUp.TimeWarp
 {
@@ -41,8 +41,8 @@ namespace CubeJumper.Scripts.PowerUp.TimeWarp
 			isPaused = false;
 
 			// Pause events are followed so the warp timer holds while the game is paused.
-			pauseEventToken = EventManager.Subscribe(EventType.Pause, OnPauseEvent);
-			unPauseEventToken = EventManager.Subscribe(EventType.UnPause, OnUnPauseEvent);
+			pauseEventToken = EventManager.Subscribe(EventKey.PauseEvent, OnPauseEvent);
+			unPauseEventToken = EventManager.Subscribe(EventKey.UnPauseEvent, OnUnPauseEvent);
 		}
 
 		private void OnDestroy()
@@ -50,8 +50,8 @@ namespace CubeJumper.Scripts.PowerUp.TimeWarp
 			// Resumes the time scale on destroy so time is not left slowed if removed mid-warp.
 			CubeJumperGameManager.Instance.ResumeTimeScale();
 			
-			EventManager.UnSubscribe(EventType.Pause, pauseEventToken);
-			EventManager.UnSubscribe(EventType.UnPause, unPauseEventToken);
+			EventManager.UnSubscribe(EventKey.PauseEvent, pauseEventToken);
+			EventManager.UnSubscribe(EventKey.UnPauseEvent, unPauseEventToken);
 		}
 
 		private void OnPauseEvent()
