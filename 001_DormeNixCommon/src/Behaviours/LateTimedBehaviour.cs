@@ -38,9 +38,10 @@ namespace DormeNix.Common.Behaviours {
 
         public void StartBehaviour()
         {
-            // OnStartBehaviour runs before the component is enabled, so OnEnable's reset of the
-            // timer happens after it.
+            // OnStartBehaviour runs before the timer is reset, here and in OnEnable, so a start
+            // while already running restarts the clock too.
             OnStartBehaviour();
+            totalDeltaTime = 0;
             enabled = true;
         }
 

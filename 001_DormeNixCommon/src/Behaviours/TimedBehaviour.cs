@@ -25,6 +25,9 @@ namespace DormeNix.Common.Behaviours {
         public void StartBehaviour()
         {
             OnStartBehaviour();
+            // A start while already running restarts the clock too; OnEnable only runs on a
+            // disabled behaviour.
+            totalDeltaTime = 0;
             enabled = true;
         }
 

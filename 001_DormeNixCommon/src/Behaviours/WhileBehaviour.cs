@@ -31,10 +31,10 @@ namespace DormeNix.Common.Behaviours {
             bool value = whileCondition();
             if (value == false)
             {
-                // Unlike the timed behaviours, OnComplete runs before disabling, so restarting
-                // from the callback is undone by the next line.
-                OnComplete();
+                // Disabled before OnComplete, as in the timed behaviours, so the callback can
+                // restart the behaviour.
                 enabled = false;
+                OnComplete();
             }
             else
                 WhileUpdate();

@@ -86,10 +86,9 @@ namespace DormeNix.Common.GameManager
         {
             if (CurrentMonoState != null)
             {
+                // The previous state is hidden and stays in MonoStates, so ExitMonoState can
+                // bring it back.
                 CurrentMonoState.SetActive(false);
-                // Only one component state exists at a time; the previous one is destroyed even
-                // though it stays in MonoStates.
-                Destroy(CurrentMonoState.GetGameObject());
             }
             GameObject go = new GameObject();
             go.name = typeof(S).Name;
@@ -101,20 +100,20 @@ namespace DormeNix.Common.GameManager
         public void ExitMonoState()
         {
             MonoStates.Pop().SetActive(false);
-            // Peek throws once the stack is empty, and the entry it returns may be a state that
-            // SetMonoState already destroyed.
+            // Peek throws once the stack is empty.
             CurrentMonoState = MonoStates.Peek();
             CurrentMonoState.SetActive(true);
         }
 
         public void ExitState()
         {
-            // Exits the tracked state, then pops and tracks the top of the stack, which is the
-            // state just exited. Calling this with no state throws.
+            // Exits and pops the tracked state, then resumes the one below it. Calling this with
+            // no state throws.
             currentState.ExitState();
+            stateManager.Pop();
             if (stateManager.Count > 0)
             {
-                currentState = stateManager.Pop();
+                currentState = stateManager.Peek();
             }
             else
             {
@@ -148,11 +147,12 @@ namespace DormeNix.Common.GameManager
             AsyncOperation operation;
 
             // Only the components are destroyed here; their GameObjects are removed when the new
-            // scene loads. MonoStates keeps the destroyed references.
+            // scene loads.
             foreach (MonoState component in MonoStates)
             {
                 Destroy(component);
             }
+            MonoStates.Clear();
             CurrentMonoState = null;
             operation = SceneManager.LoadSceneAsync(SceneName);
 

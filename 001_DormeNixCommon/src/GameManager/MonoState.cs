@@ -25,9 +25,7 @@ namespace DormeNix.Common.GameManager
 
         public virtual void SetActive(bool active)
         {
-            // The active argument is ignored and the object is always hidden, so the reactivation
-            // in ExitMonoState does nothing.
-            gameObject.SetActive(false);
+            gameObject.SetActive(active);
         }
 
         public virtual IState StateInstance()

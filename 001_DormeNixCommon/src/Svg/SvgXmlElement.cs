@@ -175,8 +175,8 @@ namespace DormeNix.Common.Svg
         {
             int tX = Mathf.RoundToInt(x);
             // SVG y runs downward and texture y runs upward, so y is flipped. On a 64-pixel
-            // texture, y 10 maps to row 54.
-            int tY = Mathf.RoundToInt(this.texture.height - y);
+            // texture, y 10 maps to row 53 and y 0 to the top row, 63.
+            int tY = Mathf.RoundToInt(this.texture.height - 1 - y);
             this.texture.SetPixel(tX, tY, color);
         }
 
@@ -189,7 +189,7 @@ namespace DormeNix.Common.Svg
         protected Color GetPixel(float x, float y)
         {
             int tX = Mathf.RoundToInt(x);
-            int tY = Mathf.RoundToInt(this.texture.height - y);
+            int tY = Mathf.RoundToInt(this.texture.height - 1 - y);
             // Uses the same flip as WritePixel, so reads and writes address the same pixel.
             return this.texture.GetPixel(tX, tY);
         }

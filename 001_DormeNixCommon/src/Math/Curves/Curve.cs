@@ -88,17 +88,10 @@ namespace DormeNix.Common.Math.Curves
             if (path.Length != 4)
                 throw new Exception("GetDistance recieved Curve coordinates that did not have 4 points");
 
-            float[] segmentSquaredDistances = new float[3];
-            segmentSquaredDistances[0] = Mathf.Pow(Vector3.Distance(path[0], path[1]), 2);
-            segmentSquaredDistances[1] = Mathf.Pow(Vector3.Distance(path[1], path[2]), 2);
-            segmentSquaredDistances[2] = Mathf.Pow(Vector3.Distance(path[2], path[3]), 2);
-            // This is the root of the summed squared segment lengths, not their sum. For segments
-            // 3, 4 and 0 it gives 5, not 7.
-            float curveDistance = Mathf.Sqrt(
-                segmentSquaredDistances[0]
-                + segmentSquaredDistances[1]
-                + segmentSquaredDistances[2]
-            );
+            // The summed lengths of the three control segments. For segments 3, 4 and 0 it gives 7.
+            float curveDistance = Vector3.Distance(path[0], path[1])
+                + Vector3.Distance(path[1], path[2])
+                + Vector3.Distance(path[2], path[3]);
             return curveDistance;
         }
 
