@@ -436,7 +436,8 @@ namespace CubeJumper.Scripts
                 }
             }
 
-            this.buttonSound = this.gameObject.GetComponent<AudioSource>();
+            // The manager's own source, not a music track the menu may already have added.
+            this.buttonSound = this.gameObject.GetComponents<AudioSource>().FirstOrDefault(source => backGroundMusicTracks == null || !backGroundMusicTracks.Contains(source));
 
         }
        

@@ -12,6 +12,11 @@ namespace GooglePlayGames
     {
         private static PlayGamesPlatform instance;
 
+        static PlayGamesPlatform()
+        {
+            Resetting += () => instance = null;
+        }
+
         public static PlayGamesPlatform Instance { get { return instance ?? (instance = new PlayGamesPlatform()); } }
         public static BasicApi.PlayGamesClientConfiguration Configuration { get; private set; }
 

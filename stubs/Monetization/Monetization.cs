@@ -57,5 +57,11 @@ namespace UnityEngine.Monetization
         }
 
         internal static void Consume(string placementId) { ready.Remove(placementId); }
+
+        internal static void Reset()
+        {
+            ready.Clear();
+            isInitialized = false;
+        }
     }
 }

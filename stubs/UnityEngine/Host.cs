@@ -52,6 +52,8 @@ namespace UnityEngine
             Time.Reset();
             Input.Reset();
             Physics.Reset();
+            SocialPlatforms.LocalPlatform.ResetAll();
+            Monetization.Monetization.Reset();
         }
 
         /// <summary>Loads a scene at once, as the player does with its first scene.</summary>
@@ -239,7 +241,14 @@ namespace UnityEngine
             activeSceneHandle++;
             activeSceneName = name;
             sceneBuilders[name]();
-            operation.Complete();
+            try
+            {
+                operation.Complete();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
 
         internal static void Log(string line) { Console.WriteLine(line); }

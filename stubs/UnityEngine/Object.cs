@@ -139,7 +139,7 @@ namespace UnityEngine
             if (c is Transform t && ownTransform != null)
             {
                 // A RectTransform replaces the plain Transform, as in Unity.
-                t.CopyFrom(ownTransform);
+                ownTransform.ReplaceWith(t);
                 components[components.IndexOf(ownTransform)] = t;
                 ownTransform = t;
             }
@@ -284,24 +284,24 @@ namespace UnityEngine
     {
         private static readonly Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo>();
 
-        internal static MethodInfo Find(Type type, string name)
+        /// <summary>A method of that name taking no argument, or with withArgument one argument.</summary>
+        internal static MethodInfo Find(Type type, string name, bool withArgument = true)
         {
-            if (cache.TryGetValue((type, name), out MethodInfo found)) return found;
+            if (cache.TryGetValue((type, name + withArgument), out MethodInfo found)) return found;
             for (Type t = type; t != null && found == null; t = t.BaseType)
             {
                 found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .Where(m => m.Name == name && m.GetParameters().Length <= 1 && !m.IsGenericMethodDefinition)
+                    .Where(m => m.Name == name && m.GetParameters().Length <= (withArgument ? 1 : 0) && !m.IsGenericMethodDefinition)
                     .OrderByDescending(m => m.GetParameters().Length).FirstOrDefault();
             }
-            cache[(type, name)] = found;
+            cache[(type, name + withArgument)] = found;
             return found;
         }
 
-        internal static bool Has(Component c, string name) { return Find(c.GetType(), name) != null; }
 
         internal static void Send(Component c, string name, object arg)
         {
-            MethodInfo m = Find(c.GetType(), name);
+            MethodInfo m = Find(c.GetType(), name, arg != null);
             if (m == null) return;
             try
             {

@@ -34,6 +34,15 @@ namespace UnityEngine.SocialPlatforms
     /// <summary>The in-memory platform: what was reported is what is loaded back.</summary>
     public class LocalPlatform : ISocialPlatform
     {
+        internal static event Action Resetting;
+
+        /// <summary>A fresh player: nobody signed in, nothing reported.</summary>
+        internal static void ResetAll()
+        {
+            Social.Active = new LocalPlatform();
+            Resetting?.Invoke();
+        }
+
         private sealed class LocalUser : ILocalUser
         {
             public bool authenticated { get; private set; }

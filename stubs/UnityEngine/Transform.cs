@@ -23,6 +23,17 @@ namespace UnityEngine
             localScale = other.localScale;
         }
 
+        /// <summary>A RectTransform takes this transform's place in the hierarchy.</summary>
+        internal void ReplaceWith(Transform other)
+        {
+            other.CopyFrom(this);
+            other.parentTransform = parentTransform;
+            if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(this)] = other;
+            foreach (Transform child in children) child.parentTransform = other;
+            other.children.AddRange(children);
+            children.Clear();
+        }
+
         public Transform parent
         {
             get { return parentTransform; }

@@ -263,9 +263,8 @@ namespace CubeJumper.Scripts.Services
             for (int i = 0; i < achievements.Length; i++)
             {
                 IAchievement achievement = achievements[i];
-                // Ids with no matching case fall back to AllTrainingLevels and overwrite its slot
-                // with their own completed flag.
-                AchievementToken token = AchievementToken.AllTrainingLevels;
+                // Ids with no matching case are skipped.
+                AchievementToken token;
                 switch (achievement.id)
                 {
                     case DoYouEvenJumpBroToken:
@@ -314,6 +313,8 @@ namespace CubeJumper.Scripts.Services
                     case WellThatWasMessy:
                         token = AchievementToken.WellThatWasMessy;
                         break;
+                    default:
+                        continue;
                 }
 
                 hasBeenUnlocked[(int) token] = achievement.completed;

@@ -20,14 +20,15 @@ namespace CubeJumper.Scripts.UI
 
         private IEnumerator Perform()
         {
-            // Toggling first makes the first flip a front flip, then the two alternate.
-            this.flipSide = !this.flipSide;
-            var animationName = this.flipSide ? "FrontFlip" : "BackFlip";
-            this.AnimationController.Play(animationName);
-            yield return new WaitForSeconds(2.2f);
-            // Each cycle starts a nested coroutine that waits on the next, so the chain never ends
-            // while the object lives and nests one level deeper every 2.2 seconds.
-            yield return this.Perform();
+            // One flip every 2.2 seconds while the object lives.
+            while (true)
+            {
+                // Toggling first makes the first flip a front flip, then the two alternate.
+                this.flipSide = !this.flipSide;
+                var animationName = this.flipSide ? "FrontFlip" : "BackFlip";
+                this.AnimationController.Play(animationName);
+                yield return new WaitForSeconds(2.2f);
+            }
         }
     }
 }

@@ -126,12 +126,12 @@ namespace CubeJumper.Scripts.UI
         }
 
         /// <summary>
-        /// Settings are only persisted here; leaving the screen another way keeps the changes in
-        /// memory only.
+        /// Settings are only persisted here, then the main menu is shown again.
         /// </summary>
         public void OnBackToMainMenu()
         {
             GameManagerController<CubeJumperGameManager>.Instance.SaveUserSettings();
+            GameManagerController<CubeJumperGameManager>.Instance.ChangeScene("MainMenu");
         }
     }
 }

@@ -1,0 +1,164 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using CubeJumper.Scripts;
+using DormeNix.Common.GameManager;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace CubeJumper.Example
+{
+    /// <summary>
+    /// Starts the player on MainMenu and plays a session, one command a line, from a file or stdin:
+    ///   click NAME     clicks the active button or toggle of that name (ignored when not interactable)
+    ///   wait SECONDS   runs the game for that long
+    ///   show           prints what the player sees
+    ///   # ...          a comment
+    /// After each command it prints what changed on screen and in the saved settings.
+    /// Options: --data DIR keeps the saved files in DIR instead of the user's folder.
+    /// </summary>
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            TextReader input = Console.In;
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--data") Application.persistentDataPath = args[++i];
+                else input = new StreamReader(args[i]);
+            }
+            Scenes.Register();
+            Host.LoadScene("MainMenu");
+            Host.Step();
+            var session = new Session(Console.Out);
+            session.Show();
+            string line;
+            while (!Host.QuitRequested && (line = input.ReadLine()) != null)
+            {
+                session.Run(line);
+            }
+            // An exception a script threw was logged and the game went on; the run still fails.
+            if (Host.Exceptions.Count > 0) Console.Error.WriteLine(Host.Exceptions.Count + " exception(s) in the scripts");
+            return Host.Exceptions.Count == 0 ? 0 : 1;
+        }
+    }
+
+    public class Session
+    {
+        private readonly TextWriter output;
+        private Dictionary<string, string> seen;
+
+        public Session(TextWriter output)
+        {
+            this.output = output;
+            seen = Snapshot();
+        }
+
+        public void Run(string line)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) return;
+            output.WriteLine("> " + line);
+            string[] words = line.Split(new[] { ' ' }, 2);
+            string argument = words.Length > 1 ? words[1].Trim() : "";
+            switch (words[0])
+            {
+                case "click":
+                    Click(argument);
+                    // A scene the click loads is built at the end of this frame and starts in the next.
+                    Host.Step(2);
+                    break;
+                case "wait":
+                    Host.RunSeconds(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture));
+                    break;
+                case "show":
+                    Show();
+                    return;
+                default:
+                    output.WriteLine("  unknown command");
+                    return;
+            }
+            PrintChanges();
+        }
+
+        private void Click(string name)
+        {
+            GameObject target = GameObject.Find(name);
+            if (target == null)
+            {
+                output.WriteLine("  nothing named " + name + " on screen");
+                return;
+            }
+            var button = target.GetComponent<Button>();
+            var toggle = target.GetComponent<Toggle>();
+            Selectable selectable = (Selectable)button ?? toggle;
+            if (selectable == null || !selectable.IsInteractable())
+            {
+                output.WriteLine("  " + name + " does not respond");
+                return;
+            }
+            if (button != null) button.onClick.Invoke();
+            else toggle.isOn = !toggle.isOn;
+        }
+
+        public void Show()
+        {
+            seen = Snapshot();
+            foreach (var pair in seen) output.WriteLine("  " + pair.Key + ": " + pair.Value);
+        }
+
+        private void PrintChanges()
+        {
+            Dictionary<string, string> now = Snapshot();
+            foreach (var pair in now)
+            {
+                if (!seen.TryGetValue(pair.Key, out string before)) output.WriteLine("  " + pair.Key + ": " + pair.Value);
+                else if (before != pair.Value) output.WriteLine("  " + pair.Key + ": " + before + " -> " + pair.Value);
+            }
+            foreach (var key in seen.Keys.Where(k => !now.ContainsKey(k))) output.WriteLine("  " + key + ": gone");
+            seen = now;
+        }
+
+        /// <summary>What a player sees, plus the saved settings file.</summary>
+        public static Dictionary<string, string> Snapshot()
+        {
+            var values = new Dictionary<string, string>();
+            values["scene"] = SceneManager.GetActiveScene().name;
+            var manager = UnityEngine.Object.FindObjectOfType<CubeJumperGameManager>();
+            if (manager != null)
+            {
+                if (manager.CurrentMonoState != null) values["state"] = manager.CurrentMonoState.GetType().Name;
+                AudioSource music = manager.GetComponents<AudioSource>().FirstOrDefault(s => s.loop && s.isPlaying);
+                if (music != null) values["music playing"] = music.clip.name + " at volume " + F(music.volume);
+                if (manager.UserSettings != null)
+                {
+                    values["sound effects volume"] = F(manager.UserSettings.SoundEffectsVolume);
+                    values["music volume"] = F(manager.UserSettings.MusicVolume);
+                }
+                values["training levels completed"] = manager.TrainingLevelsCompleted.ToString();
+            }
+            foreach (var group in UnityEngine.Object.FindObjectsOfType<Toggle>().GroupBy(t => Regex.Replace(t.name, "[0-9]+$", "")))
+            {
+                values[group.Key] = group.Count() == 1 ? (group.First().isOn ? "on" : "off") : group.Count(t => t.isOn) + " of " + group.Count() + " on";
+            }
+            foreach (var group in UnityEngine.Object.FindObjectsOfType<MenuButtonMainController>().GroupBy(b => Regex.Replace(b.name, "[0-9]+$", "")))
+            {
+                values[group.Key] = group.Count() == 1 ? (group.First().Locked ? "locked" : "open")
+                    : "open " + string.Join(",", group.Where(b => !b.Locked).Select(b => b.name.Substring(group.Key.Length)));
+            }
+            foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>()) values[text.name] = text.text;
+            string file = Path.Combine(Application.persistentDataPath, "UserSettings.xml");
+            if (File.Exists(file))
+            {
+                var saved = System.Xml.Linq.XDocument.Load(file).Root;
+                values["saved UserSettings.xml"] = string.Join(", ", saved.Elements().Select(e => e.Name.LocalName + " " + e.Value));
+            }
+            return values;
+        }
+
+        private static string F(float value) { return value.ToString("0.0#", System.Globalization.CultureInfo.InvariantCulture); }
+    }
+}
