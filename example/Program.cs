@@ -14,6 +14,7 @@ namespace CubeJumper.Example
     /// <summary>
     /// Starts the player on MainMenu and plays a session, one command a line, from a file or stdin:
     ///   click NAME     clicks the active button or toggle of that name (ignored when not interactable)
+    ///   tap TL|TR|BL|BR   touches the screen in that quadrant around the jumper, then plays 1.5 s
     ///   wait SECONDS   runs the game for that long
     ///   show           prints what the player sees
     ///   # ...          a comment
@@ -71,6 +72,10 @@ namespace CubeJumper.Example
                     // A scene the click loads is built at the end of this frame and starts in the next.
                     Host.Step(2);
                     break;
+                case "tap":
+                    Tap(argument);
+                    Host.RunSeconds(1.5f);
+                    break;
                 case "wait":
                     Host.RunSeconds(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture));
                     break;
@@ -102,6 +107,22 @@ namespace CubeJumper.Example
             }
             if (button != null) button.onClick.Invoke();
             else toggle.isOn = !toggle.isOn;
+        }
+
+        /// <summary>A touch 200 pixels diagonally off the jumper's point on the screen.</summary>
+        private void Tap(string quadrant)
+        {
+            var manager = UnityEngine.Object.FindObjectOfType<CubeJumperGameManager>();
+            Camera camera = Camera.main;
+            if (manager == null || manager.Jumper == null || camera == null)
+            {
+                output.WriteLine("  no jumper on screen");
+                return;
+            }
+            Vector3 jumper = camera.WorldToScreenPoint(manager.Jumper.transform.position);
+            float dx = quadrant.EndsWith("L") ? -200 : 200;
+            float dy = quadrant.StartsWith("T") ? 200 : -200;
+            Input.QueueTouch(new Vector2(Mathf.Clamp(jumper.x + dx, 1, Screen.width - 1), Mathf.Clamp(jumper.y + dy, 1, Screen.height - 1)));
         }
 
         public void Show()
@@ -139,6 +160,17 @@ namespace CubeJumper.Example
                     values["music volume"] = F(manager.UserSettings.MusicVolume);
                 }
                 values["training levels completed"] = manager.TrainingLevelsCompleted.ToString();
+                if (manager.CurrentLevel != null)
+                {
+                    values["lives"] = manager.Lives.ToString();
+                    values["score"] = manager.TotalScore.GetTotalScore().ToString();
+                    var cubes = UnityEngine.Object.FindObjectsOfType<CubeJumper.Scripts.Cube.ScoringCube>();
+                    values["cubes completed"] = cubes.Count(c => c.IsCubeComplete) + " of " + cubes.Length;
+                    var jumper = manager.Jumper;
+                    if (jumper != null && jumper.GetCurrentCube() != null) values["jumper on"] = jumper.GetCurrentCube().name + (jumper.dead ? " (dead)" : "");
+                    if (jumper != null && jumper.AnimationController.CurrentState != null) values["jumper animation"] = jumper.AnimationController.CurrentState;
+                    values["cube tops"] = string.Join(", ", cubes.GroupBy(c => "#" + ColorUtility.ToHtmlStringRGB(c.TopColor)).Select(g => g.Key + " x" + g.Count()));
+                }
             }
             foreach (var group in UnityEngine.Object.FindObjectsOfType<Toggle>().GroupBy(t => Regex.Replace(t.name, "[0-9]+$", "")))
             {
@@ -150,6 +182,7 @@ namespace CubeJumper.Example
                     : "open " + string.Join(",", group.Where(b => !b.Locked).Select(b => b.name.Substring(group.Key.Length)));
             }
             foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>()) values[text.name] = text.text;
+            values["buttons"] = string.Join(", ", UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.IsInteractable() && b.GetComponent<Toggle>() == null).Select(b => b.name));
             string file = Path.Combine(Application.persistentDataPath, "UserSettings.xml");
             if (File.Exists(file))
             {

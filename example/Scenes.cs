@@ -1,5 +1,6 @@
 using System;
 using CubeJumper.Scripts;
+using CubeJumper.Scripts.Cube;
 using CubeJumper.Scripts.UI;
 using UnityEngine;
 using UnityEngine.UI;
@@ -11,12 +12,13 @@ namespace CubeJumper.Example
     /// project's real components and their inspector fields filled, and registers them with the
     /// engine stand-in. Objects are built inactive, filled, then activated.
     /// </summary>
-    public static class Scenes
+    public static partial class Scenes
     {
         public static void Register()
         {
             Host.RegisterScene("MainMenu", BuildMainMenu);
             Host.RegisterScene("Settings", BuildSettings);
+            RegisterLevels();
             for (int i = 0; i < 4; i++)
             {
                 Host.RegisterAsset(string.Format("Track.{0}", i), AudioClip.Create(string.Format("Track.{0}", i), 120f));
@@ -102,8 +104,16 @@ namespace CubeJumper.Example
             MakeButton("AchievementsButton", canvas.transform, model.OnAchievementsButtonClickEvent);
             MakeButton("ExitButton", canvas.transform, model.OnExitButtonClick);
 
+            // The jumper flipping on its cube; each landing event changes the cube's colour.
             GameObject jumper = Make("MenuJumper", canvas.transform);
-            jumper.AddComponent<JumperMenuPerformanceBehaviour>().AnimationController = jumper.AddComponent<Animator>();
+            var animator = jumper.AddComponent<Animator>();
+            animator.runtimeAnimatorController = Controller(
+                Clip("FrontFlip", 1.2f, new AnimationEvent { functionName = "OnFrontFlipLanded", time = 1f }),
+                Clip("BackFlip", 1.2f, new AnimationEvent { functionName = "OnBackFlipLanded", time = 1f }));
+            jumper.AddComponent<JumperMenuPerformanceBehaviour>().AnimationController = animator;
+            var menuCube = MakeScoringCube<MenuCube>("MenuCube", canvas.transform, new Vector3(0, -1, 0));
+            menuCube.AlternateColor = new Color(0f, 0.66f, 0.91f);
+            jumper.AddComponent<CubeJumper.Scripts.Jumper.MenuCubeBehaviour>().MenuCube = menuCube;
             canvas.SetActive(true);
         }
 

@@ -910,9 +910,9 @@ namespace CubeJumper.Scripts
                 {
                     case MenuLaunchType.Standard:
 
-                        // A retry replays the same level at the same speed, and only a real
-                        // advance makes it faster.
-                        if (currentLevelNumber >= 1 && !retryCurrentLevel)
+                        // Level 1 of a new game and a retry keep the speed; only a real advance
+                        // past level 1 makes it faster.
+                        if (currentLevelNumber > 1 && !retryCurrentLevel)
                         {
                             IncrementTimeScaleDifficulty();
                         }
@@ -968,6 +968,11 @@ namespace CubeJumper.Scripts
                 case MenuLaunchType.Training:
                     {
                         levelToAdvanceTo = trainingLevels[currentLevelIndex];
+                        break;
+                    }
+                case MenuLaunchType.NeverEnding:
+                    {
+                        levelToAdvanceTo = neverEndingLevel;
                         break;
                     }
                 case MenuLaunchType.Debug:
@@ -1059,6 +1064,11 @@ namespace CubeJumper.Scripts
                 case "DoubleSwitchLevel":
                     {
                         ChangeScene("DoubleSwitchLevel");
+                        break;
+                    }
+                case "NeverEndingLevel":
+                    {
+                        ChangeScene("NeverEndingLevel");
                         break;
                     }
             }

@@ -29,13 +29,36 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
 
         public static void RegisterScene(string name, Action builder) { sceneBuilders[name] = builder; }
-        public static void RegisterAsset(string name, Object asset) { assets[name] = asset; }
+        /// <summary>
+        /// A prefab or other asset Resources.Load returns. A GameObject built for it (built inactive)
+        /// leaves the scene: it is active as a prefab is, but never runs and is found by nothing.
+        /// </summary>
+        public static void RegisterAsset(string name, Object asset)
+        {
+            assets[name] = asset;
+            if (asset is GameObject go)
+            {
+                MarkAsset(go);
+                go.SetActiveUnchecked(true);
+            }
+        }
+
+        private static void MarkAsset(GameObject go)
+        {
+            go.isAsset = true;
+            objects.Remove(go);
+            foreach (Transform child in go.transform.children) MarkAsset(child.gameObject);
+        }
         internal static Object FindAsset(string name) { return assets.TryGetValue(name, out Object o) ? o : null; }
 
         /// <summary>Destroys every object and forgets scenes, assets, input and time: a fresh player.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToArray()) DestroyNow(go);
+            // OnDestroy handlers may make new objects (a singleton found missing); those go too.
+            for (int round = 0; round < 3 && objects.Count > 0; round++)
+            {
+                foreach (GameObject go in objects.ToArray()) DestroyNow(go);
+            }
             objects.Clear();
             pendingDestroys.Clear();
             sceneBuilders.Clear();

@@ -94,6 +94,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool keepOnLoad;
+        internal bool isAsset;
         internal int sceneHandle;
         private bool active = true;
         private Transform ownTransform;
@@ -127,7 +128,7 @@ namespace UnityEngine
         public bool activeSelf { get { return active; } }
         public bool activeInHierarchy
         {
-            get { return active && !isDestroyed && (ownTransform == null || ownTransform.parent == null || ownTransform.parent.gameObject.activeInHierarchy); }
+            get { return active && !isDestroyed && !isAsset && (ownTransform == null || ownTransform.parent == null || ownTransform.parent.gameObject.activeInHierarchy); }
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
@@ -334,7 +335,7 @@ namespace UnityEngine
             if (parent != null) copy.transform.SetParent(parent, false);
             if (position.HasValue) copy.transform.position = position.Value;
             if (rotation.HasValue) copy.transform.rotation = rotation.Value;
-            if (source.activeSelf) copy.SetActiveUnchecked(true);
+            if (source.activeSelf) copy.SetActive(true);
             return (Object)map[original];
         }
 

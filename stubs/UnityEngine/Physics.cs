@@ -231,9 +231,11 @@ namespace UnityEngine
                     if (ra == null && rb == null) continue;
                     if (ra != null && ra == rb) continue;
                     if (!Detects(a) || !Detects(b)) continue;
+                    bool trigger = a.isTrigger || b.isTrigger;
+                    // As in Unity, a solid pair needs a body that is not kinematic.
+                    if (!trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
                     Bounds ba = a.bounds, bb = b.bounds;
                     // Solid pairs touch when their faces meet; triggers need overlap.
-                    bool trigger = a.isTrigger || b.isTrigger;
                     Bounds grown = ba;
                     if (!trigger) grown.extents += Vector3.one * 0.001f;
                     if (grown.Intersects(bb)) now.Add((a, b));
@@ -295,6 +297,8 @@ namespace UnityEngine
             foreach (Collider c in Colliders())
             {
                 if (c.isTrigger || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
+                // A ray that starts inside a collider does not hit it.
+                if (c.bounds.Contains(origin)) continue;
                 if (RayBox(origin, dir, c.bounds, out float distance) && distance <= best)
                 {
                     best = distance;

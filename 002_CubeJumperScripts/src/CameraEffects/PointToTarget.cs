@@ -63,8 +63,10 @@ namespace CubeJumper.Scripts.CameraEffects
          // depend on the game's time scale.
          float deltaTime = playPauseHandlingBehaviour.IsPaused ? Time.deltaTime : Time.unscaledDeltaTime;
 
-         // Returns when there is no jumper, or when it has no target and is not spawning.
-         if (GameManagerController<CubeJumperGameManager>.Instance.Jumper == null || (GameManagerController<CubeJumperGameManager>.Instance.Jumper.GetTargetCube() == null && !GameManagerController<CubeJumperGameManager>.Instance.Jumper.IsSpawning))
+         // Returns when there is no jumper, when it has no target and is not spawning, or when it
+         // is spawning with no cube yet (a level's first spawn).
+         if (GameManagerController<CubeJumperGameManager>.Instance.Jumper == null || (GameManagerController<CubeJumperGameManager>.Instance.Jumper.GetTargetCube() == null && !GameManagerController<CubeJumperGameManager>.Instance.Jumper.IsSpawning)
+             || (GameManagerController<CubeJumperGameManager>.Instance.Jumper.IsSpawning && GameManagerController<CubeJumperGameManager>.Instance.Jumper.GetCurrentCube() == null))
          {
             return;
          }

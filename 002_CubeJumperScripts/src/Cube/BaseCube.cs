@@ -55,9 +55,9 @@ namespace CubeJumper.Scripts.Cube
         protected virtual void Start()
         {
             Occupant = 0;
-            // Indices follow the order in which Start runs and keep rising across scene loads
-            // because the counter is static.
-            CubeIndex = CubeCount++;
+            // Indices start at 1, so 0 means no cube. They follow the order in which Start runs
+            // and keep rising across scene loads because the counter is static.
+            CubeIndex = ++CubeCount;
         }
 
         protected virtual void Awake()

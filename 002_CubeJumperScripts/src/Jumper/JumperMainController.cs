@@ -130,10 +130,11 @@ namespace CubeJumper.Scripts.Jumper
         }
 
         /// <summary>
-        /// Resets landing state and places the jumper at the spawn point; the first cube collision
-        /// afterwards finishes the spawn and restarts the timer.
+        /// Resets landing state and places the jumper at the spawn point (the level's, when given
+        /// and no group is active); the first cube collision afterwards finishes the spawn and
+        /// restarts the timer.
         /// </summary>
-        public void ReleaseToStartLevel()
+        public void ReleaseToStartLevel(Vector3? spawnPoint = null)
         {
             HasLandedOnFirstCube = false;
             IsSpawning = true;
@@ -163,7 +164,7 @@ namespace CubeJumper.Scripts.Jumper
             }
             else
             {
-                transform.position = originalSpawnPoint;
+                transform.position = spawnPoint ?? originalSpawnPoint;
                 transform.rotation = originalSpawnRotation;
             }
 

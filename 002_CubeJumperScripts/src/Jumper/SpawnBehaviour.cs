@@ -39,7 +39,7 @@ namespace CubeJumper.Scripts.Jumper
         {
             // The spin ends at rotationOffset plus 720 degrees, two full turns; for example an
             // offset of 90 ends at 810, which faces the same way as 90.
-            transform.rotation = Quaternion.AngleAxis( progress * (rotationOffset + 720f), transform.up);
+            transform.rotation = Quaternion.AngleAxis(rotationOffset + progress * 720f, transform.up);
             transform.position = Vector3.Lerp(start, end, progress);
         }
 

@@ -274,12 +274,8 @@ namespace CubeJumper.Scripts.Level
             }
 
             GameManagerController<CubeJumperGameManager>.Instance.LevelHud.UpdateProgress(s);
-            if (LevelType != LevelType.Standard)
-            {
-                // Non-standard levels show the running game total live; standard levels leave
-                // DisplayScore alone here.
-                GameManagerController<CubeJumperGameManager>.Instance.DisplayScore = GameManagerController<CubeJumperGameManager>.Instance.TotalScore.GetTotalScore();
-            }
+            // Every level shows the running game total live.
+            GameManagerController<CubeJumperGameManager>.Instance.DisplayScore = GameManagerController<CubeJumperGameManager>.Instance.TotalScore.GetTotalScore();
 
             //check our goal. 
             if (CheckIfGoalIsComplete())

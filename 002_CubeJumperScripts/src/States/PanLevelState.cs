@@ -23,10 +23,8 @@ namespace CubeJumper.Scripts.States
 
     public void OnComplete()
     {
-      GameManagerController<CubeJumperGameManager>.Instance.Jumper.ReleaseToStartLevel();
-
-      // Placed after release so the spawn point is the jumper's final start position.
-      GameManagerController<CubeJumperGameManager>.Instance.Jumper.transform.position = this.currentLevel.JumperSpawnPoint;
+      // The level's spawn point is handed to the release, so the spawn starts from it.
+      GameManagerController<CubeJumperGameManager>.Instance.Jumper.ReleaseToStartLevel(this.currentLevel.JumperSpawnPoint);
 
       GameManagerController<CubeJumperGameManager>.Instance.SetMonoState<StartGameState>();
 

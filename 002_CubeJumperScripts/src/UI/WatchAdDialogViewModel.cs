@@ -18,6 +18,7 @@ namespace CubeJumper.Scripts.UI
                 GameManagerController<CubeJumperGameManager>.Instance.TotalScore -= GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.LevelScore;
             }
             GameManagerController<CubeJumperGameManager>.Instance.DisplayAd();
+            this.gameObject.SetActive(false);
         }
 
         public void OnNoButtonClicked()
@@ -25,6 +26,7 @@ namespace CubeJumper.Scripts.UI
             // Declining the ad goes straight to game over through the intermission dialog.
             this.IntermissionDialogViewModel.gameObject.SetActive(true);
             this.IntermissionDialogViewModel.OnGameOver();
+            this.gameObject.SetActive(false);
         }
     }
 }

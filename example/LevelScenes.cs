@@ -1,0 +1,337 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CubeJumper.Scripts;
+using CubeJumper.Scripts.Blackhole;
+using CubeJumper.Scripts.CameraEffects;
+using CubeJumper.Scripts.Constants;
+using CubeJumper.Scripts.Cube;
+using CubeJumper.Scripts.Cube.Behaviours;
+using CubeJumper.Scripts.Jumper;
+using CubeJumper.Scripts.Level;
+using CubeJumper.Scripts.UI;
+using DigitalRuby.ThunderAndLightning;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace CubeJumper.Example
+{
+    /// <summary>
+    /// The level scenes: one shared builder makes what every level scene holds, and each level adds
+    /// only what its controller reads. Cubes sit on a grid 1.5 apart: a cube's TopLeft neighbour is
+    /// at +x, TopRight at -z, BottomLeft at +z and BottomRight at -x, as the camera sees them.
+    /// </summary>
+    public static partial class Scenes
+    {
+        private const float Spacing = 1.5f;
+
+        private static void RegisterLevels()
+        {
+            Host.RegisterScene("TapAndMoveLevel", () => BuildLevel<TapAndMoveLevelController>(3, 3, BuildTapAndMove));
+            Host.RegisterScene("WatchYourStepLevel", () => BuildLevel<WatchYourStepLevelController>(3, 3, BuildWatchYourStep, new[] { (3, 1) }));
+            RegisterPrefabs();
+        }
+
+        /// <summary>
+        /// Builds a level scene around a rows x columns group of cubes (plus extra cells), with void
+        /// cubes on every free side, then lets the level add its own parts.
+        /// </summary>
+        private static void BuildLevel<T>(int columns, int rows, Action<T, CubeGroup> addLevelParts, (int, int)[] extraCells = null) where T : LevelController
+        {
+            EnsureGameManager();
+            var roots = new List<GameObject>();
+
+            GameObject structure = Make("LevelStructure");
+            T controller = structure.AddComponent<T>();
+            roots.Add(structure);
+
+            var cells = new List<(int x, int z)>();
+            for (int x = 0; x < columns; x++)
+            {
+                for (int z = 0; z < rows; z++) cells.Add((x, z));
+            }
+            if (extraCells != null) cells.AddRange(extraCells);
+            CubeGroup group = BuildGroup("Group1", cells);
+            roots.Add(group.gameObject);
+
+            roots.Add(BuildJumper());
+            roots.Add(BuildCamera());
+            roots.Add(BuildHud());
+            roots.AddRange(BuildBackdrop());
+
+            addLevelParts(controller, group);
+            foreach (GameObject root in roots) root.SetActive(true);
+        }
+
+        private static CubeGroup BuildGroup(string name, List<(int x, int z)> cells)
+        {
+            GameObject groupObject = Make(name);
+            var group = groupObject.AddComponent<CubeGroup>();
+            group.Cubes = new List<ScoringCube>();
+            group.VoidCubes = new List<VoidCube>();
+            group.BomberPositions = new GameObject[0];
+            group.SpawnTransform = Make("SpawnPoint", groupObject.transform).transform;
+            group.SpawnTransform.localPosition = new Vector3(0, 6, 0);
+
+            var cubes = new Dictionary<(int, int), BaseCube>();
+            foreach (var cell in cells)
+            {
+                ScoringCube cube = MakeScoringCube<ScoringCube>("Cube." + group.Cubes.Count, groupObject.transform, Position(cell));
+                cube.Group = group;
+                group.Cubes.Add(cube);
+                cubes[cell] = cube;
+            }
+            group.Cubes[0].IsSpawnTarget = true;
+            foreach (var cell in cells)
+            {
+                var cube = cubes[cell];
+                cube.TopLeft = Neighbour(cubes, group, (cell.x + 1, cell.z));
+                cube.TopRight = Neighbour(cubes, group, (cell.x, cell.z - 1));
+                cube.BottomLeft = Neighbour(cubes, group, (cell.x, cell.z + 1));
+                cube.BottomRight = Neighbour(cubes, group, (cell.x - 1, cell.z));
+            }
+            return group;
+        }
+
+        private static Vector3 Position((int x, int z) cell) { return new Vector3(cell.x * Spacing, 0, cell.z * Spacing); }
+
+        /// <summary>The cube in that cell, or a void cube made for it.</summary>
+        private static BaseCube Neighbour(Dictionary<(int, int), BaseCube> cubes, CubeGroup group, (int x, int z) cell)
+        {
+            if (!cubes.TryGetValue(cell, out BaseCube cube))
+            {
+                GameObject voidObject = Make("Void." + group.VoidCubes.Count, group.transform);
+                voidObject.transform.localPosition = Position(cell);
+                voidObject.AddComponent<MeshRenderer>();
+                GameObject target = Make("TargetTop", voidObject.transform);
+                target.transform.localPosition = new Vector3(0, 0.8f, 0);
+                var voidCube = voidObject.AddComponent<VoidCube>();
+                // As saved in the scene, before the cube's Start sets them again.
+                voidCube.JumperCubeType = BaseCube.CubeType.Void;
+                voidCube.ActiveTarget = target;
+                group.VoidCubes.Add(voidCube);
+                cubes[cell] = cube = voidCube;
+            }
+            return cube;
+        }
+
+        /// <summary>A cube: layer 9, a unit box with its top and bottom button renderers and a landing target.</summary>
+        public static T MakeScoringCube<T>(string name, Transform parent, Vector3 position) where T : ScoringCube
+        {
+            GameObject cubeObject = Make(name, parent);
+            cubeObject.layer = 9;
+            cubeObject.transform.localPosition = position;
+            cubeObject.AddComponent<MeshRenderer>();
+            cubeObject.AddComponent<BoxCollider>();
+            Make("ButtonTop", cubeObject.transform).AddComponent<MeshRenderer>();
+            Make("ButtonBottom", cubeObject.transform).AddComponent<MeshRenderer>();
+            GameObject target = Make("Target", cubeObject.transform);
+            target.transform.localPosition = new Vector3(0, 0.8f, 0);
+            cubeObject.AddComponent<BlendScoringCubeColorBehaviour>().TotalTime = 0.4f;
+            var cube = cubeObject.AddComponent<T>();
+            cube.ActiveTarget = target;
+            return cube;
+        }
+
+        private static GameObject BuildJumper()
+        {
+            GameObject jumper = Make("JumperGameObject");
+            jumper.layer = (int)Layer.Jumper;
+            jumper.tag = "Player";
+            jumper.AddComponent<MeshRenderer>();
+            jumper.AddComponent<BoxCollider>().size = new Vector3(0.6f, 0.6f, 0.6f);
+            jumper.AddComponent<Rigidbody>();
+            jumper.AddComponent<Animator>().runtimeAnimatorController = Controller(
+                Clip("Spawn", 1f), Clip("FrontFlip", 1f), Clip("BackFlip", 1f), Clip("BarrierReaction", 0.6f),
+                Clip("Death", 1f, new AnimationEvent { functionName = "OnDeathAnimationComplete", time = 0.9f }));
+            // Jump, spring, platform, death, fall, ripped-away and thud sounds, by index.
+            for (int i = 0; i < 7; i++) jumper.AddComponent<AudioSource>().clip = AudioClip.Create("JumperSound." + i, 0.5f);
+            jumper.AddComponent<LightningMeshSurfaceScript>();
+            jumper.AddComponent<JumperMainController>().JumpTime = 0.5f;
+            // The plain jump and fall come before the behaviours derived from them, so
+            // GetComponent finds them first.
+            jumper.AddComponent<JumpBehaviour>();
+            jumper.AddComponent<StompRascalBehaviour>();
+            jumper.AddComponent<VoidCubeJumpBehaviour>();
+            jumper.AddComponent<EventHorizonFallBehaviour>();
+            jumper.AddComponent<MenuCubeBehaviour>();
+            jumper.AddComponent<FallToFloorDeathBeahviour>();
+            jumper.AddComponent<DeathByContactBehaviour>();
+            jumper.AddComponent<DeathByElectricBehaviour>();
+            jumper.AddComponent<SpawnBehaviour>();
+            jumper.AddComponent<DeathByEventHorizonBehaviour>();
+            jumper.transform.position = new Vector3(0, 6, 0);
+            return jumper;
+        }
+
+        private static GameObject BuildCamera()
+        {
+            GameObject cameraObject = Make("Main Camera");
+            cameraObject.tag = "MainCamera";
+            cameraObject.transform.position = new Vector3(-8, 10, 8);
+            cameraObject.AddComponent<Camera>();
+            cameraObject.AddComponent<Animator>();
+            cameraObject.AddComponent<PlayPauseHandlingBehaviour>();
+            var controller = cameraObject.AddComponent<CubeJumperCameraController>();
+            controller.Distance = 9;
+            controller.Lighting = Make("Lighting", cameraObject.transform);
+            cameraObject.AddComponent<PointToTarget>().Distance = 9;
+            cameraObject.GetComponent<PointToTarget>().enabled = false;
+            cameraObject.AddComponent<PanLevel>();
+            cameraObject.AddComponent<CameraShakeBahaviour>();
+            cameraObject.AddComponent<CameraCelebrateBehaviour>();
+            cameraObject.AddComponent<PlatformTransitionEffect>();
+            cameraObject.AddComponent<CameraRumbleBehaviour>();
+            return cameraObject;
+        }
+
+        private static Text MakeText(string name, Transform parent)
+        {
+            return Make(name, parent).AddComponent<Text>();
+        }
+
+        private static StatisticsRow MakeRow(string name, Transform parent, string category)
+        {
+            GameObject row = Make(name, parent);
+            var statistics = row.AddComponent<StatisticsRow>();
+            Inspector.Set(statistics, "categoryText", MakeText(name + ".Category", row.transform));
+            statistics.CategoryText = category;
+            Inspector.Set(statistics, "levelScoreText", MakeText(name + ".Level", row.transform));
+            Inspector.Set(statistics, "totalScoreText", MakeText(name + ".Total", row.transform));
+            return statistics;
+        }
+
+        private static GameObject BuildHud()
+        {
+            GameObject hud = Make("LevelHud");
+            var model = hud.AddComponent<LevelHudViewModel>();
+            Transform t = hud.transform;
+            GameObject lifeQueue = Make("ExtraLives", t);
+            Inspector.Set(model, "extraLifeQueue", lifeQueue);
+            Inspector.Set(model, "extraLifeNodes", new[] { 1, 2, 3 }.Select(i => Make("ExtraLife" + i, lifeQueue.transform).AddComponent<Image>()).ToArray());
+            Inspector.Set(model, "extraLifeOverflowText", MakeText("ExtraLifeOverflow", lifeQueue.transform));
+            Inspector.Set(model, "scoreText", MakeText("ScoreText", t));
+            Inspector.Set(model, "levelText", MakeText("LevelText", t));
+            Inspector.Set(model, "progressText", MakeText("ProgressText", t));
+            Inspector.Set(model, "timeText", MakeText("TimeText", t));
+            Inspector.Set(model, "cameraPanTitleText", MakeText("CameraPanTitle", t));
+            Inspector.Set(model, "subTitleText", MakeText("SubTitle", t));
+            Inspector.Set(model, "specialMessageText", MakeText("SpecialMessage", t));
+
+            Button pause = MakeButton("PauseButton", t, model.OnPauseButtonClickedEvent);
+            RectTransform pauseRect = pause.gameObject.AddComponent<RectTransform>();
+            pauseRect.anchorMin = new Vector2(0.88f, 0.93f);
+            pauseRect.anchorMax = new Vector2(1f, 1f);
+            Inspector.Set(model, "pauseButton", pause);
+            Inspector.Set(model, "playButton", MakeButton("PlayButton", t, model.OnPlayButtonClickedEvent));
+            Inspector.Set(model, "exitButton", MakeButton("ExitButton", t, model.OnExitButtonClicked));
+
+            GameObject instructions = Make("CubeInstructions", t);
+            Inspector.Set(model, "cubeInstructionPanel", instructions);
+            Inspector.Set(model, "cubeInstructionSides", new[] { Make("InstructionSide", instructions.transform).AddComponent<Image>() });
+            Inspector.Set(model, "cubeInstructionTops", new[] { 1, 2 }.Select(i => Make("InstructionTop" + i, instructions.transform).AddComponent<Image>()).ToArray());
+
+            GameObject panel = Make("Intermission", t);
+            var intermission = panel.AddComponent<IntermissionViewModel>();
+            Inspector.Set(intermission, "headerRow", MakeRow("HeaderRow", panel.transform, ""));
+            Inspector.Set(intermission, "cubesCompletedRow", MakeRow("CubesCompletedRow", panel.transform, "CUBES COMPLETED"));
+            Inspector.Set(intermission, "enemiesExplodedRow", MakeRow("EnemiesExplodedRow", panel.transform, "ENEMIES EXPLODED"));
+            Inspector.Set(intermission, "rascalsStompedRow", MakeRow("RascalsStompedRow", panel.transform, "RASCALS STOMPED"));
+            Inspector.Set(intermission, "timeBonusRow", MakeRow("TimeBonusRow", panel.transform, "TIME BONUS"));
+            Inspector.Set(intermission, "totalScoreSumText", MakeText("TotalScoreSum", panel.transform));
+            Inspector.Set(intermission, "levelScoreSumText", MakeText("LevelScoreSum", panel.transform));
+            Inspector.Set(intermission, "quitButton", MakeButton("QuitButton", panel.transform, intermission.OnQuitButtonClick).gameObject);
+            intermission.LevelCompleteTitle = MakeText("LevelCompleteTitle", panel.transform);
+            intermission.LevelCompleteTitle.text = "LEVEL COMPLETE";
+            Button next = MakeButton("NextButton", panel.transform, intermission.OnNextLevelButtonClick);
+            intermission.NextLevelButtonText = MakeText("NextButtonText", next.transform);
+            intermission.NextLevelButtonText.text = "Next";
+            intermission.AudioSources = new[] { panel.AddComponent<AudioSource>() };
+            intermission.AudioSources[0].clip = AudioClip.Create("ScoreTick", 0.1f);
+
+            GameObject dialog = Make("WatchAdDialog", t);
+            var ad = dialog.AddComponent<WatchAdDialogViewModel>();
+            Inspector.Set(ad, "IntermissionDialogViewModel", intermission);
+            MakeButton("YesButton", dialog.transform, ad.OnYesButtonClicked);
+            MakeButton("NoButton", dialog.transform, ad.OnNoButtonClicked);
+            dialog.SetActive(false);
+            Inspector.Set(intermission, "watchAdDialog", dialog);
+            Inspector.Set(model, "intermissionPanel", intermission);
+            Inspector.Set(model, "adDialog", ad);
+            return hud;
+        }
+
+        private static IEnumerable<GameObject> BuildBackdrop()
+        {
+            GameObject walls = Make("BackdropWalls");
+            for (int i = 0; i < 4; i++) Make("Backdrop." + i, walls.transform).AddComponent<MeshRenderer>();
+            GameObject floor = Make("BackdropFloor");
+            floor.AddComponent<MeshRenderer>();
+            floor.transform.position = new Vector3(0, -30, 0);
+            GameObject deathFloor = Make("DeathFloor");
+            deathFloor.transform.position = new Vector3(0, -8, 0);
+            deathFloor.AddComponent<BoxCollider>().size = new Vector3(200, 1, 200);
+            deathFloor.AddComponent<DeathFloor>();
+            return new[] { walls, floor, deathFloor };
+        }
+
+        private static void BuildTapAndMove(TapAndMoveLevelController controller, CubeGroup group)
+        {
+            controller.gameObject.AddComponent<TapAndMoveIndicatorBehaviour>();
+            var indicators = new Image[4];
+            for (int i = 0; i < 4; i++)
+            {
+                int index = i;
+                Button button = MakeButton("TapIndicator" + (i + 1), controller.transform, () => controller.OnIndicatorPressed(index));
+                indicators[i] = button.gameObject.AddComponent<Image>();
+                button.gameObject.SetActive(false);
+            }
+            Inspector.Set(controller, "indicators", indicators);
+        }
+
+        private static void BuildWatchYourStep(WatchYourStepLevelController controller, CubeGroup group)
+        {
+            controller.WatchYourStepGroup = group;
+        }
+
+        public static RuntimeAnimatorController Controller(params AnimationClip[] clips)
+        {
+            return new RuntimeAnimatorController { animationClips = clips };
+        }
+
+        public static AnimationClip Clip(string name, float length, params AnimationEvent[] events)
+        {
+            return new AnimationClip { name = name, length = length, events = events };
+        }
+
+        /// <summary>The prefabs the level flow loads by name.</summary>
+        private static void RegisterPrefabs()
+        {
+            GameObject barrier = Make("Barrier");
+            barrier.AddComponent<MeshRenderer>();
+            barrier.AddComponent<CubeBarrierMainController>();
+            barrier.AddComponent<ChangeBarrierColorBehaviour>();
+            Host.RegisterAsset("Barrier", barrier);
+
+            GameObject shattered = Make("DestructableJumper");
+            var pieces = new Rigidbody[4];
+            for (int i = 0; i < pieces.Length; i++)
+            {
+                GameObject piece = Make("Piece." + i, shattered.transform);
+                piece.transform.localPosition = new Vector3(i % 2 * 0.3f, 0, i / 2 * 0.3f);
+                piece.AddComponent<MeshRenderer>();
+                pieces[i] = piece.AddComponent<Rigidbody>();
+                pieces[i].isKinematic = true;
+                pieces[i].useGravity = false;
+            }
+            shattered.AddComponent<DestructableItem>().RigidBodies = pieces;
+            Host.RegisterAsset("DestructableJumper", shattered);
+
+            GameObject voidCube = Make("VoidCube");
+            voidCube.AddComponent<MeshRenderer>();
+            Make("TargetTop", voidCube.transform).transform.localPosition = new Vector3(0, 0.8f, 0);
+            voidCube.AddComponent<VoidCube>();
+            Host.RegisterAsset("VoidCube", voidCube);
+        }
+    }
+}

@@ -1,0 +1,118 @@
+using System.IO;
+using System.Linq;
+using CubeJumper.Example;
+using CubeJumper.Scripts;
+using CubeJumper.Scripts.Cube;
+using CubeJumper.Scripts.States;
+using DormeNix.Common.GameManager;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace CubeJumper.Tests
+{
+    public class LevelTests : EngineTest
+    {
+        private readonly Session session = new Session(TextWriter.Null);
+
+        private static CubeJumperGameManager Manager { get { return GameManagerController<CubeJumperGameManager>.Instance; } }
+
+        private static string Text(string name) { return GameObject.Find(name).GetComponent<Text>().text; }
+
+        private static string JumperCube() { return Manager.Jumper.GetCurrentCube().name; }
+
+        /// <summary>Runs until the jumper has landed and can be played.</summary>
+        private static void Play()
+        {
+            Assert.True(Host.RunUntil(() => Manager.CurrentMonoState is MainGameState && Manager.Jumper.HasLandedOnFirstCube && !Manager.Jumper.dead, 10));
+        }
+
+        /// <summary>A level scene opened on its own, as the editor's play button does: Debug launch, 3 lives.</summary>
+        private static void Open(string scene)
+        {
+            Scenes.Register();
+            Host.LoadScene(scene);
+            Host.Step();
+            Play();
+        }
+
+        [Fact]
+        public void TapAndMoveFromTheMenuToTheNextTrainingLevel()
+        {
+            Scenes.Register();
+            Host.LoadScene("MainMenu");
+            Host.Step(2);
+            session.Run("click TrainingButton");
+            session.Run("click TrainingLevel1");
+            Assert.Equal("TAP AND MOVE", Text("CameraPanTitle"));
+            Play();
+            // The level's spawn point is straight above the first cube.
+            Assert.Equal("Cube.0", JumperCube());
+            Assert.Equal("1/9 COMPLETED", Text("ProgressText"));
+
+            foreach (var step in new[] { "click TapIndicator1", "wait 1", "click TapIndicator2", "wait 1", "click TapIndicator3", "wait 1", "click TapIndicator4", "wait 1" })
+            {
+                session.Run(step);
+            }
+            Assert.Equal("Cube.4", JumperCube());
+            Assert.Equal(new Color32(0xC9, 0xD1, 0xD3, 0xFF), (Color32)GameObject.Find("Cube.3").GetComponent<ScoringCube>().TopColor);
+            Assert.Equal(new Color32(0x00, 0xA8, 0xE8, 0xFF), (Color32)GameObject.Find("Cube.4").GetComponent<ScoringCube>().TopColor);
+            foreach (var tap in new[] { "TR", "TL", "BL", "BL", "BR", "BR", "TR" }) session.Run("tap " + tap);
+
+            Assert.Equal("9/9 COMPLETED", Text("ProgressText"));
+            Assert.IsType<CompleteLevelState>(Manager.CurrentMonoState);
+            Assert.True(Host.RunUntil(() => GameObject.Find("Intermission") != null, 8));
+            Assert.Equal("LEVEL COMPLETE", Text("LevelCompleteTitle"));
+            Assert.Equal(1, Manager.TrainingLevelsCompleted);
+            Assert.Contains("<TrainingLevelComplete>1<", File.ReadAllText(Path.Combine(DataPath, "UserSettings.xml")));
+
+            session.Run("click NextButton");
+            Assert.Equal("WatchYourStepLevel", SceneManager.GetActiveScene().name);
+            Assert.Equal(2, Manager.CurrentLevelNumber);
+        }
+
+        [Fact]
+        public void WatchYourStepBarriersFallsRespawnsAndGameOver()
+        {
+            Open("WatchYourStepLevel");
+            Assert.Equal(3, Manager.Lives);
+
+            session.Run("tap BR");
+            Assert.Equal("Cube.0", JumperCube());
+            Assert.Equal("BarrierReaction", Manager.Jumper.AnimationController.CurrentState);
+
+            foreach (var tap in new[] { "TL", "TL", "BL", "TL" }) session.Run("tap " + tap);
+            Assert.Equal("Cube.9", JumperCube());
+            session.Run("tap TL");
+            Assert.True(Host.RunUntil(() => Manager.Jumper.dead, 5));
+            Assert.Equal(2, Manager.Lives);
+            Play();
+            Assert.Equal("Cube.0", JumperCube());
+
+            Manager.Lives = 1;
+            foreach (var tap in new[] { "TL", "TL", "BL", "TL", "TL" }) session.Run("tap " + tap);
+            Assert.True(Host.RunUntil(() => Manager.CurrentMonoState is GameOverState, 5));
+            Assert.True(Host.RunUntil(() => GameObject.Find("Intermission") != null, 8));
+            session.Run("click QuitButton");
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
+        public void PauseStopsTheJumperUntilPlay()
+        {
+            Open("WatchYourStepLevel");
+            session.Run("click PauseButton");
+            Assert.Equal("PAUSED", Text("CameraPanTitle"));
+            Assert.Equal(0f, Time.timeScale);
+
+            session.Run("tap TL");
+            Assert.Equal("Cube.0", JumperCube());
+
+            session.Run("click PlayButton");
+            Assert.Equal(1f, Time.timeScale);
+            session.Run("tap TL");
+            Assert.Equal("Cube.3", JumperCube());
+        }
+    }
+}
