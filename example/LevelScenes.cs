@@ -29,6 +29,7 @@ namespace CubeJumper.Example
         {
             Host.RegisterScene("TapAndMoveLevel", () => BuildLevel<TapAndMoveLevelController>(3, 3, BuildTapAndMove));
             Host.RegisterScene("WatchYourStepLevel", () => BuildLevel<WatchYourStepLevelController>(3, 3, BuildWatchYourStep, new[] { (3, 1) }));
+            Host.RegisterScene("UpsideDownPyramidLevel", () => BuildLevel<UpsidedownPyramidController>(3, 3, (controller, group) => { }));
             RegisterPrefabs();
         }
 
@@ -69,7 +70,13 @@ namespace CubeJumper.Example
             var group = groupObject.AddComponent<CubeGroup>();
             group.Cubes = new List<ScoringCube>();
             group.VoidCubes = new List<VoidCube>();
-            group.BomberPositions = new GameObject[0];
+            // Where the floating bomber hovers beside the group.
+            group.BomberPositions = new[] { new Vector3(-4, 5, 4), new Vector3(7, 5, -4) }.Select((p, i) =>
+            {
+                GameObject stop = Make("BomberPosition." + i, groupObject.transform);
+                stop.transform.localPosition = p;
+                return stop;
+            }).ToArray();
             group.SpawnTransform = Make("SpawnPoint", groupObject.transform).transform;
             group.SpawnTransform.localPosition = new Vector3(0, 6, 0);
 
@@ -160,7 +167,8 @@ namespace CubeJumper.Example
             jumper.AddComponent<DeathByElectricBehaviour>();
             jumper.AddComponent<SpawnBehaviour>();
             jumper.AddComponent<DeathByEventHorizonBehaviour>();
-            jumper.transform.position = new Vector3(0, 6, 0);
+            // Saved in the scene above the far corner; a level's own spawn point takes over.
+            jumper.transform.position = new Vector3(3, 6, 3);
             return jumper;
         }
 
@@ -294,6 +302,40 @@ namespace CubeJumper.Example
             controller.WatchYourStepGroup = group;
         }
 
+        /// <summary>The floating bomber on its hoverboard with the cannon it throws between its hands.</summary>
+        private static GameObject BuildFloatingBomber()
+        {
+            GameObject root = Make("FloatingBomber");
+            for (int i = 0; i < 5; i++) root.AddComponent<AudioSource>().clip = AudioClip.Create("BomberSound." + i, 0.5f);
+            var controller = root.AddComponent<CubeJumper.Scripts.FloatingBomber.FloatingBomberMainController>();
+            controller.Bomber = Make("Bomber", root.transform);
+            controller.Bomber.AddComponent<Animator>().runtimeAnimatorController = Controller(
+                Clip("IdleLeft", 2f),
+                Clip("JumpRightToLeft", 1f, new AnimationEvent { functionName = "OnThrowCannonRightToLeft", time = 0.1f, floatParameter = 0.6f },
+                    new AnimationEvent { functionName = "OnCatchCannonRightToLeft", time = 0.7f }),
+                Clip("JumpLeftToRight", 1f, new AnimationEvent { functionName = "OnThrowCannonLeftToRight", time = 0.1f, floatParameter = 0.6f },
+                    new AnimationEvent { functionName = "OnCatchCannonLeftToRight", time = 0.7f }));
+            controller.Bomber.AddComponent<CubeJumper.Scripts.FloatingBomber.BomberAnimationController>().FloatingBommer = root;
+            controller.Cannon = Make("Cannon", root.transform);
+            controller.Cannon.AddComponent<Animator>().runtimeAnimatorController = Controller(
+                Clip("Fire", 0.5f, new AnimationEvent { functionName = "OnShotFired", time = 0.2f }));
+            controller.Cannon.AddComponent<CubeJumper.Scripts.FloatingBomber.CannonAnimationController>().FloatingBomber = root;
+            controller.Hoverboard = Make("Hoverboard", root.transform);
+            controller.HandsNormalTransform = Make("HandsNormal", root.transform).transform;
+            controller.CannonTopHandle = Make("CannonTopHandle", controller.Cannon.transform).transform;
+            controller.CannonBackHandle = Make("CannonBackHandle", controller.Cannon.transform).transform;
+            controller.CannonBarrell = Make("CannonBarrell", controller.Cannon.transform).transform;
+            Make("RightCatchPosition", root.transform).transform.localPosition = new Vector3(1, 0, 0);
+            Make("LeftCatchPosition", root.transform).transform.localPosition = new Vector3(-1, 0, 0);
+            root.AddComponent<CubeJumper.Scripts.FloatingBomber.SpawnBehaviour>().TotalTime = 2f;
+            root.AddComponent<CubeJumper.Scripts.FloatingBomber.AimAndShootBehaviour>();
+            root.AddComponent<CubeJumper.Scripts.FloatingBomber.MoveToNextGroupBehaviour>().Speed = 8f;
+            root.AddComponent<CubeJumper.Scripts.FloatingBomber.IdleOsicilationBehaviour>();
+            root.AddComponent<CubeJumper.Scripts.FloatingBomber.ThrowCannonBehaviour>();
+            root.AddComponent<CubeJumper.Scripts.FloatingBomber.MoveToNextStoppingPointBehaviour>().Speed = 8f;
+            return root;
+        }
+
         public static RuntimeAnimatorController Controller(params AnimationClip[] clips)
         {
             return new RuntimeAnimatorController { animationClips = clips };
@@ -326,6 +368,8 @@ namespace CubeJumper.Example
             }
             shattered.AddComponent<DestructableItem>().RigidBodies = pieces;
             Host.RegisterAsset("DestructableJumper", shattered);
+
+            Host.RegisterAsset("FloatingBomber", BuildFloatingBomber());
 
             GameObject voidCube = Make("VoidCube");
             voidCube.AddComponent<MeshRenderer>();

@@ -26,6 +26,7 @@ namespace CubeJumper.Tests
         private static void Play()
         {
             Assert.True(Host.RunUntil(() => Manager.CurrentMonoState is MainGameState && Manager.Jumper.HasLandedOnFirstCube && !Manager.Jumper.dead, 10));
+            Assert.Empty(Host.Exceptions);
         }
 
         /// <summary>A level scene opened on its own, as the editor's play button does: Debug launch, 3 lives.</summary>
@@ -66,6 +67,8 @@ namespace CubeJumper.Tests
             Assert.Equal("LEVEL COMPLETE", Text("LevelCompleteTitle"));
             Assert.Equal(1, Manager.TrainingLevelsCompleted);
             Assert.Contains("<TrainingLevelComplete>1<", File.ReadAllText(Path.Combine(DataPath, "UserSettings.xml")));
+            Assert.Equal(1, GooglePlayGames.PlayGamesPlatform.Instance.Steps["ACHIEVEMENT_ID_ALL_TRAINING_LEVELS"]);
+            Assert.True(GooglePlayGames.PlayGamesPlatform.Instance.Steps["ACHIEVEMENT_ID_DO_YOU_EVEN_JUMP"] > 0);
 
             session.Run("click NextButton");
             Assert.Equal("WatchYourStepLevel", SceneManager.GetActiveScene().name);
@@ -113,6 +116,93 @@ namespace CubeJumper.Tests
             Assert.Equal(1f, Time.timeScale);
             session.Run("tap TL");
             Assert.Equal("Cube.3", JumperCube());
+        }
+    
+        /// <summary>A new standard game from the menu, with the main game unlocked.</summary>
+        private void StartStandardGame()
+        {
+            Directory.CreateDirectory(DataPath);
+            File.WriteAllText(Path.Combine(DataPath, "UserSettings.xml"),
+                "<UserSettings><SoundEffectsVolume>1</SoundEffectsVolume><MusicVolume>0.7</MusicVolume><TrainingLevelComplete>3</TrainingLevelComplete></UserSettings>");
+            Scenes.Register();
+            Host.LoadScene("MainMenu");
+            Host.Step(2);
+            session.Run("click StartButton");
+            Assert.Equal("UpsideDownPyramidLevel", SceneManager.GetActiveScene().name);
+            Play();
+        }
+
+        private static void RunOutOfTime()
+        {
+            Assert.True(Host.RunUntil(() => GameObject.Find("Intermission") != null || GameObject.Find("WatchAdDialog") != null, 200));
+        }
+
+        [Fact]
+        public void StandardTimerCountsDownAndCompletingAddsTheTimeBonus()
+        {
+            StartStandardGame();
+            Assert.Equal(3, Manager.Lives);
+            Assert.Equal(1f, Time.timeScale);
+            Host.RunSeconds(1.5f);
+            Assert.StartsWith("TIME 2:5", Text("TimeText"));
+            Assert.Equal("SCORE 10", Text("ScoreText"));
+
+            foreach (var tap in new[] { "TL", "BL", "BR", "BL", "TL", "TL", "TR", "TR" }) session.Run("tap " + tap);
+
+            Assert.IsType<CompleteLevelState>(Manager.CurrentMonoState);
+            Assert.InRange(Manager.TotalScore.TimeRemaining, 150, 180);
+            Assert.True(Host.RunUntil(() => GameObject.Find("Intermission") != null, 8));
+            Assert.Equal("LEVEL 1 COMPLETE", Text("LevelCompleteTitle"));
+        }
+
+        [Fact]
+        public void RunningOutOfTimeOffersRetry()
+        {
+            StartStandardGame();
+            RunOutOfTime();
+            Assert.Equal(2, Manager.Lives);
+            Assert.Equal("TIME EXPIRED!", Text("LevelCompleteTitle"));
+            Assert.Equal("Retry", Text("NextButtonText"));
+
+            session.Run("click NextButton");
+            Assert.Equal("UpsideDownPyramidLevel", SceneManager.GetActiveScene().name);
+            Assert.Equal(1, Manager.CurrentLevelNumber);
+        }
+
+        [Fact]
+        public void WatchingAnAdRestoresThreeLives()
+        {
+            StartStandardGame();
+            Manager.Lives = 1;
+            UnityEngine.Monetization.Monetization.SetReady("rewardedVideo", UnityEngine.Monetization.ShowResult.Finished);
+            RunOutOfTime();
+
+            session.Run("click YesButton");
+
+            Assert.Equal(3, Manager.Lives);
+            Assert.Equal("UpsideDownPyramidLevel", SceneManager.GetActiveScene().name);
+            Assert.Null(GameObject.Find("WatchAdDialog"));
+        }
+
+        [Fact]
+        public void DecliningTheAdEndsTheGameAndPostsTheScore()
+        {
+            StartStandardGame();
+            Manager.Lives = 1;
+            UnityEngine.Monetization.Monetization.SetReady("rewardedVideo", UnityEngine.Monetization.ShowResult.Finished);
+            RunOutOfTime();
+
+            session.Run("click NoButton");
+
+            Assert.Null(GameObject.Find("WatchAdDialog"));
+            Assert.Equal("Main Menu", Text("NextButtonText"));
+            session.Run("click NextButton");
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            Assert.Equal(new long[] { 10 }, GooglePlayGames.PlayGamesPlatform.Instance.Scores["LEADERBOARD_ID_STANDARD_HIGH_SCORE"]);
+
+            // A new game starts again at the base speed.
+            session.Run("click StartButton");
+            Assert.Equal(1f, Time.timeScale);
         }
     }
 }
