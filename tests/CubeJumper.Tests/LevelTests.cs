@@ -116,6 +116,10 @@ namespace CubeJumper.Tests
             Assert.Equal(1f, Time.timeScale);
             session.Run("tap TL");
             Assert.Equal("Cube.3", JumperCube());
+
+            session.Run("click PauseButton");
+            session.Run("click ExitButton");
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         }
     
         /// <summary>A new standard game from the menu, with the main game unlocked.</summary>
@@ -146,6 +150,11 @@ namespace CubeJumper.Tests
             Host.RunSeconds(1.5f);
             Assert.StartsWith("TIME 2:5", Text("TimeText"));
             Assert.Equal("SCORE 10", Text("ScoreText"));
+            session.Run("click PauseButton");
+            float remaining = Manager.CurrentLevel.TimeRemaining;
+            Host.RunSeconds(3);
+            Assert.Equal(remaining, Manager.CurrentLevel.TimeRemaining);
+            session.Run("click PlayButton");
 
             foreach (var tap in new[] { "TL", "BL", "BR", "BL", "TL", "TL", "TR", "TR" }) session.Run("tap " + tap);
 
