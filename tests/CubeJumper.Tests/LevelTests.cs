@@ -178,13 +178,20 @@ namespace CubeJumper.Tests
             Assert.Equal(1, Manager.CurrentLevelNumber);
         }
 
-        [Fact]
-        public void WatchingAnAdRestoresThreeLives()
+        /// <summary>The last life runs out of time while an ad is ready: the ad dialog opens.</summary>
+        private void RunOutOfLivesWithAnAdReady()
         {
             StartStandardGame();
             Manager.Lives = 1;
             UnityEngine.Monetization.Monetization.SetReady("rewardedVideo", UnityEngine.Monetization.ShowResult.Finished);
             RunOutOfTime();
+            Assert.NotNull(GameObject.Find("WatchAdDialog"));
+        }
+
+        [Fact]
+        public void WatchingAnAdRestoresThreeLives()
+        {
+            RunOutOfLivesWithAnAdReady();
 
             session.Run("click YesButton");
 
@@ -196,10 +203,7 @@ namespace CubeJumper.Tests
         [Fact]
         public void DecliningTheAdEndsTheGameAndPostsTheScore()
         {
-            StartStandardGame();
-            Manager.Lives = 1;
-            UnityEngine.Monetization.Monetization.SetReady("rewardedVideo", UnityEngine.Monetization.ShowResult.Finished);
-            RunOutOfTime();
+            RunOutOfLivesWithAnAdReady();
 
             session.Run("click NoButton");
 
