@@ -103,17 +103,10 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
 
         public GameObject() : this("New Game Object") { }
-        public GameObject(string name) : this(name, true) { }
-        public GameObject(string name, params Type[] components) : this(name, true)
+        public GameObject(string name) : this(name, typeof(Transform)) { }
+        public GameObject(string name, params Type[] components) : this(name, typeof(Transform))
         {
             foreach (Type t in components) AddComponent(t);
-        }
-
-        internal GameObject(string name, bool register)
-        {
-            this.name = name;
-            Host.Register(this);
-            ownTransform = (Transform)AddComponent(typeof(Transform));
         }
 
         internal GameObject(string name, Type transformType)
