@@ -7,14 +7,12 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
     public enum MotionVectorGenerationMode { Camera, Object, ForceNoMotion }
 
     public class Texture : Object
     {
         public virtual int width { get; protected set; }
         public virtual int height { get; protected set; }
-        public FilterMode filterMode { get; set; }
     }
 
     public class Texture2D : Texture
@@ -47,12 +45,9 @@ namespace UnityEngine
     public class Shader : Object
     {
         private static readonly Dictionary<string, object> globals = new Dictionary<string, object>();
-        public static Shader Find(string name) { return new Shader { name = name }; }
-        public static int PropertyToID(string name) { return name.GetHashCode(); }
         public static void SetGlobalFloat(string name, float value) { globals[name] = value; }
         public static void SetGlobalInt(string name, int value) { globals[name] = value; }
         public static void SetGlobalVector(string name, Vector4 value) { globals[name] = value; }
-        public static void SetGlobalColor(string name, Color value) { globals[name] = value; }
         public static float GetGlobalFloat(string name) { return globals.TryGetValue(name, out object v) ? Convert.ToSingle(v) : 0f; }
         public static int GetGlobalInt(string name) { return globals.TryGetValue(name, out object v) ? Convert.ToInt32(v) : 0; }
         public static Vector4 GetGlobalVector(string name) { return globals.TryGetValue(name, out object v) ? (Vector4)v : default(Vector4); }
@@ -95,7 +90,6 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return properties.values.TryGetValue("_MainTex", out object t) ? (Texture)t : null; } set { SetTexture("_MainTex", value); } }
-        public int renderQueue { get; set; }
 
         public void SetColor(string name, Color value) { properties.SetColor(name, value); }
         public void SetFloat(string name, float value) { properties.SetFloat(name, value); }
@@ -105,14 +99,11 @@ namespace UnityEngine
         public Color GetColor(string name) { return properties.GetColor(name); }
         public float GetFloat(string name) { return properties.GetFloat(name); }
         public bool HasProperty(string name) { return properties.HasProperty(name); }
-        public void EnableKeyword(string keyword) { }
-        public void DisableKeyword(string keyword) { }
     }
 
     public sealed class MaterialPropertyBlock : PropertyValues
     {
         public void Clear() { values.Clear(); }
-        public bool isEmpty { get { return values.Count == 0; } }
     }
 
     public class Renderer : Component
@@ -123,7 +114,6 @@ namespace UnityEngine
 
         public bool enabled { get; set; } = true;
         public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-        public int sortingOrder { get; set; }
         public MotionVectorGenerationMode motionVectorGenerationMode { get; set; }
 
         public Material sharedMaterial { get { return shared.Length > 0 ? shared[0] : null; } set { shared = new[] { value }; ownsMaterials = false; } }
@@ -166,23 +156,12 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
-    public class LineRenderer : Renderer { }
 
     public class TrailRenderer : Renderer
     {
         public float time { get; set; } = 5f;
         public bool emitting { get; set; } = true;
         public void Clear() { }
-    }
-
-    public enum LightType { Spot, Directional, Point }
-
-    public class Light : Behaviour
-    {
-        public Color color { get; set; } = Color.white;
-        public float intensity { get; set; } = 1f;
-        public float range { get; set; } = 10f;
-        public LightType type { get; set; } = LightType.Point;
     }
 
     public class ParticleSystem : Component
@@ -210,7 +189,6 @@ namespace UnityEngine
         }
         public void Pause() { if (isPlaying) { isPlaying = false; isPaused = true; } }
         public void Clear() { particleCount = 0; }
-        public void Emit(int count) { particleCount += count; }
 
         private IEnumerable<ParticleSystem> Children()
         {
@@ -249,7 +227,7 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 position)
         {
             Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-            float halfHeight = Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+            float halfHeight = (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
             if (orthographic) halfHeight = orthographicSize;
             float depth = orthographic ? 1 : local.z;
             float ndcX = local.x / (depth * halfHeight * aspect);
@@ -259,7 +237,7 @@ namespace UnityEngine
 
         public Ray ScreenPointToRay(Vector3 position)
         {
-            float halfHeight = Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2);
+            float halfHeight = (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
             float ndcX = position.x / Screen.width * 2 - 1, ndcY = position.y / Screen.height * 2 - 1;
             Vector3 dir = new Vector3(ndcX * halfHeight * aspect, ndcY * halfHeight, 1);
             return new Ray(transform.position, transform.rotation * dir);
@@ -279,14 +257,11 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public bool isPlaying { get; private set; }
         public bool isPaused { get; private set; }
         public float time { get; set; }
 
         public void Play() { isPlaying = clip != null; isPaused = false; time = 0; }
-        public void PlayOneShot(AudioClip shot) { PlayOneShot(shot, 1f); }
-        public void PlayOneShot(AudioClip shot, float volumeScale) { }
         public void Stop() { isPlaying = false; isPaused = false; }
         public void Pause() { if (isPlaying) { isPlaying = false; isPaused = true; } }
         public void UnPause() { if (isPaused) { isPlaying = true; isPaused = false; } }

@@ -16,9 +16,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float fixedDeltaTime = 0.02f;
-        public static int frameCount { get { return Host.FrameCount; } }
 
         internal static void Advance(float step)
         {
@@ -65,13 +62,6 @@ namespace UnityEngine
         private readonly Func<bool> predicate;
         public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting { get { return predicate(); } }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return !predicate(); } }
     }
 
     /// <summary>A running coroutine: a stack of IEnumerators, resumed by the frame loop.</summary>
@@ -175,8 +165,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; private set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
 
         internal void Complete()
@@ -214,8 +202,6 @@ namespace UnityEngine
         public static T Load<T>(string path) where T : Object { return Load(path) as T; }
     }
 
-    public enum RuntimePlatform { Android, IPhonePlayer, WindowsPlayer, LinuxPlayer }
-
     public static class Application
     {
         private static string dataPath;
@@ -235,8 +221,6 @@ namespace UnityEngine
         }
 
         public static int targetFrameRate { get; set; } = -1;
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static bool isEditor { get { return false; } }
 
         public static void Quit()
         {
@@ -249,15 +233,12 @@ namespace UnityEngine
     {
         public static bool isDebugBuild { get { return false; } }
         public static void Log(object message) { Host.Log(message?.ToString()); }
-        public static void LogWarning(object message) { Host.Log("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
         public static void LogException(Exception exception)
         {
             Host.Exceptions.Add(exception);
             Console.Error.WriteLine("Exception: " + exception);
         }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
     public static class Screen
@@ -273,7 +254,6 @@ namespace UnityEngine
     {
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
-        public int fingerId { get; set; }
     }
 
     public static class Input
@@ -336,10 +316,7 @@ namespace UnityEngine.SceneManagement
     {
         public string name { get; internal set; }
         public int handle { get; internal set; }
-        public bool IsValid() { return name != null; }
     }
-
-    public enum LoadSceneMode { Single, Additive }
 
     public static class SceneManager
     {
@@ -358,6 +335,5 @@ namespace UnityEngine.SceneManagement
             return operation;
         }
 
-        public static void LoadScene(string sceneName) { LoadSceneAsync(sceneName); }
     }
 }

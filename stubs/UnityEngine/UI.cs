@@ -13,7 +13,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
         public void RemoveListener(UnityAction call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke() { foreach (UnityAction call in listeners.ToArray()) call(); }
     }
 
@@ -22,7 +21,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-        public void RemoveAllListeners() { listeners.Clear(); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in listeners.ToArray()) call(arg0); }
     }
 }
@@ -33,9 +31,7 @@ namespace UnityEngine.UI
 
     public class Graphic : Behaviour
     {
-        public Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
+        public Color color { get; set; } = new Color(1, 1, 1, 1);
     }
 
 
@@ -47,13 +43,11 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        public float fillAmount { get; set; } = 1f;
     }
 
     public class Selectable : Behaviour
     {
         public bool interactable { get; set; } = true;
-        public Graphic targetGraphic { get; set; }
         public bool IsInteractable() { return interactable && enabled && gameObject.activeInHierarchy; }
     }
 
@@ -78,6 +72,5 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-        public void SetIsOnWithoutNotify(bool on) { value = on; }
     }
 }

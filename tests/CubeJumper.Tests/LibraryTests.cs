@@ -159,8 +159,8 @@ namespace CubeJumper.Tests
             var theme = new GenericTheme { Background = "#FF0000", CubeSide = "#00FF00", CubeCompletedColors = new List<string> { "#0000FF", "#FFFFFF" } };
 
             Assert.Equal(Color.red, theme.GetBackgroundColor());
-            Assert.Equal(Color.green, theme.GetCubeSideColor());
-            Assert.Equal(new[] { Color.blue, Color.white }, theme.CubeCompletedColorsToArray());
+            Assert.Equal(new Color(0, 1, 0, 1), theme.GetCubeSideColor());
+            Assert.Equal(new[] { Color.blue, new Color(1, 1, 1, 1) }, theme.CubeCompletedColorsToArray());
         }
 
         [Fact]
