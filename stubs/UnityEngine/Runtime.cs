@@ -247,7 +247,7 @@ namespace UnityEngine
         public static int height = 1920;
     }
 
-    public enum KeyCode { None = 0, Escape = 27, Space = 32, E = 101, R = 114 }
+    public enum KeyCode { None = 0, E = 101, R = 114 }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch
@@ -260,24 +260,21 @@ namespace UnityEngine
     {
         private static readonly Queue<Vector2> queuedTouches = new Queue<Vector2>();
         private static readonly Queue<Vector2> queuedClicks = new Queue<Vector2>();
-        private static readonly Queue<KeyCode> queuedKeys = new Queue<KeyCode>();
         private static readonly List<Touch> touches = new List<Touch>();
         private static bool mouseDown;
-        private static KeyCode keyUp;
 
         public static bool mousePresent { get; set; } = true;
         public static Vector3 mousePosition { get; private set; }
         public static int touchCount { get { return touches.Count; } }
         public static Touch GetTouch(int index) { return touches[index]; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
-        public static bool GetKeyUp(KeyCode key) { return keyUp == key && key != KeyCode.None; }
+        /// <summary>No keyboard is attached, so no key is ever released.</summary>
+        public static bool GetKeyUp(KeyCode key) { return false; }
 
         /// <summary>Host only: a touch at a screen point in the next frame.</summary>
         public static void QueueTouch(Vector2 screenPoint) { queuedTouches.Enqueue(screenPoint); }
         /// <summary>Host only: a left mouse press at a screen point in the next frame.</summary>
         public static void QueueMouseDown(Vector2 screenPoint) { queuedClicks.Enqueue(screenPoint); }
-        /// <summary>Host only: a key released in the next frame.</summary>
-        public static void QueueKeyUp(KeyCode key) { queuedKeys.Enqueue(key); }
 
         internal static void BeginFrame()
         {
@@ -290,21 +287,18 @@ namespace UnityEngine
                 mouseDown = true;
                 mousePosition = queuedClicks.Dequeue();
             }
-            if (queuedKeys.Count > 0) keyUp = queuedKeys.Dequeue();
         }
 
         internal static void EndFrame()
         {
             touches.Clear();
             mouseDown = false;
-            keyUp = KeyCode.None;
         }
 
         internal static void Reset()
         {
             queuedTouches.Clear();
             queuedClicks.Clear();
-            queuedKeys.Clear();
             EndFrame();
         }
     }
