@@ -73,11 +73,21 @@ namespace CubeJumper.Example
                     Host.Step(2);
                     break;
                 case "tap":
+                    if (!new[] { "TL", "TR", "BL", "BR" }.Contains(argument))
+                    {
+                        output.WriteLine("  tap takes TL, TR, BL or BR");
+                        return;
+                    }
                     Tap(argument);
                     Host.RunSeconds(1.5f);
                     break;
                 case "wait":
-                    Host.RunSeconds(float.Parse(argument, System.Globalization.CultureInfo.InvariantCulture));
+                    if (!float.TryParse(argument, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds))
+                    {
+                        output.WriteLine("  wait takes a number of seconds");
+                        return;
+                    }
+                    Host.RunSeconds(seconds);
                     break;
                 case "show":
                     Show();
@@ -172,6 +182,8 @@ namespace CubeJumper.Example
                     values["cube tops"] = string.Join(", ", cubes.GroupBy(c => "#" + ColorUtility.ToHtmlStringRGB(c.TopColor)).Select(g => g.Key + " x" + g.Count()));
                 }
             }
+            var menuCube = UnityEngine.Object.FindObjectOfType<CubeJumper.Scripts.Cube.MenuCube>();
+            if (menuCube != null) values["menu cube top"] = "#" + ColorUtility.ToHtmlStringRGB(menuCube.TopColor);
             foreach (var group in UnityEngine.Object.FindObjectsOfType<Toggle>().GroupBy(t => Regex.Replace(t.name, "[0-9]+$", "")))
             {
                 values[group.Key] = group.Count() == 1 ? (group.First().isOn ? "on" : "off") : group.Count(t => t.isOn) + " of " + group.Count() + " on";
@@ -186,8 +198,15 @@ namespace CubeJumper.Example
             string file = Path.Combine(Application.persistentDataPath, "UserSettings.xml");
             if (File.Exists(file))
             {
-                var saved = System.Xml.Linq.XDocument.Load(file).Root;
-                values["saved UserSettings.xml"] = string.Join(", ", saved.Elements().Select(e => e.Name.LocalName + " " + e.Value));
+                try
+                {
+                    var saved = System.Xml.Linq.XDocument.Load(file).Root;
+                    values["saved UserSettings.xml"] = string.Join(", ", saved.Elements().Select(e => e.Name.LocalName + " " + e.Value));
+                }
+                catch (System.Xml.XmlException)
+                {
+                    values["saved UserSettings.xml"] = "unreadable";
+                }
             }
             return values;
         }

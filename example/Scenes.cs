@@ -112,6 +112,7 @@ namespace CubeJumper.Example
                 Clip("BackFlip", 1.2f, new AnimationEvent { functionName = "OnBackFlipLanded", time = 1f }));
             jumper.AddComponent<JumperMenuPerformanceBehaviour>().AnimationController = animator;
             var menuCube = MakeScoringCube<MenuCube>("MenuCube", canvas.transform, new Vector3(0, -1, 0));
+            menuCube.TopColor = new Color(0.96f, 0.55f, 0.13f);
             menuCube.AlternateColor = new Color(0f, 0.66f, 0.91f);
             jumper.AddComponent<CubeJumper.Scripts.Jumper.MenuCubeBehaviour>().MenuCube = menuCube;
             canvas.SetActive(true);

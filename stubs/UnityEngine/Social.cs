@@ -107,7 +107,8 @@ namespace UnityEngine.SocialPlatforms
 
         public void ShowAchievementsUI()
         {
-            Host.Log("[Social] achievements: " + string.Join(", ", achievements.Values.Select(a => a.id + " " + a.percentCompleted + "%")));
+            Host.Log("[Social] achievements: " + string.Join(", ", achievements.Values.Select(a => a.id + " " + a.percentCompleted + "%")
+                .Concat(Steps.Select(s => s.Key + " " + s.Value + " steps"))));
         }
 
         public void ShowLeaderboardUI()

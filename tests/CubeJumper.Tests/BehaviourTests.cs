@@ -55,7 +55,7 @@ namespace CubeJumper.Tests
                 return new[]
                 {
                     new StateFunction { Function = First.Add, TotalTime = 0.3f, FunctionType = StateFunctionType.Update },
-                    new StateFunction { Function = Second.Add, TotalTime = 0.3f, FunctionType = StateFunctionType.Update }
+                    new StateFunction { Function = Second.Add, TotalTime = 0.3f, FunctionType = StateFunctionType.LateUpdate }
                 };
             }
             protected override void OnStartBehaviour() { }
@@ -108,13 +108,15 @@ namespace CubeJumper.Tests
         }
 
         [Fact]
-        public void StateTimedRunsEachStageToOneThenCompletes()
+        public void StateTimedRunsEachUpdateAndLateUpdateStageToOneThenCompletes()
         {
             var staged = new GameObject("Staged").AddComponent<Staged>();
             staged.StartBehaviour();
             Host.RunSeconds(1f);
 
             Assert.Equal(1f, staged.First.Last());
+            // The LateUpdate stage starts from its own progress, not the first stage's 1.
+            Assert.True(staged.Second.First() < 1f);
             Assert.Equal(1f, staged.Second.Last());
             Assert.Equal(1, staged.Completes);
             Assert.False(staged.enabled);

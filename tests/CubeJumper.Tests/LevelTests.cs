@@ -178,6 +178,19 @@ namespace CubeJumper.Tests
             Assert.Equal(1, Manager.CurrentLevelNumber);
         }
 
+        [Fact]
+        public void RunningOutOfTimeOnTheLastLifeWithNoAdIsGameOver()
+        {
+            StartStandardGame();
+            Manager.Lives = 1;
+            RunOutOfTime();
+
+            Assert.Equal("GAME OVER", Text("LevelCompleteTitle"));
+            Assert.Equal("Main Menu", Text("NextButtonText"));
+            session.Run("click NextButton");
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+        }
+
         /// <summary>The last life runs out of time while an ad is ready: the ad dialog opens.</summary>
         private void RunOutOfLivesWithAnAdReady()
         {
@@ -208,6 +221,7 @@ namespace CubeJumper.Tests
             session.Run("click NoButton");
 
             Assert.Null(GameObject.Find("WatchAdDialog"));
+            Assert.Equal("GAME OVER", Text("LevelCompleteTitle"));
             Assert.Equal("Main Menu", Text("NextButtonText"));
             session.Run("click NextButton");
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);

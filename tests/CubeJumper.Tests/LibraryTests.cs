@@ -138,6 +138,19 @@ namespace CubeJumper.Tests
         }
 
         [Fact]
+        public void TrajectoryImpactPointIsWhereTheArcMeetsTheFloor()
+        {
+            var floor = new GameObject("Floor").AddComponent<BoxCollider>();
+            floor.center = new Vector3(0, -0.5f, 0);
+            floor.size = new Vector3(100, 1, 100);
+            Vector3 force = TrajectoryCalculation.GetForce(new Vector3(0, 0.01f, 0), new Vector3(6, 0, 3), 1.2f);
+
+            Assert.True(TrajectoryCalculation.GetImpactPoint(force, new Vector3(0, 0.01f, 0), out Vector3 hit));
+
+            Assert.True(Vector3.Distance(new Vector3(6, 0, 3), hit) < 0.1f, hit.ToString());
+        }
+
+        [Fact]
         public void SvgConverterDrawsAFilledStrokedEllipseTheRightWayUp()
         {
             const string svg = "<svg xmlns=\"http://www.w3.org/2000/svg\" viewBox=\"0 0 9 9\">" +

@@ -30,6 +30,7 @@ namespace DormeNix.Common.Behaviours
             // on the index below.
             if (functions == null) functions = CreateStateFunctions();
             time = 0;
+            currentProgress = 0;
             currentFunctionIndex = 0;
             totalTime = functions[currentFunctionIndex].TotalTime;
             OnStartBehaviour();
@@ -52,13 +53,28 @@ namespace DormeNix.Common.Behaviours
                 currentProgress = 1; //If the total time is 0 we should just set it to 1 to call it done.
             }
 
+            RunStage(StateFunctionType.Update);
+        }
+
+        //We need late update to be able to apply any movement to the camera 
+        //because if we were to move the camera in the Update cycle it would conflict and cause 
+        //juddery motion.
+        protected void LateUpdate()
+        {
+            RunStage(StateFunctionType.LateUpdate);
+        }
+
+        // Update-type stages are called from Update, LateUpdate-type stages from LateUpdate; each
+        // stage moves on only after it has been called with its own progress of 1.
+        private void RunStage(StateFunctionType functionType)
+        {
             var behaviour = functions[currentFunctionIndex];
-            if (behaviour.FunctionType == StateFunctionType.Update)
+            if (behaviour.FunctionType != functionType)
             {
-                // Update-type stages are called from Update; LateUpdate-type stages are called
-                // from LateUpdate with the same progress.
-                behaviour.Function(currentProgress);
+                return;
             }
+
+            behaviour.Function(currentProgress);
 
             if (currentProgress >= 1)
             {
@@ -67,31 +83,15 @@ namespace DormeNix.Common.Behaviours
                 currentFunctionIndex++;
                 if (currentFunctionIndex >= functions.Length)
                 {
-                    // After the last stage the index equals functions.Length. The LateUpdate in
-                    // the same frame then indexes past the end unless OnComplete restarted the
-                    // behaviour.
                     enabled = false;
                     OnComplete();
                 }
                 else
                 {
                     time = 0;
+                    currentProgress = 0;
                     totalTime = functions[currentFunctionIndex].TotalTime;
                 }
-            }
-        }
-
-        //We need late update to be able to apply any movement to the camera 
-        //because if we were to move the camera in the Update cycle it would conflict and cause 
-        //juddery motion.
-        protected void LateUpdate()
-        {
-            // Reads the index that Update may already have advanced this frame, so a LateUpdate
-            // stage first runs with the previous stage's progress of 1.
-            var behaviour = functions[currentFunctionIndex];
-            if (behaviour.FunctionType == StateFunctionType.LateUpdate)
-            {
-                behaviour.Function(currentProgress);
             }
         }
     }

@@ -126,6 +126,13 @@ namespace CubeJumper.Scripts.UI
                     break;
             }
 
+            // OnGameOver runs before the panel is shown, so its screen is set after the level type's.
+            if (this.isGameOver)
+            {
+                this.LevelCompleteTitle.text = "GAME OVER";
+                this.NextLevelButtonText.text = "Main Menu";
+            }
+
             this.StartCoroutine(this.PopulateScores());
         }
 

@@ -24,8 +24,8 @@ namespace CubeJumper.Scripts.UI
         public void OnNoButtonClicked()
         {
             // Declining the ad goes straight to game over through the intermission dialog.
-            this.IntermissionDialogViewModel.gameObject.SetActive(true);
             this.IntermissionDialogViewModel.OnGameOver();
+            this.IntermissionDialogViewModel.gameObject.SetActive(true);
             this.gameObject.SetActive(false);
         }
     }

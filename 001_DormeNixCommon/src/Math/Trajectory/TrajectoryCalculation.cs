@@ -101,12 +101,12 @@ namespace DormeNix.Common.Math.Trajectory
 
                 float t = i * (Maxtime / iterations);
 
-                // The direction of the current velocity. Each sample casts 5 units along it, which
-                // is enough to cover the 0.02 s step between samples.
-                Vector3 currentDrag = new Vector3(force.x, force.y + (Physics.gravity.y * t), force.z);
+                // Each sample casts to the next sample, so the rays follow the arc.
+                Vector3 sample = GetPoint(force, point, t);
+                Vector3 step = GetPoint(force, point, t + (Maxtime / iterations)) - sample;
 
                 RaycastHit hit;
-                if (Physics.Raycast(GetPoint(force, point, t), currentDrag, out hit, 5))
+                if (Physics.Raycast(sample, step, out hit, step.magnitude))
                 {
                     hitPoint = hit.point;
                     return true;
