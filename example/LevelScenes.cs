@@ -30,6 +30,7 @@ namespace CubeJumper.Example
             Host.RegisterScene("TapAndMoveLevel", () => BuildLevel<TapAndMoveLevelController>(3, 3, BuildTapAndMove));
             Host.RegisterScene("WatchYourStepLevel", () => BuildLevel<WatchYourStepLevelController>(3, 3, BuildWatchYourStep, new[] { (3, 1) }));
             Host.RegisterScene("UpsideDownPyramidLevel", () => BuildLevel<UpsidedownPyramidController>(3, 3, (controller, group) => { }));
+            RegisterPlatformLevels();
             RegisterPrefabs();
         }
 
@@ -46,11 +47,7 @@ namespace CubeJumper.Example
             T controller = structure.AddComponent<T>();
             roots.Add(structure);
 
-            var cells = new List<(int x, int z)>();
-            for (int x = 0; x < columns; x++)
-            {
-                for (int z = 0; z < rows; z++) cells.Add((x, z));
-            }
+            List<(int x, int z)> cells = Grid(columns, rows);
             if (extraCells != null) cells.AddRange(extraCells);
             CubeGroup group = BuildGroup("Group1", cells);
             roots.Add(group.gameObject);
@@ -64,9 +61,20 @@ namespace CubeJumper.Example
             foreach (GameObject root in roots) root.SetActive(true);
         }
 
-        private static CubeGroup BuildGroup(string name, List<(int x, int z)> cells)
+        /// <summary>The cells of a columns x rows grid, column by column: cube i of a 4x4 grid sits at (i / 4, i % 4).</summary>
+        private static List<(int x, int z)> Grid(int columns, int rows)
         {
-            GameObject groupObject = Make(name);
+            var cells = new List<(int x, int z)>();
+            for (int x = 0; x < columns; x++)
+            {
+                for (int z = 0; z < rows; z++) cells.Add((x, z));
+            }
+            return cells;
+        }
+
+        private static CubeGroup BuildGroup(string name, List<(int x, int z)> cells, Transform parent = null)
+        {
+            GameObject groupObject = Make(name, parent);
             var group = groupObject.AddComponent<CubeGroup>();
             group.Cubes = new List<ScoringCube>();
             group.VoidCubes = new List<VoidCube>();
@@ -149,7 +157,7 @@ namespace CubeJumper.Example
             jumper.AddComponent<BoxCollider>().size = new Vector3(0.6f, 0.6f, 0.6f);
             jumper.AddComponent<Rigidbody>();
             jumper.AddComponent<Animator>().runtimeAnimatorController = Controller(
-                Clip("Spawn", 1f), Clip("FrontFlip", 1f), Clip("BackFlip", 1f), Clip("BarrierReaction", 0.6f),
+                Clip("Spawn", 1f), Clip("FrontFlip", 1f), Clip("BackFlip", 1f), Clip("BarrierReaction", 0.6f), Clip("Surfing", 1f),
                 Clip("Death", 1f, new AnimationEvent { functionName = "OnDeathAnimationComplete", time = 0.9f }));
             // Jump, spring, platform, death, fall, ripped-away and thud sounds, by index.
             for (int i = 0; i < 7; i++) jumper.AddComponent<AudioSource>().clip = AudioClip.Create("JumperSound." + i, 0.5f);
@@ -172,9 +180,12 @@ namespace CubeJumper.Example
             return jumper;
         }
 
+        /// <summary>The camera of the level scene being built, for the level parts that point at it.</summary>
+        private static GameObject levelCamera;
+
         private static GameObject BuildCamera()
         {
-            GameObject cameraObject = Make("Main Camera");
+            GameObject cameraObject = levelCamera = Make("Main Camera");
             cameraObject.tag = "MainCamera";
             cameraObject.transform.position = new Vector3(-8, 10, 8);
             cameraObject.AddComponent<Camera>();

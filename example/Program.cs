@@ -144,7 +144,8 @@ namespace CubeJumper.Example
         private void PrintChanges()
         {
             Dictionary<string, string> now = Snapshot();
-            foreach (var pair in now)
+            // The menu cube blends all the time; show prints its colour.
+            foreach (var pair in now.Where(p => p.Key != "menu cube top"))
             {
                 if (!seen.TryGetValue(pair.Key, out string before)) output.WriteLine("  " + pair.Key + ": " + pair.Value);
                 else if (before != pair.Value) output.WriteLine("  " + pair.Key + ": " + before + " -> " + pair.Value);
@@ -173,11 +174,15 @@ namespace CubeJumper.Example
                 if (manager.CurrentLevel != null)
                 {
                     values["lives"] = manager.Lives.ToString();
+                    values["time scale"] = F(Time.timeScale);
+                    if (Camera.main != null) values["camera at"] = Camera.main.transform.position.ToString();
+                    GameObject wheel = GameObject.Find("RotationWheel");
+                    if (wheel != null) values["wheel turned"] = Mathf.RoundToInt(Quaternion.Angle(Quaternion.identity, wheel.transform.localRotation)) + " degrees";
                     values["score"] = manager.TotalScore.GetTotalScore().ToString();
                     var cubes = UnityEngine.Object.FindObjectsOfType<CubeJumper.Scripts.Cube.ScoringCube>();
                     values["cubes completed"] = cubes.Count(c => c.IsCubeComplete) + " of " + cubes.Length;
                     var jumper = manager.Jumper;
-                    if (jumper != null && jumper.GetCurrentCube() != null) values["jumper on"] = jumper.GetCurrentCube().name + (jumper.dead ? " (dead)" : "");
+                    if (jumper != null && jumper.GetCurrentCube() != null) values["jumper on"] = (jumper.GetCurrentCube().Group != null ? jumper.GetCurrentCube().Group.name + "/" : "") + jumper.GetCurrentCube().name + (jumper.dead ? " (dead)" : "");
                     if (jumper != null && jumper.AnimationController.CurrentState != null) values["jumper animation"] = jumper.AnimationController.CurrentState;
                     values["cube tops"] = string.Join(", ", cubes.GroupBy(c => "#" + ColorUtility.ToHtmlStringRGB(c.TopColor)).Select(g => g.Key + " x" + g.Count()));
                 }

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace CubeJumper.Tests
 {
-    public class LevelTests : EngineTest
+    public partial class LevelTests : EngineTest
     {
         private readonly Session session = new Session(TextWriter.Null);
 
@@ -122,15 +122,21 @@ namespace CubeJumper.Tests
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         }
     
-        /// <summary>A new standard game from the menu, with the main game unlocked.</summary>
-        private void StartStandardGame()
+        /// <summary>The main menu of a player who has done that many training levels.</summary>
+        private static void OpenMenu(int trainingLevelsDone)
         {
-            Directory.CreateDirectory(DataPath);
-            File.WriteAllText(Path.Combine(DataPath, "UserSettings.xml"),
-                "<UserSettings><SoundEffectsVolume>1</SoundEffectsVolume><MusicVolume>0.7</MusicVolume><TrainingLevelComplete>3</TrainingLevelComplete></UserSettings>");
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(Path.Combine(Application.persistentDataPath, "UserSettings.xml"),
+                "<UserSettings><SoundEffectsVolume>1</SoundEffectsVolume><MusicVolume>0.7</MusicVolume><TrainingLevelComplete>" + trainingLevelsDone + "</TrainingLevelComplete></UserSettings>");
             Scenes.Register();
             Host.LoadScene("MainMenu");
             Host.Step(2);
+        }
+
+        /// <summary>A new standard game from the menu, with the main game unlocked.</summary>
+        private void StartStandardGame()
+        {
+            OpenMenu(3);
             session.Run("click StartButton");
             Assert.Equal("UpsideDownPyramidLevel", SceneManager.GetActiveScene().name);
             Play();
