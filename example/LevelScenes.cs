@@ -31,6 +31,7 @@ namespace CubeJumper.Example
             Host.RegisterScene("WatchYourStepLevel", () => BuildLevel<WatchYourStepLevelController>(3, 3, BuildWatchYourStep, new[] { (3, 1) }));
             Host.RegisterScene("UpsideDownPyramidLevel", () => BuildLevel<UpsidedownPyramidController>(3, 3, (controller, group) => { }));
             RegisterPlatformLevels();
+            RegisterEnemyLevels();
             RegisterPrefabs();
         }
 
@@ -104,6 +105,8 @@ namespace CubeJumper.Example
                 cube.TopRight = Neighbour(cubes, group, (cell.x, cell.z - 1));
                 cube.BottomLeft = Neighbour(cubes, group, (cell.x, cell.z + 1));
                 cube.BottomRight = Neighbour(cubes, group, (cell.x - 1, cell.z));
+                // The bomber aims at the top edge; pills then jump down the group.
+                ((ScoringCube)cube).IsBomberTarget = cube.TopLeft is VoidCube || cube.TopRight is VoidCube;
             }
             return group;
         }
@@ -135,6 +138,7 @@ namespace CubeJumper.Example
         {
             GameObject cubeObject = Make(name, parent);
             cubeObject.layer = 9;
+            cubeObject.tag = "ScoringCube";
             cubeObject.transform.localPosition = position;
             cubeObject.AddComponent<MeshRenderer>();
             cubeObject.AddComponent<BoxCollider>();
@@ -158,6 +162,7 @@ namespace CubeJumper.Example
             jumper.AddComponent<Rigidbody>();
             jumper.AddComponent<Animator>().runtimeAnimatorController = Controller(
                 Clip("Spawn", 1f), Clip("FrontFlip", 1f), Clip("BackFlip", 1f), Clip("BarrierReaction", 0.6f), Clip("Surfing", 1f),
+                Clip("HardStomp", 1f, new AnimationEvent { functionName = "OnStompRascalContact", time = 0.8f }),
                 Clip("Death", 1f, new AnimationEvent { functionName = "OnDeathAnimationComplete", time = 0.9f }));
             // Jump, spring, platform, death, fall, ripped-away and thud sounds, by index.
             for (int i = 0; i < 7; i++) jumper.AddComponent<AudioSource>().clip = AudioClip.Create("JumperSound." + i, 0.5f);
@@ -171,9 +176,10 @@ namespace CubeJumper.Example
             jumper.AddComponent<EventHorizonFallBehaviour>();
             jumper.AddComponent<MenuCubeBehaviour>();
             jumper.AddComponent<FallToFloorDeathBeahviour>();
-            jumper.AddComponent<DeathByContactBehaviour>();
+            jumper.AddComponent<DeathByContactBehaviour>().TotalTime = 1.5f;
             jumper.AddComponent<DeathByElectricBehaviour>();
-            jumper.AddComponent<SpawnBehaviour>();
+            // The spawn drop lasts its clip.
+            jumper.AddComponent<SpawnBehaviour>().TotalTime = 1f;
             jumper.AddComponent<DeathByEventHorizonBehaviour>();
             // Saved in the scene above the far corner; a level's own spawn point takes over.
             jumper.transform.position = new Vector3(3, 6, 3);
@@ -357,16 +363,10 @@ namespace CubeJumper.Example
             return new AnimationClip { name = name, length = length, events = events };
         }
 
-        /// <summary>The prefabs the level flow loads by name.</summary>
-        private static void RegisterPrefabs()
+        /// <summary>Four resting pieces that a death or an explosion sets flying.</summary>
+        private static GameObject BuildDestructable(string name)
         {
-            GameObject barrier = Make("Barrier");
-            barrier.AddComponent<MeshRenderer>();
-            barrier.AddComponent<CubeBarrierMainController>();
-            barrier.AddComponent<ChangeBarrierColorBehaviour>();
-            Host.RegisterAsset("Barrier", barrier);
-
-            GameObject shattered = Make("DestructableJumper");
+            GameObject shattered = Make(name);
             var pieces = new Rigidbody[4];
             for (int i = 0; i < pieces.Length; i++)
             {
@@ -378,7 +378,19 @@ namespace CubeJumper.Example
                 pieces[i].useGravity = false;
             }
             shattered.AddComponent<DestructableItem>().RigidBodies = pieces;
-            Host.RegisterAsset("DestructableJumper", shattered);
+            return shattered;
+        }
+
+        /// <summary>The prefabs the level flow loads by name.</summary>
+        private static void RegisterPrefabs()
+        {
+            GameObject barrier = Make("Barrier");
+            barrier.AddComponent<MeshRenderer>();
+            barrier.AddComponent<CubeBarrierMainController>();
+            barrier.AddComponent<ChangeBarrierColorBehaviour>();
+            Host.RegisterAsset("Barrier", barrier);
+
+            Host.RegisterAsset("DestructableJumper", BuildDestructable("DestructableJumper"));
 
             Host.RegisterAsset("FloatingBomber", BuildFloatingBomber());
 

@@ -31,6 +31,8 @@ namespace CubeJumper.Example
                 if (args[i] == "--data") Application.persistentDataPath = args[++i];
                 else input = new StreamReader(args[i]);
             }
+            // The same session plays the same way on every run.
+            UnityEngine.Random.InitState(0);
             Scenes.Register();
             Host.LoadScene("MainMenu");
             Host.Step();
@@ -184,6 +186,12 @@ namespace CubeJumper.Example
                     var jumper = manager.Jumper;
                     if (jumper != null && jumper.GetCurrentCube() != null) values["jumper on"] = (jumper.GetCurrentCube().Group != null ? jumper.GetCurrentCube().Group.name + "/" : "") + jumper.GetCurrentCube().name + (jumper.dead ? " (dead)" : "");
                     if (jumper != null && jumper.AnimationController.CurrentState != null) values["jumper animation"] = jumper.AnimationController.CurrentState;
+                    var bomber = UnityEngine.Object.FindObjectOfType<CubeJumper.Scripts.FloatingBomber.FloatingBomberMainController>();
+                    if (bomber != null) values["bomber"] = "stopping point " + bomber.CurrentStoppingPointIndex + ", cannon on the " + bomber.CurrentSide + ", " + manager.FloatingBomberShotCount + " shot cycles";
+                    var pills = UnityEngine.Object.FindObjectsOfType<CubeJumper.Scripts.Pill.PillMainController>().Select(p => p.GetComponent<CubeJumper.Scripts.Pill.JumpBehaviour>()).ToArray();
+                    if (pills.Length > 0) values["pills"] = string.Join(", ", pills.Select(p => p.name + (p.enabled || p.StartCube == null ? " flying to " + p.TargetCube.name : " on " + p.StartCube.name)));
+                    var rascals = UnityEngine.Object.FindObjectsOfType<CubeJumper.Scripts.Rascal.RascalMainController>();
+                    if (rascals.Length > 0) values["rascals"] = string.Join(", ", rascals.Select(r => "on " + r.Group[r.CurrentCubeIndex].name));
                     values["cube tops"] = string.Join(", ", cubes.GroupBy(c => "#" + ColorUtility.ToHtmlStringRGB(c.TopColor)).Select(g => g.Key + " x" + g.Count()));
                 }
             }

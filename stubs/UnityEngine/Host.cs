@@ -73,6 +73,8 @@ namespace UnityEngine
             FrameStep = 1f / 30f;
             QuitRequested = false;
             Time.Reset();
+            // A fresh player draws the same random numbers every time.
+            Random.InitState(0);
             Input.Reset();
             Physics.Reset();
             SocialPlatforms.LocalPlatform.ResetAll();

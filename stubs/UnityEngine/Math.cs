@@ -439,6 +439,7 @@ namespace UnityEngine
     {
         private static System.Random rng = new System.Random();
 
+        public static void InitState(int seed) { rng = new System.Random(seed); }
 
         /// <summary>Inclusive of both ends.</summary>
         public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }

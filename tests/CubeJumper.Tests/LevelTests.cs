@@ -142,8 +142,10 @@ namespace CubeJumper.Tests
             Play();
         }
 
+        /// <summary>With the bomber taken away, only the timer can cost a life.</summary>
         private static void RunOutOfTime()
         {
+            Object.Destroy(Object.FindObjectOfType<CubeJumper.Scripts.FloatingBomber.FloatingBomberMainController>().gameObject);
             Assert.True(Host.RunUntil(() => GameObject.Find("Intermission") != null || GameObject.Find("WatchAdDialog") != null, 200));
         }
 

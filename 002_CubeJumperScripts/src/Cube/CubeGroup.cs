@@ -74,8 +74,8 @@ namespace CubeJumper.Scripts.Cube
 
         private void Start()
         {
-            // The array is sized by all bomber-target cubes, but only Void or NeverEnding ones are
-            // stored, so any remaining slots stay null.
+            // The array is sized by all bomber-target cubes, but only scoring or NeverEnding ones
+            // are stored, so any remaining slots stay null.
             bomberTargets = new ScoringCube[Cubes.Count(c => c.IsBomberTarget)];
             int count = 0;
 
@@ -89,7 +89,7 @@ namespace CubeJumper.Scripts.Cube
                     AddPossibleNodePath(cube, cube.BottomLeft, "BottomLeft");
                     AddPossibleNodePath(cube, cube.BottomRight, "BottomRight");
 
-                    if (cube.JumperCubeType == BaseCube.CubeType.Void || cube.JumperCubeType == BaseCube.CubeType.NeverEnding)
+                    if (cube.JumperCubeType == BaseCube.CubeType.ScoringCube || cube.JumperCubeType == BaseCube.CubeType.NeverEnding)
                     {
                         if (cube.IsBomberTarget)
                             bomberTargets[count++] = cube;
@@ -101,14 +101,14 @@ namespace CubeJumper.Scripts.Cube
         }
 
         /// <summary>
-        /// An edge is added only toward Void or NeverEnding cubes, so other cube types cannot be
-        /// pathed onto.
+        /// An edge is added only toward scoring or NeverEnding cubes, so voids and platforms cannot
+        /// be pathed onto.
         /// </summary>
         private void AddPossibleNodePath(BaseCube cube, BaseCube connection, string targetName)
         {
             if (connection != null)
             {
-                if (connection.JumperCubeType == BaseCube.CubeType.Void || connection.JumperCubeType == BaseCube.CubeType.NeverEnding)
+                if (connection.JumperCubeType == BaseCube.CubeType.ScoringCube || connection.JumperCubeType == BaseCube.CubeType.NeverEnding)
                 {
                     cubeGraph.AddPath(cube, connection, targetName);
                 }

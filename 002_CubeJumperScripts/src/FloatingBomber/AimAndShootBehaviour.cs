@@ -77,7 +77,9 @@ namespace CubeJumper.Scripts.FloatingBomber {
 
         private void OnTurnAndAimUpdate(float progress) {
             if (isCubeGone) {
+                // Ends the shot at once; OnComplete moves the bomber on so it shoots again.
                 enabled = false;
+                OnComplete();
                 return;
             }
 

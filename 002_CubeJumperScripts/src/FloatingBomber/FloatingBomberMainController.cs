@@ -230,12 +230,12 @@ namespace CubeJumper.Scripts.FloatingBomber {
                 CurrentShotType = FloatingBomberShotType.Pill;
             }
 
-            // With two or more pills already out, this cycle is skipped at once and shooting is
-            // re-armed for the next ready call.
+            // With two or more pills already out, this cycle fires nothing: it waits one interval
+            // and re-arms shooting.
             if (CurrentShotType == FloatingBomberShotType.Pill &&
                 GameManagerController<CubeJumperGameManager>.Instance.PillCount >= 2) {
+                yield return shotInterval;
                 canShoot = true;
-                yield return null;
             }
             else {
                 yield return shotInterval;
@@ -270,6 +270,12 @@ namespace CubeJumper.Scripts.FloatingBomber {
                         aimAndShootBehaviour.StartBehaviour();
                     }                    
                 }
+            }
+
+            // A cycle that fired nothing starts the next one, so a skipped cycle does not stop the
+            // bomber for good.
+            if (!aimAndShootBehaviour.enabled) {
+                OnReadyToShoot();
             }
         }
 
@@ -359,6 +365,8 @@ namespace CubeJumper.Scripts.FloatingBomber {
                     break;
                 case FloatingBomberShotType.Rascal:
                     GameManagerController<CubeJumperGameManager>.Instance.RascalCount++;
+                    // A rascal pill is a pill too, and its OnDestroy lowers PillCount.
+                    GameManagerController<CubeJumperGameManager>.Instance.PillCount++;
                     var pillPopperResource = Resources.Load("RascalSpawnPill") as GameObject;
                     var launchedPopper = Instantiate(pillPopperResource);
                     launchedPopper.name = string.Format("Pill.{0}", pillCounter);

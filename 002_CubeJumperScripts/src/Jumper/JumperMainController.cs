@@ -417,11 +417,8 @@ namespace CubeJumper.Scripts.Jumper
             if ((targetCube.Occupant & (int)CubeOccupantType.Rascal) == (int)CubeOccupantType.Rascal
                 && (targetCube.Occupant & (int)CubeOccupantType.Bomber) != (int)CubeOccupantType.Bomber)
             {
-                // The stomp keeps an existing target and only fills it in when there is none.
-                if (jumpBehaviour.TargetCube == null)
-                {
-                    jumpBehaviour.TargetCube = targetCube;
-                }
+                // The jump checks read the plain jump's target, so the stomp's target is set there too.
+                jumpBehaviour.TargetCube = targetCube;
                 stompRascalBehaviour.StartMove(jumpBehaviour.StartCube, targetCube);
                 CanJump = false;
                 return;

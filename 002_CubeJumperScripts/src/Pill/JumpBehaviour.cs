@@ -28,6 +28,8 @@ namespace CubeJumper.Scripts.Pill
             base.Awake();
             cubeOccupant = CubeOccupantType.Pill;
             normalScale = new Vector3(1f, 1f, 1f);
+            // The main controller's Awake may not have run yet, so its body is looked up here.
+            mainController.Rigidbody = GetComponent<Rigidbody>();
             mainController.TurnOnIsKinematic();
         }
 

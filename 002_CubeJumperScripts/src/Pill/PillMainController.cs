@@ -251,9 +251,8 @@ namespace CubeJumper.Scripts.Pill
         private IEnumerator RemoveOccupancyAfterFall()
         {
             yield return new WaitForSeconds(1.0f);
-            // After the fall, the XOR clears the Pill flag on the start cube; this assumes the
-            // flag is still set, since XOR on a cleared flag sets it again.
-            jumpBehaviour.StartCube.Occupant ^= (int)Constants.CubeOccupantType.Pill;
+            // After the fall, the Pill flag on the start cube is cleared.
+            jumpBehaviour.StartCube.Occupant &= ~(int)Constants.CubeOccupantType.Pill;
             if (jumpBehaviour.StartCube.JumperCubeType == BaseCube.CubeType.NeverEnding)
             {
                 eventHorizonBehaviour.enabled = true;

@@ -79,6 +79,7 @@ namespace CubeJumper.Scripts.Pill
                 spawnCube.Occupant ^= (int)CubeOccupantType.Pill;
             }
 
+            var hatched = false;
             if (lastKnownCubeGroup == GameManagerController<CubeJumperGameManager>.Instance.ActiveGroup.name)
             {
                 spawnParticles.Play();
@@ -99,12 +100,19 @@ namespace CubeJumper.Scripts.Pill
                     var prefab = Resources.Load("Rascal") as GameObject;
                     var newRascal = (GameObject)Instantiate(prefab);
                     newRascal.name = "Rascal";
+                    hatched = true;
                     GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.AddCleanUpObject(newRascal);
                     newRascal.GetComponent<RascalMainController>().SetCubeGroupAndCurrentCube(GameManagerController<CubeJumperGameManager>.Instance.ActiveGroup, spawnCube);                    
                     // Raised 0.1 so that the rascal starts just above the pill's position on the
                     // cube.
                     newRascal.transform.position = new Vector3(transform.position.x, transform.position.y + 0.1f, transform.position.z);
                 }
+            }
+
+            // The count was raised when the pill was fired; with no rascal hatched it drops again.
+            if (!hatched)
+            {
+                GameManagerController<CubeJumperGameManager>.Instance.RascalCount--;
             }
 
             // Runs whether or not a rascal was spawned, so the spawn cube's barriers are always

@@ -177,8 +177,9 @@ namespace CubeJumper.Scripts.Rascal
         private void OnDestroy()
         {
             // Runs on every destruction path, including the early one in
-            // SetCubeGroupAndCurrentCube.
-            GameManagerController<CubeJumperGameManager>.Instance.RascalCount--;
+            // SetCubeGroupAndCurrentCube; a level clean-up has already set the count to 0.
+            if (GameManagerController<CubeJumperGameManager>.Instance.RascalCount > 0)
+                GameManagerController<CubeJumperGameManager>.Instance.RascalCount--;
         }
 
         internal void OnExplodeAndDestroyComplete()
@@ -293,14 +294,15 @@ namespace CubeJumper.Scripts.Rascal
                             (
                                 c =>
                                     c.Occupant == 0 &&
-                                    c.BottomLeft.JumperCubeType == BaseCube.CubeType.Void ||
+                                    (c.BottomLeft.JumperCubeType == BaseCube.CubeType.Void ||
                                     c.BottomRight.JumperCubeType == BaseCube.CubeType.Void ||
                                     c.TopLeft.JumperCubeType == BaseCube.CubeType.Void ||
-                                    c.TopRight.JumperCubeType == BaseCube.CubeType.Void
+                                    c.TopRight.JumperCubeType == BaseCube.CubeType.Void)
                             );
 
-                        Group.GetPath(Group[CurrentCubeIndex], badThing, ref path);
-                        if (path.Count > 1 && path[1] != null && path[1].Occupant == 0 && !CheckIfJumperCanJumpToTarget(path[1]))
+                        if (badThing != null)
+                            Group.GetPath(Group[CurrentCubeIndex], badThing, ref path);
+                        if (badThing != null && path.Count > 1 && path[1] != null && path[1].Occupant == 0 && !CheckIfJumperCanJumpToTarget(path[1]))
                         {
                             NextCubeIndex = FindGroupIndex(path[1]);
                         }
