@@ -162,11 +162,13 @@ namespace CubeJumper.Example
             jumper.AddComponent<Rigidbody>();
             jumper.AddComponent<Animator>().runtimeAnimatorController = Controller(
                 Clip("Spawn", 1f), Clip("FrontFlip", 1f), Clip("BackFlip", 1f), Clip("BarrierReaction", 0.6f), Clip("Surfing", 1f),
-                Clip("HardStomp", 1f, new AnimationEvent { functionName = "OnStompRascalContact", time = 0.8f }),
+                Clip("HardStomp", 1f, new AnimationEvent { functionName = "OnStompRascalContact", time = 0.8f }), Clip("Electricuted", 1.5f),
                 Clip("Death", 1f, new AnimationEvent { functionName = "OnDeathAnimationComplete", time = 0.9f }));
             // Jump, spring, platform, death, fall, ripped-away and thud sounds, by index.
             for (int i = 0; i < 7; i++) jumper.AddComponent<AudioSource>().clip = AudioClip.Create("JumperSound." + i, 0.5f);
             jumper.AddComponent<LightningMeshSurfaceScript>();
+            // The smoke of an electric death.
+            jumper.AddComponent<ParticleSystem>();
             jumper.AddComponent<JumperMainController>().JumpTime = 0.5f;
             // The plain jump and fall come before the behaviours derived from them, so
             // GetComponent finds them first.
@@ -396,8 +398,12 @@ namespace CubeJumper.Example
 
             GameObject voidCube = Make("VoidCube");
             voidCube.AddComponent<MeshRenderer>();
-            Make("TargetTop", voidCube.transform).transform.localPosition = new Vector3(0, 0.8f, 0);
-            voidCube.AddComponent<VoidCube>();
+            GameObject voidTarget = Make("TargetTop", voidCube.transform);
+            voidTarget.transform.localPosition = new Vector3(0, 0.8f, 0);
+            // As saved in the prefab: a slinky may set off from a new one before its Start runs.
+            var voidComponent = voidCube.AddComponent<VoidCube>();
+            voidComponent.JumperCubeType = BaseCube.CubeType.Void;
+            voidComponent.ActiveTarget = voidTarget;
             Host.RegisterAsset("VoidCube", voidCube);
         }
     }

@@ -192,6 +192,11 @@ namespace CubeJumper.Example
                     if (pills.Length > 0) values["pills"] = string.Join(", ", pills.Select(p => p.name + (p.enabled || p.StartCube == null ? " flying to " + p.TargetCube.name : " on " + p.StartCube.name)));
                     var rascals = UnityEngine.Object.FindObjectsOfType<CubeJumper.Scripts.Rascal.RascalMainController>();
                     if (rascals.Length > 0) values["rascals"] = string.Join(", ", rascals.Select(r => "on " + r.Group[r.CurrentCubeIndex].name));
+                    var level = manager.CurrentLevel;
+                    if (level.AtomInstance != null) values["atom"] = "on " + level.AtomInstance.moveBehaviour.CurrentCube.name
+                        + (level.AtomInstance.moveBehaviour.TargetCube != null && level.AtomInstance.moveBehaviour.TargetCube != level.AtomInstance.moveBehaviour.CurrentCube ? ", hopping to " + level.AtomInstance.moveBehaviour.TargetCube.name : "")
+                        + (level.AtomInstance.Shocking ? ", shocking" : "");
+                    if (level.SlinkyInstance != null) values["slinky"] = "to " + level.SlinkyInstance.GetComponent<CubeJumper.Scripts.Slinky.SlinkingBehaviour>().TargetCube.name + (level.SlinkyInstance.IsUpRight ? ", upright" : ", upside down");
                     values["cube tops"] = string.Join(", ", cubes.GroupBy(c => "#" + ColorUtility.ToHtmlStringRGB(c.TopColor)).Select(g => g.Key + " x" + g.Count()));
                 }
             }

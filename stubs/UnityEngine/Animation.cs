@@ -27,6 +27,8 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object
     {
         public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+        /// <summary>The stand-in's own transitions: when a clip that does not loop ends, the state named here plays.</summary>
+        public Dictionary<string, string> nextStates { get; } = new Dictionary<string, string>();
     }
 
     public class Animator : Behaviour
@@ -96,6 +98,7 @@ namespace UnityEngine
                 }
             }
             if (current == clip && clip.isLooping && clip.length > 0 && clipTime >= clip.length) clipTime -= clip.length;
+            else if (current == clip && clipTime >= clip.length && runtimeAnimatorController.nextStates.TryGetValue(clip.name, out string next)) Play(next);
         }
 
         private static object ParameterFor(Component c, AnimationEvent e)

@@ -177,6 +177,8 @@ namespace CubeJumper.Scripts.AtomMan
         {
             // Shortens the animation event's time so the hop finishes before the clip ends.
             time *= 0.6f;
+            // The hop goes toward where the player is now.
+            SetLocation();
 
             // No hop starts while the target cube's group is moving, because the Bezier end point
             // would shift mid-flight.
@@ -236,9 +238,9 @@ namespace CubeJumper.Scripts.AtomMan
         }
 
         /// <summary>
-        /// Chooses moveBehaviour.TargetCube: the player's cube itself when it is next to the
-        /// current cube, otherwise a random valid neighbour of the player's cube. TargetCube stays
-        /// unchanged if nothing qualifies.
+        /// Chooses moveBehaviour.TargetCube before each hop: the player's cube itself when it is
+        /// next to the current cube, otherwise a random valid neighbour of the player's cube.
+        /// TargetCube stays unchanged if nothing qualifies.
         /// </summary>
         private void SetLocation()
         {
@@ -363,8 +365,10 @@ namespace CubeJumper.Scripts.AtomMan
         public void OnTriggerEnter(Collider other)
         {
             // Shocking stays true while ShockBehaviour is enabled, so a second trigger during the
-            // shock is ignored.
-            if (other.gameObject.CompareTag("Player") && !Shocking)
+            // shock is ignored. A player that cannot be killed (spawning), is already dead or has
+            // won the level is not shocked.
+            if (other.gameObject.CompareTag("Player") && !Shocking && Jumper.CanBeKilled && !Jumper.IsSpawning && !Jumper.dead
+                && !GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.LevelComplete)
             {
                 shockBehaviour.enabled = true;
                 Animation.Play("Shock", -1, 0f);

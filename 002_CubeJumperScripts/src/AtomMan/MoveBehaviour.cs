@@ -18,11 +18,12 @@ namespace CubeJumper.Scripts.AtomMan
 
         protected override void TimedUpdate(float pct)
         {
-            // Disabling does not stop this call, so a null TargetCube still throws in the loop
-            // below.
             if (TargetCube == null)
+            {
                 enabled = false;
-            
+                return;
+            }
+
 
             for (int i = 0; i < mainController.Electrons.Length; i++)
             {

@@ -339,7 +339,9 @@ namespace CubeJumper.Scripts.Cube
 
         protected virtual void SpawnSlinky()
         {
-            if (spawnSlinkyBehaviour != null)
+            // StartBehaviour enables the spawn after its own level-complete check, so a complete
+            // level starts none.
+            if (spawnSlinkyBehaviour != null && !GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.LevelComplete)
             {
                 spawnSlinkyBehaviour.StartBehaviour();
             }

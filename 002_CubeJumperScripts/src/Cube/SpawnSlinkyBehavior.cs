@@ -96,15 +96,15 @@ namespace CubeJumper.Scripts.Cube
             VoidCube voidCube = temporaryPlatform.GetComponent<VoidCube>();
 
             List<BaseCube> potentialTargets = new List<BaseCube>();
-            // Only the two bottom neighbours that are Void or NeverEnding cubes qualify as landing
-            // targets.
-            if (mainController.BottomLeft.JumperCubeType == BaseCube.CubeType.Void ||
+            // Only the two bottom neighbours that are scoring or NeverEnding cubes qualify as
+            // landing targets.
+            if (mainController.BottomLeft.JumperCubeType == BaseCube.CubeType.ScoringCube ||
                 mainController.BottomLeft.JumperCubeType == BaseCube.CubeType.NeverEnding)
             {
                 potentialTargets.Add(mainController.BottomLeft);
             }
 
-            if (mainController.BottomRight.JumperCubeType == BaseCube.CubeType.Void ||
+            if (mainController.BottomRight.JumperCubeType == BaseCube.CubeType.ScoringCube ||
                 mainController.BottomRight.JumperCubeType == BaseCube.CubeType.NeverEnding)
             {
                 potentialTargets.Add(mainController.BottomRight);

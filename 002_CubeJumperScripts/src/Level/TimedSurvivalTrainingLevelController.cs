@@ -53,6 +53,7 @@ namespace CubeJumper.Scripts.Level
         protected override void OnTimeExpired()
         {
             // Running out of time is the win condition here, so expiry completes the level.
+            isLevelComplete = true;
             gameManager.SetMonoState<CompleteLevelState>();
         }
     }

@@ -156,7 +156,8 @@ namespace CubeJumper.Scripts.Slinky
     }
 
     /// <summary>
-    /// Height of the head above the ground while upright.
+    /// How far the head sits below the part above it; flipping from upright, the head lands this
+    /// far above the part that lands first.
     /// </summary>
     public Vector3 UpRightHeadToGroundOffset
     {
@@ -167,7 +168,8 @@ namespace CubeJumper.Scripts.Slinky
     }
 
     /// <summary>
-    /// Height of the head above the ground while upside down, where it rests as the feet do.
+    /// How far the head sits above the top spine ring; flipping back upright, the head lands this
+    /// far above that ring.
     /// </summary>
     public Vector3 UpsideDownHeadToGroundOffset
     {
@@ -178,7 +180,7 @@ namespace CubeJumper.Scripts.Slinky
     }
 
     /// <summary>
-    /// Height of the hands above the ground while upright.
+    /// The height above a cube's target that the first part to land rests at, as the feet do.
     /// </summary>
     public Vector3 UpRightHandToGroundOffset
     {
@@ -272,7 +274,7 @@ namespace CubeJumper.Scripts.Slinky
 
       // Points from the feet down to the ground; other parts use it to place the feet on a cube.
       feetToGroundOffset = currentCube.ActiveTarget.transform.position - position;
-      upsideDownHeadToGroundOffset = feetToGroundOffset * -1;
+      upRightHandToGroundOffset = feetToGroundOffset * -1;
 
       position.y += .15f;
 
@@ -292,9 +294,10 @@ namespace CubeJumper.Scripts.Slinky
       // Head goes .12 above the top ring, and the empty part .4 above the head.
       position.y += .12f;
       this.transform.position = position;
-      upRightHeadToGroundOffset = position - currentCube.ActiveTarget.transform.position;
+      upsideDownHeadToGroundOffset = position - spine[spine.Length - 1].transform.position;
 
       position.y += .4f;
+      upRightHeadToGroundOffset = position - this.transform.position;
 
       this.emptyAboveHead = new GameObject();
       this.emptyAboveHead.transform.position = position;
@@ -346,7 +349,6 @@ namespace CubeJumper.Scripts.Slinky
 
       // Hands offset recorded while upright, measured from the feet.
       upRightHandsOffset = feet.transform.position - handsPosition;
-      upRightHandToGroundOffset = handsPosition - currentCube.ActiveTarget.transform.position;
 
       hands.transform.position = handsPosition;
       hands.transform.rotation = rotation;

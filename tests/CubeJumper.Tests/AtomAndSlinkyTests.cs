@@ -1,0 +1,137 @@
+using System.Linq;
+using CubeJumper.Scripts.AtomMan;
+using CubeJumper.Scripts.Cube;
+using CubeJumper.Scripts.FloatingBomber;
+using CubeJumper.Scripts.Slinky;
+using CubeJumper.Scripts.States;
+using UnityEngine;
+using Xunit;
+
+namespace CubeJumper.Tests
+{
+    /// <summary>AtomMan and the slinky, on the example's training scenes.</summary>
+    public partial class LevelTests
+    {
+        /// <summary>HighVoltage from the menu, over an electron trigger and off it: AtomMan spawns and the timer starts.</summary>
+        private AtomManMainController SpawnAtomMan()
+        {
+            StartTrainingLevel(6, 7);
+            foreach (var tap in new[] { "TL", "TL", "BL", "BR", "BR" }) session.Run("tap " + tap);
+            AtomManMainController atom = Manager.CurrentLevel.AtomInstance;
+            Assert.NotNull(atom);
+            Assert.StartsWith("TIME 0:", Text("ProgressText"));
+            return atom;
+        }
+
+        private static void TakeAwayTheBomber()
+        {
+            Object.Destroy(Object.FindObjectOfType<FloatingBomberMainController>().gameObject);
+            foreach (var pill in Pills()) Object.Destroy(pill.gameObject);
+        }
+
+        [Fact]
+        public void AtomManHopsOntoTheJumperBesideItAndShocksIt()
+        {
+            AtomManMainController atom = SpawnAtomMan();
+            TakeAwayTheBomber();
+            Assert.True(Host.RunUntil(() => atom.Electrons.All(e => e.gameObject.activeSelf), 3));
+            Assert.True(Host.RunUntil(() => atom.moveBehaviour.CurrentCube != Cube(7), 10));
+            BaseCube next = atom.moveBehaviour.CurrentCube;
+            // Beside it, standing still: it hops onto the jumper and shocks it.
+            ScoringCube beside = new[] { next.TopLeft, next.TopRight, next.BottomLeft, next.BottomRight }.OfType<ScoringCube>().First(c => c.JumperCubeType == BaseCube.CubeType.ScoringCube);
+            Manager.Jumper.JumpToNextTarget(beside);
+            Assert.True(Host.RunUntil(() => atom == null || atom.Shocking, 15));
+            Assert.True(Manager.Jumper.dead);
+            Assert.Equal("Electricuted", Manager.Jumper.AnimationController.CurrentState);
+            Assert.True(Host.RunUntil(() => Manager.CurrentMonoState is GameOverState, 10));
+        }
+
+        [Fact]
+        public void AtomManHopsTowardTheJumper()
+        {
+            AtomManMainController atom = SpawnAtomMan();
+            Assert.True(Host.RunUntil(() => atom.Electrons.All(e => e.gameObject.activeSelf), 3));
+            ScoringCube jumperCube = (ScoringCube)Manager.Jumper.GetCurrentCube();
+            atom.moveBehaviour.CurrentCube = (ScoringCube)jumperCube.TopLeft;
+
+            atom.OnMoveToTarget(1f);
+
+            Assert.Same(jumperCube, atom.moveBehaviour.TargetCube);
+        }
+
+        [Fact]
+        public void AtomManShocksOnlyAJumperThatCanDie()
+        {
+            AtomManMainController atom = SpawnAtomMan();
+            Collider jumper = Manager.Jumper.GetComponent<Collider>();
+
+            Manager.Jumper.CanBeKilled = false;
+            atom.OnTriggerEnter(jumper);
+            Assert.False(atom.Shocking);
+            Manager.Jumper.CanBeKilled = true;
+            Manager.Jumper.dead = true;
+            atom.OnTriggerEnter(jumper);
+            Assert.False(atom.Shocking);
+            Manager.Jumper.dead = false;
+
+            atom.OnTriggerEnter(jumper);
+            Assert.True(atom.Shocking);
+            Assert.True(Manager.Jumper.dead);
+        }
+
+        [Fact]
+        public void HighVoltageIsWonBySurvivingFromTheFirstElectron()
+        {
+            AtomManMainController atom = SpawnAtomMan();
+            TakeAwayTheBomber();
+            Object.Destroy(atom.gameObject);
+
+            Assert.True(Host.RunUntil(() => Manager.CurrentMonoState is CompleteLevelState, 32));
+            Assert.False(Manager.Jumper.dead);
+        }
+
+        /// <summary>SlinkyOnTheHunt from the menu, along the top edge over the slinky triggers until one comes out.</summary>
+        private SlinkyMainController SpawnSlinky()
+        {
+            StartTrainingLevel(7, 8);
+            TakeAwayTheBomber();
+            foreach (var tap in new[] { "TL", "TL", "TL", "TL" })
+            {
+                session.Run("tap " + tap);
+                if (Manager.CurrentLevel.SlinkyInstance != null) break;
+            }
+            Assert.NotNull(Manager.CurrentLevel.SlinkyInstance);
+            Assert.StartsWith("TIME 0:", Text("ProgressText"));
+            return Manager.CurrentLevel.SlinkyInstance;
+        }
+
+        [Fact]
+        public void TheSlinkyComesOutOntoAScoringCubeAndHuntsTheJumperDown()
+        {
+            SlinkyMainController slinky = SpawnSlinky();
+            BaseCube first = slinky.GetComponent<SlinkingBehaviour>().TargetCube;
+            Assert.Equal(BaseCube.CubeType.ScoringCube, first.JumperCubeType);
+
+            Assert.True(Host.RunUntil(() => Manager.Jumper.dead, 20));
+            Assert.True(Host.RunUntil(() => Manager.CurrentMonoState is GameOverState, 10));
+        }
+
+        [Fact]
+        public void SlinkyOnTheHuntIsWonBySurvivingFromTheFirstSlinky()
+        {
+            SlinkyMainController slinky = SpawnSlinky();
+            Object.Destroy(slinky.gameObject);
+
+            Assert.True(Host.RunUntil(() => Manager.CurrentMonoState is CompleteLevelState, 22));
+            Assert.False(Manager.Jumper.dead);
+
+            // Once the level is won, a slinky trigger raises no cube.
+            ScoringCube trigger = Manager.ActiveGroup.Cubes.First(c => c.CanSpawnSlinky);
+            Vector3 at = trigger.transform.position;
+            typeof(ScoringCube).GetMethod("SpawnSlinky", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(trigger, null);
+            Host.RunSeconds(1);
+            Assert.Equal(at, trigger.transform.position);
+            Assert.Empty(Host.Exceptions);
+        }
+    }
+}
