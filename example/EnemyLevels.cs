@@ -4,6 +4,7 @@ using CubeJumper.Scripts.Cube;
 using CubeJumper.Scripts.Level;
 using CubeJumper.Scripts.Slinky;
 using CubeJumper.Scripts.Pill;
+using CubeJumper.Scripts.PowerUp.BombPowerUp;
 using CubeJumper.Scripts.Rascal;
 using UnityEngine;
 
@@ -34,10 +35,12 @@ namespace CubeJumper.Example
 
             GameObject pill = BuildPill<PillMainController>("Pill");
             pill.AddComponent<FlattenOnImpactBehaviour>();
+            AddExplosion(pill, EnemyExplodeBehavior.ExplodeEnemyType.Pill, 5);
             Host.RegisterAsset("Pill", pill);
             GameObject rascalPill = BuildPill<RascalSpawnPillMainController>("RascalSpawnPill");
             rascalPill.AddComponent<ParticleSystem>();
             rascalPill.AddComponent<EggHatchBehavior>();
+            AddExplosion(rascalPill, EnemyExplodeBehavior.ExplodeEnemyType.Pill, 5);
             Host.RegisterAsset("RascalSpawnPill", rascalPill);
             Host.RegisterAsset("Rascal", BuildRascal());
             Host.RegisterAsset("DestructableRascal", BuildDestructable("DestructableRascal"));
@@ -78,6 +81,7 @@ namespace CubeJumper.Example
             atom.AddComponent<OrbitBehaviour>();
             atom.AddComponent<OrbitExpandBehaviour>();
             atom.AddComponent<AtomManMainController>().OrbitRadius = 0.5f;
+            AddExplosion(atom, EnemyExplodeBehavior.ExplodeEnemyType.Electron, 25);
             return atom;
         }
 
@@ -116,6 +120,7 @@ namespace CubeJumper.Example
                     part.AddComponent<RotateToTargetBehaviour>().enabled = false;
                     part.AddComponent<HopBehaviour>().enabled = false;
                     part.AddComponent<SlinkyEventHorizonBehaviour>();
+                    AddExplosion(part, EnemyExplodeBehavior.ExplodeEnemyType.Slinky, 25);
                 }
                 Host.RegisterAsset(name, part);
             }
@@ -166,6 +171,7 @@ namespace CubeJumper.Example
             rascal.AddComponent<TurnToTargetBehaviour>();
             rascal.AddComponent<CubeJumper.Scripts.Rascal.JumpBehaviour>();
             rascal.AddComponent<ExplodeBehaviour>();
+            AddExplosion(rascal, EnemyExplodeBehavior.ExplodeEnemyType.Rascal, 15);
             return rascal;
         }
     }

@@ -32,6 +32,7 @@ namespace CubeJumper.Example
             Host.RegisterScene("UpsideDownPyramidLevel", () => BuildLevel<UpsidedownPyramidController>(3, 3, (controller, group) => { }));
             RegisterPlatformLevels();
             RegisterEnemyLevels();
+            RegisterPowerUpLevels();
             RegisterPrefabs();
         }
 
@@ -352,6 +353,7 @@ namespace CubeJumper.Example
             root.AddComponent<CubeJumper.Scripts.FloatingBomber.IdleOsicilationBehaviour>();
             root.AddComponent<CubeJumper.Scripts.FloatingBomber.ThrowCannonBehaviour>();
             root.AddComponent<CubeJumper.Scripts.FloatingBomber.MoveToNextStoppingPointBehaviour>().Speed = 8f;
+            AddExplosion(root, CubeJumper.Scripts.PowerUp.BombPowerUp.EnemyExplodeBehavior.ExplodeEnemyType.FloatingBomber, 25);
             return root;
         }
 

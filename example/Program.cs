@@ -193,6 +193,10 @@ namespace CubeJumper.Example
                     var rascals = UnityEngine.Object.FindObjectsOfType<CubeJumper.Scripts.Rascal.RascalMainController>();
                     if (rascals.Length > 0) values["rascals"] = string.Join(", ", rascals.Select(r => "on " + r.Group[r.CurrentCubeIndex].name));
                     var level = manager.CurrentLevel;
+                    var items = UnityEngine.Object.FindObjectsOfType<CubeJumper.Scripts.PowerUp.BasePowerUpItem>().Where(i => i.colliderComponent != null && i.colliderComponent.enabled);
+                    if (items.Any()) values["power ups"] = string.Join(", ", items.Select(i => i.name.Replace("(Clone)", "") + (i.TargetCube != null ? " bouncing to " + i.TargetCube.name : "")));
+                    var candles = UnityEngine.Object.FindObjectsOfType<CubeJumper.Scripts.PowerUp.FireWorks.RomanCandle.RomanCandleFlightBehaviour>().Count(c => c.enabled);
+                    if (candles > 0) values["roman candles flying"] = candles.ToString();
                     if (level.AtomInstance != null) values["atom"] = "on " + level.AtomInstance.moveBehaviour.CurrentCube.name
                         + (level.AtomInstance.moveBehaviour.TargetCube != null && level.AtomInstance.moveBehaviour.TargetCube != level.AtomInstance.moveBehaviour.CurrentCube ? ", hopping to " + level.AtomInstance.moveBehaviour.TargetCube.name : "")
                         + (level.AtomInstance.Shocking ? ", shocking" : "");

@@ -818,18 +818,19 @@ namespace CubeJumper.Scripts
 
         public void IncrementTimeScaleDifficulty()
         {
-            if (Time.timeScale < MaxTimeScale)
+            // Grows the level's own speed, not Time.timeScale, which a time warp may be slowing.
+            if (currentTimeScale < MaxTimeScale)
             {
                 // Each step adds 3% of the current scale, so the speed compounds (1.0 → 1.03 →
                 // 1.0609 …) and is then clamped to MaxTimeScale. Nothing changes once the scale
                 // has reached 3.
-                Time.timeScale += (currentTimeScale * 0.03f);
-                if (Time.timeScale > MaxTimeScale)
+                currentTimeScale += (currentTimeScale * 0.03f);
+                if (currentTimeScale > MaxTimeScale)
                 {
-                    Time.timeScale = MaxTimeScale;
+                    currentTimeScale = MaxTimeScale;
                 }
 
-                currentTimeScale = Time.timeScale;
+                Time.timeScale = currentTimeScale;
             }
         }
 

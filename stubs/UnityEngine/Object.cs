@@ -76,8 +76,8 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(go)) found.Add(go);
                 foreach (Component c in go.components)
                 {
+                    // As in Unity, disabled components of active objects are found too.
                     if (!type.IsInstanceOfType(c)) continue;
-                    if (c is Behaviour b && !b.enabled) continue;
                     found.Add(c);
                 }
             }

@@ -37,10 +37,10 @@ namespace CubeJumper.Scripts.CameraEffects
       protected override void OnStartBehaviour()
       {
          // Keeps the first origin when the shake is restarted mid-run, so shakes cannot drift.
-         // isRunning is only ever set to false in the code shown.
          if (!isRunning)
          {
             origin = transform.position;
+            isRunning = true;
          }
       }
    }

@@ -101,6 +101,15 @@ namespace CubeJumper.Scripts.Level
           continue;
         }
 
+        // A completed cube gives back its count and score, so completing it again counts once.
+        if (cube.StepsCompleted > 0 && cube.IsCubeComplete)
+        {
+          CompletedCubeCount--;
+          LevelScore.TotalCubeScore -= cube.ScoringValue;
+          gameManager.TotalScore.TotalCubeScore -= cube.ScoringValue;
+          gameManager.TotalScore.TotalCompletedCubeCount--;
+        }
+
         cube.StepsCompleted = 0;
         cube.TopColor = GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.GenericTheme.GetCubeCompletedColor(0);
         cube.UpdateTopColor();

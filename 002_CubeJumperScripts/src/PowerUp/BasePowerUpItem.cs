@@ -25,6 +25,8 @@ namespace CubeJumper.Scripts.PowerUp
 
         private int bounceCount = 0;
 
+        private bool isPickedUp;
+
         private EventHorizonBehaviour eventHorizonBehaviour;
 
         protected ParticleSystem ps;
@@ -195,12 +197,12 @@ namespace CubeJumper.Scripts.PowerUp
                     DormeNix.Common.Math.Trajectory.TrajectoryCalculation.GetForce(transform.position,
                         TargetCube.ActiveTarget.transform.position, bounceTime), ForceMode.VelocityChange);
 
-                // Landing on an ordinary cube schedules removal in 3 s; Bonus and NeverEnding
-                // cubes keep it alive.
+                // Landing on an ordinary cube schedules removal in 3 s unless it is picked up
+                // by then; Bonus and NeverEnding cubes keep it alive.
                 if (TargetCube.JumperCubeType != BaseCube.CubeType.Bonus &&
                     TargetCube.JumperCubeType != BaseCube.CubeType.NeverEnding)
                 {
-                    Destroy(gameObject, 3f);
+                    StartCoroutine(RemoveUnlessPickedUp());
                 }
 
             }
@@ -216,8 +218,19 @@ namespace CubeJumper.Scripts.PowerUp
                 rigid.isKinematic = true;
                 
                 CubeJumperGameManager.Instance.PlayAudio(Pickup, 1f);
-                
+
+                isPickedUp = true;
                 Trigger();
+            }
+        }
+
+        private System.Collections.IEnumerator RemoveUnlessPickedUp()
+        {
+            yield return new WaitForSeconds(3f);
+            // A picked-up power up runs on this object, and removes itself when done.
+            if (!isPickedUp)
+            {
+                Destroy(gameObject);
             }
         }
 

@@ -55,6 +55,7 @@ namespace CubeJumper.Scripts.PowerUp.BombPowerUp
 			pieces = new List<ExplodePieceController>();
 			
 			skinnedmeshrenderer = GetComponent<SkinnedMeshRenderer>();
+			meshrenderer = GetComponent<MeshRenderer>();
 			boxCollider = GetComponent<BoxCollider>();
 			rigidBody = GetComponent<Rigidbody>();
 			

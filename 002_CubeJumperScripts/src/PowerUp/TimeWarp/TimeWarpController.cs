@@ -62,6 +62,11 @@ namespace CubeJumper.Scripts.PowerUp.TimeWarp
 		private void OnUnPauseEvent()
 		{
 			isPaused = false;
+			// The resume brought back the level's speed; a warp in its hold phase slows it again.
+			if (enabled && CurrentState == state.Active)
+			{
+				Time.timeScale = 0.2f * startTimeScale;
+			}
 		}
 
 		protected override void ActivatePowerUp()

@@ -51,8 +51,8 @@ namespace CubeJumper.Scripts.PowerUp.FireWorks.RomanCandle
 			//Basic ray cast because there are no cubes in the way.
 			if (norm.magnitude > 0.5f)
 			{
-				// The last argument is a layer mask, so 9 selects layers 0 and 3, not layer 9.
-				Physics.Raycast(transform.position, norm, out rh, 1, 9);
+				// The last argument is a layer mask: the cubes' layer 9.
+				Physics.Raycast(transform.position, norm, out rh, 1, 1 << 9);
 
 				// isExploded makes Explode run once per candle.
 				if (rh.distance > 0.0f && rh.distance < 1f && !isExploded)
