@@ -33,6 +33,7 @@ namespace CubeJumper.Example
             RegisterPlatformLevels();
             RegisterEnemyLevels();
             RegisterPowerUpLevels();
+            RegisterStandardLevels();
             RegisterPrefabs();
         }
 

@@ -20,6 +20,10 @@ namespace CubeJumper.Example
             Host.RegisterScene("LeapOfFaithLevel", () => BuildLevel<LeapOfFaithLevelController>(3, 3, BuildLeapOfFaith));
             Host.RegisterScene("SurfTheGapLevel", () => BuildLevel<SurfTheGapLevelController>(3, 3, BuildSurfTheGap));
             Host.RegisterScene("ThatButtonDoesStuffLevel", () => BuildLevel<ThatButtonDoesStuffLevelController>(4, 4, BuildThatButtonDoesStuff));
+            // The second standard level: Group2 a step up and beyond a gap; Levels.xml puts the
+            // springboard between Group1's cube 2 and Group2's cube 0.
+            Host.RegisterScene("StaircaseLevel", () => BuildLevel<StaircaseController>(3, 3, (controller, group) =>
+                BuildGroup("Group2", Grid(3, 3), controller.transform).transform.localPosition = new Vector3(0, 3, 9)));
             Host.RegisterAsset("SpringboardPlatform", MakeSpringboard(null, Vector3.zero).gameObject);
             var traveling = MakePlatform<TravelingPlatformController>("TravelingPlatform", null, Vector3.zero);
             traveling.gameObject.AddComponent<TravelingPlatformTravelBehaviour>().Speed = 6f;
@@ -81,11 +85,7 @@ namespace CubeJumper.Example
             controller.SpringBoard.TargetCubes.Add(stationary[15]);
             controller.SpringBoard.TargetCubes.Add(controller.WheelGroups[0][0]);
 
-            controller.PushButtonPlatform = MakePlatform<PushButtonPlatformController>("PushButtonPlatform", controller.transform, new Vector3(6, 0, 0));
-            controller.PushButtonPlatform.PushButton = Make("PushButton", controller.PushButtonPlatform.transform);
-            controller.PushButtonPlatform.PushButton.transform.localPosition = new Vector3(0, 0.3f, 0);
-            controller.PushButtonPlatform.PushButton.AddComponent<MeshRenderer>();
-            controller.PushButtonPlatform.gameObject.AddComponent<PressButtonBehaviour>();
+            controller.PushButtonPlatform = MakePushButton(controller.transform, new Vector3(6, 0, 0));
             stationary[12].TopLeft = controller.PushButtonPlatform;
             controller.PushButtonPlatform.BottomRight = stationary[12];
 

@@ -402,6 +402,8 @@ namespace CubeJumper.Scripts
                     currentThemeIndex = -1;
                     currentLevelNumber = 0;
                     totalScore = 0;
+                    // The first game of a run takes its themes the way later ones do.
+                    cubeGroups = new List<CubeGroup>();
                     break;
 
                 case "TapAndMoveLevel":

@@ -41,6 +41,10 @@ namespace CubeJumper.Scripts.FloatingBomber
         /// The stopping transform that we are in the middle of throwing the cannon to.
         /// </summary>
         private Transform currentStoppingTransform;
+        /// <summary>
+        /// Where the throw started, from the bomber.
+        /// </summary>
+        private Vector3 startingOffset;
         /// <inheritdoc />
         /// <summary>
         /// Is the function that will be called when this function is activated.
@@ -54,6 +58,7 @@ namespace CubeJumper.Scripts.FloatingBomber
                 .BomberPositions[mainController.CurrentStoppingPointIndex].transform;
             CalculateStartAndEndPositions();
             CalculateForceAndRotation();
+            startingOffset = startingPosition - transform.position;
             mainController.IsCannonAirBorne = true;
             GameManagerController<CubeJumperGameManager>.Instance.PlayAudio(mainController.AudioSources[3], 1f);
         }
@@ -81,14 +86,16 @@ namespace CubeJumper.Scripts.FloatingBomber
         }
         protected override void TimedUpdate(float progress)
         {
-            // While the group moves, the bomber is pinned to its stop and the throw is
-            // recalculated from the cannon's current position, so the arc still lands in the hand.
+            // While the group moves, the bomber is pinned to its stop and the arc is solved again
+            // from the throwing hand, which moved with the bomber, so it still lands in the other
+            // hand; the spin keeps its start.
             if (currentGroup.IsMoving)
             {
                 transform.position = currentStoppingTransform.position;
                 transform.rotation = currentStoppingTransform.rotation;
                 CalculateStartAndEndPositions();
-                CalculateForceAndRotation();
+                startingPosition = transform.position + startingOffset;
+                force = TrajectoryCalculation.GetForce(startingPosition, endingPosition, TotalTime);
             }
             Vector3 point = TrajectoryCalculation.GetPoint(force,
                                                            startingPosition,

@@ -46,6 +46,9 @@ namespace CubeJumper.Scripts.Level
 			base.Awake();
 			this.verticalWheelBehaviour = this.GetComponent<VerticalWheelRotationBehaviour>();
 			this.horizontalWheelBehaviour = this.GetComponent<HorizontalWheelRotationBehaviour>();
+			// Each wheel button turns its own wheel.
+			this.verticalWheelButton.SetPressedAction(this.verticalWheelBehaviour.StartBehaviour);
+			this.horizontalWheelButton.SetPressedAction(this.horizontalWheelBehaviour.StartBehaviour);
 		}
 
 		public override void SetAndStartTimer()
@@ -53,6 +56,7 @@ namespace CubeJumper.Scripts.Level
 			// This level always gets 240 seconds, whatever the base timer would use.
 			this.TimeRemaining = this.TotalTimeAllowed = 240.0f;
 			this.previousUpdateTime = this.TimeRemaining;
+			this.hasTimerStarted = true;
 			this.isTimerAlive = true;
 		}
 

@@ -102,7 +102,7 @@ namespace CubeJumper.Scripts.Level.CogLevel
 			// the level layout.
 			if (this.mainController.IsOriginalFacing)
 			{
-				this.groups[2][13].TopLeft = this.groups[2].VoidCubes[10];
+				this.groups[2][13].BottomLeft = this.groups[2].VoidCubes[10];
 				this.groups[0][21].TopRight = this.mainController.SpringboardPlatform;
 				this.mainController.SpringboardPlatform.TargetCubes.Clear();
 				this.mainController.SpringboardPlatform.TargetCubes.Add(this.groups[0][21]);
