@@ -130,5 +130,21 @@ namespace CubeJumper.Tests
             Assert.Null(Object.FindObjectOfType<RascalMainController>());
             Assert.Equal(0, Manager.RascalCount);
         }
-    }
+    
+        [Fact]
+        public void APillLandingOnAMovingGroupWaitsForItToStop()
+        {
+            StartTrainingLevel(4, 5);
+            Assert.True(Host.RunUntil(() => Pills().Length > 0, 10));
+            var hop = Pills()[0].GetComponent<CubeJumper.Scripts.Pill.JumpBehaviour>();
+            hop.TargetCube.Group.IsMoving = true;
+            Host.RunSeconds(5);
+            Assert.Empty(Host.Exceptions);
+            Assert.Same(hop.TargetCube, hop.StartCube);
+
+            // Once the group stops, it hops on: down a cube, or off the group.
+            hop.TargetCube.Group.IsMoving = false;
+            Assert.True(Host.RunUntil(() => hop.enabled || !hop.GetComponent<Rigidbody>().isKinematic, 2));
+        }
+}
 }

@@ -317,9 +317,10 @@ namespace CubeJumper.Scripts.Pill
 
         private IEnumerator WaitForCubeGroupToStopMoving()
         {
+            // Waits on the cube landed on: a pill just shot from the cannon has no start cube yet.
             yield return new WaitWhile(() =>
             {
-                return jumpBehaviour.StartCube.Group.IsMoving;
+                return jumpBehaviour.TargetCube.Group.IsMoving;
             });
 
             ChooseNextTarget();
