@@ -155,6 +155,9 @@ namespace CubeJumper.Tests
             StartStandardGame();
             Assert.Equal(3, Manager.Lives);
             Assert.Equal(1f, Time.timeScale);
+            // Its traveling platform joins cube 2's bottom left side to cube 6's top left side.
+            Assert.Same(GameObject.Find("Cube.2").GetComponent<ScoringCube>().BottomLeft, GameObject.Find("Cube.6").GetComponent<ScoringCube>().TopLeft);
+            Assert.IsType<TravelingPlatformController>(GameObject.Find("Cube.6").GetComponent<ScoringCube>().TopLeft);
             Host.RunSeconds(1.5f);
             Assert.StartsWith("TIME 2:5", Text("TimeText"));
             Assert.Equal("SCORE 10", Text("ScoreText"));
