@@ -120,19 +120,28 @@ namespace CubeJumper.Example
         {
             if (!cubes.TryGetValue(cell, out BaseCube cube))
             {
-                GameObject voidObject = Make("Void." + group.VoidCubes.Count, group.transform);
-                voidObject.transform.localPosition = Position(cell);
-                voidObject.AddComponent<MeshRenderer>();
-                GameObject target = Make("TargetTop", voidObject.transform);
-                target.transform.localPosition = new Vector3(0, 0.8f, 0);
-                var voidCube = voidObject.AddComponent<VoidCube>();
-                // As saved in the scene, before the cube's Start sets them again.
-                voidCube.JumperCubeType = BaseCube.CubeType.Void;
-                voidCube.ActiveTarget = target;
+                VoidCube voidCube = MakeVoidCube("Void." + group.VoidCubes.Count, group.transform);
+                voidCube.transform.localPosition = Position(cell);
                 group.VoidCubes.Add(voidCube);
                 cubes[cell] = cube = voidCube;
             }
             return cube;
+        }
+
+        /// <summary>
+        /// A void cube with its landing target, its type and target set as a scene or prefab saves
+        /// them: a new one may be used before its Start sets them again.
+        /// </summary>
+        private static VoidCube MakeVoidCube(string name, Transform parent)
+        {
+            GameObject voidObject = Make(name, parent);
+            voidObject.AddComponent<MeshRenderer>();
+            GameObject target = Make("TargetTop", voidObject.transform);
+            target.transform.localPosition = new Vector3(0, 0.8f, 0);
+            var voidCube = voidObject.AddComponent<VoidCube>();
+            voidCube.JumperCubeType = BaseCube.CubeType.Void;
+            voidCube.ActiveTarget = target;
+            return voidCube;
         }
 
         /// <summary>A cube: layer 9, a unit box with its top and bottom button renderers and a landing target.</summary>
@@ -399,15 +408,8 @@ namespace CubeJumper.Example
 
             Host.RegisterAsset("FloatingBomber", BuildFloatingBomber());
 
-            GameObject voidCube = Make("VoidCube");
-            voidCube.AddComponent<MeshRenderer>();
-            GameObject voidTarget = Make("TargetTop", voidCube.transform);
-            voidTarget.transform.localPosition = new Vector3(0, 0.8f, 0);
-            // As saved in the prefab: a slinky may set off from a new one before its Start runs.
-            var voidComponent = voidCube.AddComponent<VoidCube>();
-            voidComponent.JumperCubeType = BaseCube.CubeType.Void;
-            voidComponent.ActiveTarget = voidTarget;
-            Host.RegisterAsset("VoidCube", voidCube);
+            // A slinky may set off from a new one before its Start runs.
+            Host.RegisterAsset("VoidCube", MakeVoidCube("VoidCube", null).gameObject);
         }
     }
 }

@@ -197,9 +197,10 @@ namespace CubeJumper.Example
                     if (items.Any()) values["power ups"] = string.Join(", ", items.Select(i => i.name.Replace("(Clone)", "") + (i.TargetCube != null ? " bouncing to " + i.TargetCube.name : "")));
                     var candles = UnityEngine.Object.FindObjectsOfType<CubeJumper.Scripts.PowerUp.FireWorks.RomanCandle.RomanCandleFlightBehaviour>().Count(c => c.enabled);
                     if (candles > 0) values["roman candles flying"] = candles.ToString();
-                    if (level.AtomInstance != null) values["atom"] = "on " + level.AtomInstance.moveBehaviour.CurrentCube.name
-                        + (level.AtomInstance.moveBehaviour.TargetCube != null && level.AtomInstance.moveBehaviour.TargetCube != level.AtomInstance.moveBehaviour.CurrentCube ? ", hopping to " + level.AtomInstance.moveBehaviour.TargetCube.name : "")
-                        + (level.AtomInstance.Shocking ? ", shocking" : "");
+                    var atom = level.AtomInstance;
+                    if (atom != null) values["atom"] = "on " + atom.moveBehaviour.CurrentCube.name
+                        + (atom.moveBehaviour.TargetCube != null && atom.moveBehaviour.TargetCube != atom.moveBehaviour.CurrentCube ? ", hopping to " + atom.moveBehaviour.TargetCube.name : "")
+                        + (atom.Shocking ? ", shocking" : "");
                     if (level.SlinkyInstance != null) values["slinky"] = "to " + level.SlinkyInstance.GetComponent<CubeJumper.Scripts.Slinky.SlinkingBehaviour>().TargetCube.name + (level.SlinkyInstance.IsUpRight ? ", upright" : ", upside down");
                     values["cube tops"] = string.Join(", ", cubes.GroupBy(c => "#" + ColorUtility.ToHtmlStringRGB(c.TopColor)).Select(g => g.Key + " x" + g.Count()));
                 }

@@ -300,11 +300,14 @@ namespace CubeJumper.Scripts.Rascal
                                     c.TopRight.JumperCubeType == BaseCube.CubeType.Void)
                             );
 
+                        // With no such cube either, the rascal stays where it is.
                         if (badThing != null)
-                            Group.GetPath(Group[CurrentCubeIndex], badThing, ref path);
-                        if (badThing != null && path.Count > 1 && path[1] != null && path[1].Occupant == 0 && !CheckIfJumperCanJumpToTarget(path[1]))
                         {
-                            NextCubeIndex = FindGroupIndex(path[1]);
+                            Group.GetPath(Group[CurrentCubeIndex], badThing, ref path);
+                            if (path.Count > 1 && path[1] != null && path[1].Occupant == 0 && !CheckIfJumperCanJumpToTarget(path[1]))
+                            {
+                                NextCubeIndex = FindGroupIndex(path[1]);
+                            }
                         }
                     }
                 }
