@@ -1,5 +1,6 @@
 using System.Linq;
 using CubeJumper.Scripts.AtomMan;
+using CubeJumper.Scripts.Blackhole;
 using CubeJumper.Scripts.Cube;
 using CubeJumper.Scripts.Level;
 using CubeJumper.Scripts.Slinky;
@@ -145,6 +146,7 @@ namespace CubeJumper.Example
             pill.AddComponent<AudioSource>().clip = AudioClip.Create(name + "Landing", 0.3f);
             pill.AddComponent<T>();
             pill.AddComponent<CubeJumper.Scripts.Pill.JumpBehaviour>();
+            pill.AddComponent<EventHorizonBehaviour>();
             return pill;
         }
 
@@ -171,6 +173,7 @@ namespace CubeJumper.Example
             rascal.AddComponent<TurnToTargetBehaviour>();
             rascal.AddComponent<CubeJumper.Scripts.Rascal.JumpBehaviour>();
             rascal.AddComponent<ExplodeBehaviour>();
+            rascal.AddComponent<EventHorizonBehaviour>();
             AddExplosion(rascal, EnemyExplodeBehavior.ExplodeEnemyType.Rascal, 15);
             return rascal;
         }

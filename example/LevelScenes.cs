@@ -34,6 +34,7 @@ namespace CubeJumper.Example
             RegisterEnemyLevels();
             RegisterPowerUpLevels();
             RegisterStandardLevels();
+            RegisterNeverEndingLevel();
             RegisterPrefabs();
         }
 
@@ -56,7 +57,7 @@ namespace CubeJumper.Example
             roots.Add(group.gameObject);
 
             roots.Add(BuildJumper());
-            roots.Add(BuildCamera());
+            roots.Add(BuildCamera<CubeJumperCameraController, PlatformTransitionEffect>());
             roots.Add(BuildHud());
             roots.AddRange(BuildBackdrop());
 
@@ -77,8 +78,15 @@ namespace CubeJumper.Example
 
         private static CubeGroup BuildGroup(string name, List<(int x, int z)> cells, Transform parent = null)
         {
+            return BuildGroup<CubeGroup, ScoringCube>(name, cells, parent, null);
+        }
+
+        /// <summary>A group of that type with cubes of that type, under the group or under its child cubesParent when one is named.</summary>
+        private static TGroup BuildGroup<TGroup, TCube>(string name, List<(int x, int z)> cells, Transform parent, string cubesParent) where TGroup : CubeGroup where TCube : ScoringCube
+        {
             GameObject groupObject = Make(name, parent);
-            var group = groupObject.AddComponent<CubeGroup>();
+            var group = groupObject.AddComponent<TGroup>();
+            Transform cubeParent = cubesParent == null ? groupObject.transform : Make(cubesParent, groupObject.transform).transform;
             group.Cubes = new List<ScoringCube>();
             group.VoidCubes = new List<VoidCube>();
             // Where the floating bomber hovers beside the group.
@@ -94,7 +102,7 @@ namespace CubeJumper.Example
             var cubes = new Dictionary<(int, int), BaseCube>();
             foreach (var cell in cells)
             {
-                ScoringCube cube = MakeScoringCube<ScoringCube>("Cube." + group.Cubes.Count, groupObject.transform, Position(cell));
+                ScoringCube cube = MakeScoringCube<TCube>("Cube." + group.Cubes.Count, cubeParent, Position(cell));
                 cube.Group = group;
                 group.Cubes.Add(cube);
                 cubes[cell] = cube;
@@ -173,7 +181,7 @@ namespace CubeJumper.Example
             jumper.AddComponent<Rigidbody>();
             jumper.AddComponent<Animator>().runtimeAnimatorController = Controller(
                 Clip("Spawn", 1f), Clip("FrontFlip", 1f), Clip("BackFlip", 1f), Clip("BarrierReaction", 0.6f), Clip("Surfing", 1f),
-                Clip("HardStomp", 1f, new AnimationEvent { functionName = "OnStompRascalContact", time = 0.8f }), Clip("Electricuted", 1.5f),
+                Clip("FallingBackwards", 1f), Clip("HardStomp", 1f, new AnimationEvent { functionName = "OnStompRascalContact", time = 0.8f }), Clip("Electricuted", 1.5f),
                 Clip("Death", 1f, new AnimationEvent { functionName = "OnDeathAnimationComplete", time = 0.9f }));
             // Jump, spring, platform, death, fall, ripped-away and thud sounds, by index.
             for (int i = 0; i < 7; i++) jumper.AddComponent<AudioSource>().clip = AudioClip.Create("JumperSound." + i, 0.5f);
@@ -193,7 +201,7 @@ namespace CubeJumper.Example
             jumper.AddComponent<DeathByElectricBehaviour>();
             // The spawn drop lasts its clip.
             jumper.AddComponent<SpawnBehaviour>().TotalTime = 1f;
-            jumper.AddComponent<DeathByEventHorizonBehaviour>();
+            jumper.AddComponent<DeathByEventHorizonBehaviour>().ResourceName = "DestructableJumper";
             // Saved in the scene above the far corner; a level's own spawn point takes over.
             jumper.transform.position = new Vector3(3, 6, 3);
             return jumper;
@@ -202,7 +210,7 @@ namespace CubeJumper.Example
         /// <summary>The camera of the level scene being built, for the level parts that point at it.</summary>
         private static GameObject levelCamera;
 
-        private static GameObject BuildCamera()
+        private static GameObject BuildCamera<TController, TTransition>() where TController : CubeJumperCameraController where TTransition : PlatformTransitionEffect
         {
             GameObject cameraObject = levelCamera = Make("Main Camera");
             cameraObject.tag = "MainCamera";
@@ -210,7 +218,7 @@ namespace CubeJumper.Example
             cameraObject.AddComponent<Camera>();
             cameraObject.AddComponent<Animator>();
             cameraObject.AddComponent<PlayPauseHandlingBehaviour>();
-            var controller = cameraObject.AddComponent<CubeJumperCameraController>();
+            var controller = cameraObject.AddComponent<TController>();
             controller.Distance = 9;
             controller.Lighting = Make("Lighting", cameraObject.transform);
             cameraObject.AddComponent<PointToTarget>().Distance = 9;
@@ -218,7 +226,7 @@ namespace CubeJumper.Example
             cameraObject.AddComponent<PanLevel>();
             cameraObject.AddComponent<CameraShakeBahaviour>();
             cameraObject.AddComponent<CameraCelebrateBehaviour>();
-            cameraObject.AddComponent<PlatformTransitionEffect>();
+            cameraObject.AddComponent<TTransition>();
             cameraObject.AddComponent<CameraRumbleBehaviour>();
             return cameraObject;
         }
@@ -380,6 +388,11 @@ namespace CubeJumper.Example
         /// <summary>Four resting pieces that a death or an explosion sets flying.</summary>
         private static GameObject BuildDestructable(string name)
         {
+            return BuildDestructable<DestructableItem>(name).gameObject;
+        }
+
+        private static T BuildDestructable<T>(string name) where T : DestructableItem
+        {
             GameObject shattered = Make(name);
             var pieces = new Rigidbody[4];
             for (int i = 0; i < pieces.Length; i++)
@@ -391,8 +404,9 @@ namespace CubeJumper.Example
                 pieces[i].isKinematic = true;
                 pieces[i].useGravity = false;
             }
-            shattered.AddComponent<DestructableItem>().RigidBodies = pieces;
-            return shattered;
+            var destructable = shattered.AddComponent<T>();
+            destructable.RigidBodies = pieces;
+            return destructable;
         }
 
         /// <summary>The prefabs the level flow loads by name.</summary>
@@ -400,6 +414,9 @@ namespace CubeJumper.Example
         {
             GameObject barrier = Make("Barrier");
             barrier.AddComponent<MeshRenderer>();
+            // Pulled into the black hole when its cube is torn away.
+            barrier.AddComponent<Rigidbody>().isKinematic = true;
+            barrier.AddComponent<EventHorizonBehaviour>();
             barrier.AddComponent<CubeBarrierMainController>();
             barrier.AddComponent<ChangeBarrierColorBehaviour>();
             Host.RegisterAsset("Barrier", barrier);

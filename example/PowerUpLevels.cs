@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using CubeJumper.Scripts.Blackhole;
 using CubeJumper.Scripts.Level;
 using CubeJumper.Scripts.PowerUp;
 using CubeJumper.Scripts.PowerUp.BombPowerUp;
@@ -55,6 +56,7 @@ namespace CubeJumper.Example
             item.AddComponent<MeshRenderer>();
             item.AddComponent<SphereCollider>().radius = 0.3f;
             item.AddComponent<Rigidbody>();
+            item.AddComponent<EventHorizonBehaviour>();
             item.AddComponent<ParticleSystem>();
             for (int i = 0; i < 2; i++) item.AddComponent<AudioSource>().clip = AudioClip.Create(name + "Sound." + i, 0.5f);
             var powerUp = item.AddComponent<T>();

@@ -178,6 +178,8 @@ namespace CubeJumper.Example
                     values["lives"] = manager.Lives.ToString();
                     values["time scale"] = F(Time.timeScale);
                     if (Camera.main != null) values["camera at"] = Camera.main.transform.position.ToString();
+                    GameObject hole = GameObject.Find("BlackHole");
+                    if (hole != null) values["black hole height"] = F(hole.transform.position.y);
                     GameObject wheel = GameObject.Find("RotationWheel");
                     if (wheel != null) values["wheel turned"] = Mathf.RoundToInt(Quaternion.Angle(Quaternion.identity, wheel.transform.localRotation)) + " degrees";
                     values["score"] = manager.TotalScore.GetTotalScore().ToString();

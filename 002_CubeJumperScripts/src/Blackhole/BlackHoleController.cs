@@ -132,7 +132,7 @@ namespace CubeJumper.Scripts.Blackhole
       void CalculateCurve()
       {
          // Each arm's outer end is tied to the end point of the arm eight places back, which
-         // twists the spiral. newIndex is wrapped only once, so ArmCount must be at least 8.
+         // twists the spiral; with fewer than 8 arms the count wraps round more than once.
          int delta = 8;
 
          for (int a = 0; a < ArmCount; a++)
@@ -144,7 +144,7 @@ namespace CubeJumper.Scripts.Blackhole
 
             int newIndex = a - delta;
 
-            if (newIndex < 0)
+            while (newIndex < 0)
             {
                newIndex = ArmCount + newIndex;
             }

@@ -90,7 +90,9 @@ namespace CubeJumper.Scripts.Level
         protected override void Update()
         {
             base.Update();
-            if (this.gameManager.Lives > 0)
+            // While the jumper travels, the speed OnTravelingPlatformStarted set holds until the
+            // theme blend completes.
+            if (this.gameManager.Lives > 0 && !this.lerpThemeBehaviour.enabled)
             {
                 if (this.gameManager.ActiveGroup != null)
                 {
@@ -110,7 +112,7 @@ namespace CubeJumper.Scripts.Level
                     BlackholeSpeed = targetBlackholeSpeed;
                 }
             }
-            else
+            else if (this.gameManager.Lives <= 0)
             {
                 BlackholeSpeed = 0f;
             }
