@@ -18,9 +18,6 @@ namespace CubeJumper.Example
     /// </summary>
     public static partial class Scenes
     {
-        /// <summary>Where each flight's platform stops: beside the next flight's cube 3, the same in every flight's own frame.</summary>
-        private static readonly Vector3 platformArrival = new Vector3(2.5f, 8, 4.5f);
-
         private static void RegisterNeverEndingLevel()
         {
             Host.RegisterScene("NeverEndingLevel", BuildNeverEndingLevel);
@@ -138,17 +135,20 @@ namespace CubeJumper.Example
             {
                 piece.AddComponent<Rigidbody>().isKinematic = true;
             }
-            GameObject beacon = platform.GetComponent<PlatformNotifyBehaviour>().Beacon.gameObject;
+            Renderer beaconRenderer = platform.GetComponent<PlatformNotifyBehaviour>().Beacon;
+            GameObject beacon = beaconRenderer.gameObject;
             platform.BeaconRigidBody = beacon.AddComponent<Rigidbody>();
             platform.BeaconRigidBody.isKinematic = true;
             // A trigger, so the falling beacon does not push the platform it falls from.
             platform.BeaconBoxCollider = beacon.AddComponent<BoxCollider>();
             platform.BeaconBoxCollider.isTrigger = true;
             flight.TravelingPlatform = platform;
-            flight.gameObject.AddComponent<NeverEndingCubeGroupCallinPlatformBehaviour>().TotalTime = 2f;
-            Inspector.Set(flight.GetComponent<NeverEndingCubeGroupCallinPlatformBehaviour>(), "platformBeacon", platform.GetComponent<PlatformNotifyBehaviour>().Beacon);
+            var callin = flight.gameObject.AddComponent<NeverEndingCubeGroupCallinPlatformBehaviour>();
+            callin.TotalTime = 2f;
+            Inspector.Set(callin, "platformBeacon", beaconRenderer);
 
-            var platformCurve = new[] { new Vector3(7.5f, 4, 0), new Vector3(9, 8, 3), new Vector3(5, 11, 6), platformArrival };
+            // The platform stops beside the next flight's cube 3, the same place in every flight's own frame.
+            var platformCurve = new[] { new Vector3(7.5f, 4, 0), new Vector3(9, 8, 3), new Vector3(5, 11, 6), new Vector3(2.5f, 8, 4.5f) };
             flight.TravelingPlatformCurve = platformCurve.Select((p, i) => MakePoint("TravelingPlatformCurve." + i, flight.transform, p)).ToArray();
             // The camera ends looking at the middle of the next flight.
             var cameraCurve = new[] { new Vector3(12, 10, -4), new Vector3(8, 16, -6), new Vector3(6, 18, -6) };
