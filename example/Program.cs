@@ -14,7 +14,8 @@ namespace CubeJumper.Example
     /// <summary>
     /// Starts the player on MainMenu and plays a session, one command a line, from a file or stdin:
     ///   click NAME     clicks the active button or toggle of that name (ignored when not interactable)
-    ///   tap TL|TR|BL|BR   touches the screen in that quadrant around the jumper, then plays 1.5 s
+    ///   tap TL|TR|BL|BR [SECONDS]   touches the screen in that quadrant around the jumper, then
+    ///                  plays that long (1.5 s by default)
     ///   wait SECONDS   runs the game for that long
     ///   show           prints what the player sees
     ///   # ...          a comment
@@ -75,13 +76,16 @@ namespace CubeJumper.Example
                     Host.Step(2);
                     break;
                 case "tap":
-                    if (!new[] { "TL", "TR", "BL", "BR" }.Contains(argument))
+                    string[] tap = argument.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                    float played = 1.5f;
+                    if (tap.Length == 0 || !new[] { "TL", "TR", "BL", "BR" }.Contains(tap[0])
+                        || (tap.Length > 1 && !float.TryParse(tap[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out played)))
                     {
-                        output.WriteLine("  tap takes TL, TR, BL or BR");
+                        output.WriteLine("  tap takes TL, TR, BL or BR, and seconds to play");
                         return;
                     }
-                    Tap(argument);
-                    Host.RunSeconds(1.5f);
+                    Tap(tap[0]);
+                    Host.RunSeconds(played);
                     break;
                 case "wait":
                     if (!float.TryParse(argument, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds))

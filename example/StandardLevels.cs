@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using CubeJumper.Scripts.Cube;
 using CubeJumper.Scripts.Level;
 using CubeJumper.Scripts.Cube.Behaviours;
@@ -28,19 +30,30 @@ namespace CubeJumper.Example
             (group.VoidCubes[at], group.VoidCubes[index]) = (group.VoidCubes[index], group.VoidCubes[at]);
         }
 
+        /// <summary>Moves the group's pivot to that point and leaves its cubes where they stand, so it turns about the point.</summary>
+        private static void PivotAt(CubeGroup group, Vector3 pivot)
+        {
+            Vector3 shift = pivot - group.transform.localPosition;
+            foreach (Transform child in group.transform) child.localPosition -= shift;
+            group.transform.localPosition = pivot;
+        }
+
         /// <summary>
         /// Group1 is the right hand (4x7), then the control group (2x2) with the push button beside
-        /// its cube 0, and the left hand (2x7). The springboard joins the control group's cube 3 to
-        /// the right hand's cube 21; each turn carries it along its curve to the left hand's cube 13
-        /// and back.
+        /// its cube 0, and the left hand (2x7); all three turn about the control group's centre, so
+        /// each turn swaps the hands. The springboard joins the control group's cube 3 to the right
+        /// hand's cube 21; each turn carries it along its curve to where the left hand's cube 13
+        /// has come round, and back.
         /// </summary>
         private static void BuildCog(CogLevelController controller, CubeGroup right)
         {
             controller.gameObject.AddComponent<AudioSource>().clip = AudioClip.Create("CogsTurning", 3f);
-            CubeGroup control = BuildGroup("ControlGroup", Grid(2, 2), controller.transform);
-            control.transform.localPosition = new Vector3(9, 0, -6);
+            Vector3 centre = new Vector3(9.75f, 0, 4.5f);
+            CubeGroup control = BuildGroup("ControlGroup", new List<(int x, int z)> { (0, 0), (0, -1), (-1, 0), (-1, -1) }, controller.transform);
+            control.transform.localPosition = new Vector3(10.5f, 0, 5.25f);
             CubeGroup left = BuildGroup("LeftHandGroup", Grid(2, 7), controller.transform);
             left.transform.localPosition = new Vector3(15, 0, 0);
+            foreach (CubeGroup group in new[] { right, control, left }) PivotAt(group, centre);
             controller.RightHandGroup = right.gameObject;
             controller.ControlGroup = control.gameObject;
             controller.LeftHandGroup = left.gameObject;
@@ -48,7 +61,7 @@ namespace CubeJumper.Example
             PlaceVoid(left, left[13].BottomLeft, 10);
 
             Transform curve = Make("SpringboardPlatformCurve", controller.transform).transform;
-            var points = new[] { new Vector3(6, 0, -3), new Vector3(7, 4, -9), new Vector3(11, 4, -10), new Vector3(12, 0, -7.5f) };
+            var points = new[] { new Vector3(4.5f, 0, -1.5f), new Vector3(5, 4, -5), new Vector3(2.5f, 4, -5), new Vector3(3, 0, -1.5f) };
             for (int i = 0; i < 4; i++) Make("Point." + i, curve).transform.localPosition = points[i];
             controller.SpringboardPlatform = MakeSpringboard(controller.transform, points[0]);
             right[21].TopRight = controller.SpringboardPlatform;
@@ -56,9 +69,10 @@ namespace CubeJumper.Example
             controller.SpringboardPlatform.TargetCubes.Add(right[21]);
             controller.SpringboardPlatform.TargetCubes.Add(control[3]);
 
-            controller.PushButtonController = MakePushButton(controller.transform, new Vector3(9, 0, -7.5f));
-            control[0].TopRight = controller.PushButtonController;
-            controller.PushButtonController.BottomLeft = control[0];
+            // The button turns with the control group, carrying the jumper that presses it.
+            controller.PushButtonController = MakePushButton(control.transform, new Vector3(2.25f, 0, 0.75f));
+            control[0].TopLeft = controller.PushButtonController;
+            controller.PushButtonController.BottomRight = control[0];
 
             controller.gameObject.AddComponent<RotateGroupsBehaviour>().TotalTime = 3f;
             var pan = controller.gameObject.AddComponent<CameraPanOutBehaviour>();
@@ -114,7 +128,8 @@ namespace CubeJumper.Example
         /// Group1 is the master group (5x7) with both wheel buttons beside it. The springboard joins
         /// its cube 32 to cube 0 of the vertical group the vertical wheel has up; the traveling
         /// platform, once a wheel has turned, joins that group's cube 18 to cube 21 of the
-        /// horizontal group the horizontal wheel has turned toward it.
+        /// horizontal group the horizontal wheel has turned toward it. Each of those two cubes stands
+        /// alone beside its group's first column, the platform waiting at its TopRight side.
         /// </summary>
         private static void BuildDoubleSwitch(DoubleSwitchLevelController controller, CubeGroup master)
         {
@@ -125,10 +140,10 @@ namespace CubeJumper.Example
             var horizontal = new CubeGroup[2];
             for (int i = 0; i < 2; i++)
             {
-                vertical[i] = BuildGroup("VerticalGroup" + i, Grid(4, 5), verticalWheel);
+                vertical[i] = BuildGroup("VerticalGroup" + i, Grid(3, 6).Append((3, 0)).ToList(), verticalWheel);
                 vertical[i].transform.localPosition = new Vector3(0, i == 0 ? 6 : -6, 0);
                 vertical[i].transform.localRotation = Quaternion.Euler(0, 0, i * 180);
-                horizontal[i] = BuildGroup("HorizontalGroup" + i, Grid(4, 6), horizontalWheel);
+                horizontal[i] = BuildGroup("HorizontalGroup" + i, Grid(3, 7).Append((3, 0)).ToList(), horizontalWheel);
                 horizontal[i].transform.localPosition = new Vector3(0, i == 0 ? 0 : -3, i == 0 ? -6 : 6);
                 horizontal[i].transform.localRotation = Quaternion.Euler(0, i * 180, 0);
             }
@@ -144,17 +159,17 @@ namespace CubeJumper.Example
             springboard.TargetCubes.Add(vertical[0][0]);
             Inspector.Set(controller, "verticalConnectingSpringboard", springboard);
 
-            var platform = MakePlatform<TravelingPlatformController>("TravelingPlatform", controller.transform, new Vector3(20.5f, 0, 21));
+            var platform = MakePlatform<TravelingPlatformController>("TravelingPlatform", controller.transform, new Vector3(20.5f, 0, 4.5f));
             var travel = platform.gameObject.AddComponent<TravelingPlatformTravelBehaviour>();
             travel.Speed = 6f;
             travel.Level = controller;
             Inspector.Set(controller, "travelingPlatform", platform);
             Inspector.Set(controller, "travelPath", new[]
             {
-                MakePoint("TravelPath.0", controller.transform, new Vector3(20.5f, 0, 12)),
-                MakePoint("TravelPath.1", controller.transform, new Vector3(20.5f, 4, 15)),
-                MakePoint("TravelPath.2", controller.transform, new Vector3(20.5f, 4, 18)),
-                MakePoint("TravelPath.3", controller.transform, new Vector3(20.5f, 0, 21))
+                MakePoint("TravelPath.0", controller.transform, new Vector3(20.5f, 0, 4.5f)),
+                MakePoint("TravelPath.1", controller.transform, new Vector3(23.5f, 4, 4.5f)),
+                MakePoint("TravelPath.2", controller.transform, new Vector3(23.5f, 4, 16.5f)),
+                MakePoint("TravelPath.3", controller.transform, new Vector3(20.5f, 0, 16.5f))
             });
 
             var verticalButton = MakePushButton(controller.transform, new Vector3(0, 0, -1.5f));

@@ -32,9 +32,12 @@ namespace CubeJumper.Tests
             Assert.True(Host.RunUntil(() => Manager.Jumper.GetCurrentCube() == control[3], 6));
             JumpTo(control[1]);
             JumpTo(control[0]);
+            Vector3 fromCentre = right[0].transform.position - control.transform.position;
             Manager.Jumper.JumpToNextTarget(cog.PushButtonController, 1.2f);
             Assert.True(Host.RunUntil(() => right.IsMoving, 4));
             Assert.True(Host.RunUntil(() => !right.IsMoving && Manager.Jumper.GetCurrentCube() == control[0], 8));
+            // The hand has come half round the control group.
+            Assert.True(Vector3.Distance(right[0].transform.position - control.transform.position, -fromCentre) < 0.01f);
             Assert.Same(cog.SpringboardPlatform, left[13].BottomLeft);
             Assert.Same(right.VoidCubes[17], right[21].TopRight);
 
@@ -136,6 +139,10 @@ namespace CubeJumper.Tests
             Assert.True(Time.timeScale > speeds.Last());
             // Three themes: the sixth level has the third.
             Assert.NotEqual(firstTheme, Manager.CurrentLevel.GenericTheme.Id);
+            foreach (string level in new[] { "STAIRCASE", "COG", "ELEVATOR", "DOUBLE_SWITCH" })
+            {
+                Assert.Equal(100, GooglePlayGames.PlayGamesPlatform.Instance.Progress("ACHIEVEMENT_ID_" + level + "_LEVEL"));
+            }
         }
 
         [Fact]
