@@ -27,24 +27,35 @@ namespace CubeJumper.Tests
             TakeAwayTheBomber();
             var cog = (CogLevelController)Manager.CurrentLevel;
             CubeGroup right = Group("Group1"), control = Group("ControlGroup"), left = Group("LeftHandGroup");
+            // Over the springboard to the control group and onto the push button; the jumper comes
+            // back onto cube 0 once the groups have turned.
+            void TurnFrom(BaseCube cube)
+            {
+                Manager.Jumper.JumpToNextTarget(cog.SpringboardPlatform, 1.2f);
+                Assert.True(Host.RunUntil(() => Manager.Jumper.GetCurrentCube() == control[3], 6));
+                JumpTo(control[1]);
+                JumpTo(control[0]);
+                Manager.Jumper.JumpToNextTarget(cog.PushButtonController, 1.2f);
+                Assert.True(Host.RunUntil(() => right.IsMoving, 4));
+                Assert.True(Host.RunUntil(() => !right.IsMoving && Manager.Jumper.GetCurrentCube() == control[0], 8));
+                JumpTo(control[1]);
+                JumpTo(control[3]);
+                Manager.Jumper.JumpToNextTarget(cog.SpringboardPlatform, 1.2f);
+                Assert.True(Host.RunUntil(() => Manager.Jumper.GetCurrentCube() == cube, 6));
+            }
+
             JumpTo(right[21]);
-            Manager.Jumper.JumpToNextTarget(cog.SpringboardPlatform, 1.2f);
-            Assert.True(Host.RunUntil(() => Manager.Jumper.GetCurrentCube() == control[3], 6));
-            JumpTo(control[1]);
-            JumpTo(control[0]);
             Vector3 fromCentre = right[0].transform.position - control.transform.position;
-            Manager.Jumper.JumpToNextTarget(cog.PushButtonController, 1.2f);
-            Assert.True(Host.RunUntil(() => right.IsMoving, 4));
-            Assert.True(Host.RunUntil(() => !right.IsMoving && Manager.Jumper.GetCurrentCube() == control[0], 8));
+            TurnFrom(left[13]);
             // The hand has come half round the control group.
             Assert.True(Vector3.Distance(right[0].transform.position - control.transform.position, -fromCentre) < 0.01f);
             Assert.Same(cog.SpringboardPlatform, left[13].BottomLeft);
             Assert.Same(right.VoidCubes[17], right[21].TopRight);
 
-            JumpTo(control[1]);
-            JumpTo(control[3]);
-            Manager.Jumper.JumpToNextTarget(cog.SpringboardPlatform, 1.2f);
-            Assert.True(Host.RunUntil(() => Manager.Jumper.GetCurrentCube() == left[13], 6));
+            // Turning back restores each hand's sides as they were.
+            TurnFrom(right[21]);
+            Assert.Same(left.VoidCubes[10], left[13].BottomLeft);
+            Assert.Same(cog.SpringboardPlatform, right[21].TopRight);
             Assert.Empty(Host.Exceptions);
         }
 
