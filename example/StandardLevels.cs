@@ -129,7 +129,7 @@ namespace CubeJumper.Example
         /// its cube 32 to cube 0 of the vertical group the vertical wheel has up; the traveling
         /// platform, once a wheel has turned, joins that group's cube 18 to cube 21 of the
         /// horizontal group the horizontal wheel has turned toward it. Each of those two cubes stands
-        /// alone beside its group's first column, the platform waiting at its TopRight side.
+        /// alone at the end of its group's first row, the platform waiting at its TopRight side.
         /// </summary>
         private static void BuildDoubleSwitch(DoubleSwitchLevelController controller, CubeGroup master)
         {
