@@ -79,7 +79,7 @@ namespace CubeJumper.Example
                     string[] tap = argument.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     float played = 1.5f;
                     if (tap.Length == 0 || !new[] { "TL", "TR", "BL", "BR" }.Contains(tap[0])
-                        || (tap.Length > 1 && !float.TryParse(tap[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out played)))
+                        || (tap.Length > 1 && !TrySeconds(tap[1], out played)))
                     {
                         output.WriteLine("  tap takes TL, TR, BL or BR, and seconds to play");
                         return;
@@ -88,7 +88,7 @@ namespace CubeJumper.Example
                     Host.RunSeconds(played);
                     break;
                 case "wait":
-                    if (!float.TryParse(argument, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds))
+                    if (!TrySeconds(argument, out float seconds))
                     {
                         output.WriteLine("  wait takes a number of seconds");
                         return;
@@ -126,6 +126,12 @@ namespace CubeJumper.Example
         }
 
         /// <summary>A touch 200 pixels diagonally off the jumper's point on the screen.</summary>
+        /// <summary>Reads a number of seconds as a session writes it, with a decimal point.</summary>
+        private static bool TrySeconds(string text, out float seconds)
+        {
+            return float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds);
+        }
+
         private void Tap(string quadrant)
         {
             var manager = UnityEngine.Object.FindObjectOfType<CubeJumperGameManager>();
