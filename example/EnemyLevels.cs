@@ -109,8 +109,8 @@ namespace CubeJumper.Example
                     part.layer = 12;
                     part.tag = "Slinky";
                     var touch = part.AddComponent<SphereCollider>();
-                    // Upside down the head rests 0.4 above the cube's landing height.
-                    touch.radius = name == "SlinkyHead" ? 0.65f : 0.3f;
+                    // The head's sphere fills its unit box; the feet's is smaller than theirs.
+                    touch.radius = name == "SlinkyHead" ? 0.5f : 0.3f;
                     touch.isTrigger = true;
                 }
                 if (name == "SlinkyHead")

@@ -29,7 +29,8 @@ namespace CubeJumper.Example
         {
             Host.RegisterScene("TapAndMoveLevel", () => BuildLevel<TapAndMoveLevelController>(3, 3, BuildTapAndMove));
             Host.RegisterScene("WatchYourStepLevel", () => BuildLevel<WatchYourStepLevelController>(3, 3, BuildWatchYourStep, new[] { (3, 1) }));
-            Host.RegisterScene("UpsideDownPyramidLevel", () => BuildLevel<UpsidedownPyramidController>(3, 3, (controller, group) => { }));
+            // 20 cubes: its power up comes at 160 points, 16 cubes, with cubes still to go.
+            Host.RegisterScene("UpsideDownPyramidLevel", () => BuildLevel<UpsidedownPyramidController>(4, 5, (controller, group) => { }));
             RegisterPlatformLevels();
             RegisterEnemyLevels();
             RegisterPowerUpLevels();
@@ -417,8 +418,21 @@ namespace CubeJumper.Example
             // Pulled into the black hole when its cube is torn away.
             barrier.AddComponent<Rigidbody>().isKinematic = true;
             barrier.AddComponent<EventHorizonBehaviour>();
-            barrier.AddComponent<CubeBarrierMainController>();
+            var barrierController = barrier.AddComponent<CubeBarrierMainController>();
             barrier.AddComponent<ChangeBarrierColorBehaviour>();
+            // Hidden pieces that fly apart when a rascal hatches beside the barrier; then it is destroyed.
+            var explode = barrierController.explodeBehaviour = barrier.AddComponent<BarrierExplodeBehaviour>();
+            explode.TotalTime = 1f;
+            explode.BarrierPieces = new List<Rigidbody>();
+            explode.Renderers = new List<MeshRenderer>();
+            for (int i = 0; i < 2; i++)
+            {
+                GameObject piece = Make("BarrierPiece." + i, barrier.transform);
+                explode.Renderers.Add(piece.AddComponent<MeshRenderer>());
+                explode.Renderers[i].enabled = false;
+                explode.BarrierPieces.Add(piece.AddComponent<Rigidbody>());
+                explode.BarrierPieces[i].isKinematic = true;
+            }
             Host.RegisterAsset("Barrier", barrier);
 
             Host.RegisterAsset("DestructableJumper", BuildDestructable("DestructableJumper"));

@@ -21,9 +21,10 @@ namespace CubeJumper.Example
             Host.RegisterScene("SurfTheGapLevel", () => BuildLevel<SurfTheGapLevelController>(3, 3, BuildSurfTheGap));
             Host.RegisterScene("ThatButtonDoesStuffLevel", () => BuildLevel<ThatButtonDoesStuffLevelController>(4, 4, BuildThatButtonDoesStuff));
             // The second standard level: Group2 a step up and beyond a gap; Levels.xml puts the
-            // springboard between Group1's cube 2 and Group2's cube 0.
+            // springboard between Group1's cube 2 and Group2's cube 0. 21 cubes: its power up comes
+            // at 180 points, 18 cubes, with cubes still to go.
             Host.RegisterScene("StaircaseLevel", () => BuildLevel<StaircaseController>(3, 3, (controller, group) =>
-                BuildGroup("Group2", Grid(3, 3), controller.transform).transform.localPosition = new Vector3(0, 3, 9)));
+                BuildGroup("Group2", Grid(3, 4), controller.transform).transform.localPosition = new Vector3(0, 3, 9)));
             Host.RegisterAsset("SpringboardPlatform", MakeSpringboard(null, Vector3.zero).gameObject);
             var traveling = MakePlatform<TravelingPlatformController>("TravelingPlatform", null, Vector3.zero);
             traveling.gameObject.AddComponent<TravelingPlatformTravelBehaviour>().Speed = 6f;
@@ -101,7 +102,8 @@ namespace CubeJumper.Example
                 target.localRotation = Quaternion.LookRotation(controller.RotationWheel.localPosition - panTargets[i], Vector3.up);
                 controller.RotateWheelCameraPanTargets[i] = target;
             }
-            controller.gameObject.AddComponent<RotateWheelBehaviour>().TotalTime = 3f;
+            // The turn lasts as long as the pan beside it: 2 s out, 2 s watching, 2 s back.
+            controller.gameObject.AddComponent<RotateWheelBehaviour>().TotalTime = 6f;
             controller.gameObject.AddComponent<CameraPanRotatingWheelBehaviour>();
         }
 

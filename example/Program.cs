@@ -84,13 +84,13 @@ namespace CubeJumper.Example
                         output.WriteLine("  tap takes TL, TR, BL or BR, and seconds to play");
                         return;
                     }
-                    Tap(tap[0]);
+                    if (!Tap(tap[0])) return;
                     Host.RunSeconds(played);
                     break;
                 case "wait":
                     if (!TrySeconds(argument, out float seconds))
                     {
-                        output.WriteLine("  wait takes a number of seconds");
+                        output.WriteLine("  wait takes a number of seconds, finite and not negative");
                         return;
                     }
                     Host.RunSeconds(seconds);
@@ -125,26 +125,32 @@ namespace CubeJumper.Example
             else toggle.isOn = !toggle.isOn;
         }
 
-        /// <summary>A touch 200 pixels diagonally off the jumper's point on the screen.</summary>
-        /// <summary>Reads a number of seconds as a session writes it, with a decimal point.</summary>
+        /// <summary>Reads a number of seconds as a session writes it, with a decimal point: finite and not negative.</summary>
         private static bool TrySeconds(string text, out float seconds)
         {
-            return float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds);
+            return float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds)
+                && float.IsFinite(seconds) && seconds >= 0;
         }
 
-        private void Tap(string quadrant)
+        /// <summary>A touch 200 pixels diagonally off the jumper's point on the screen; false, with no touch, when that point is off the screen.</summary>
+        private bool Tap(string quadrant)
         {
             var manager = UnityEngine.Object.FindObjectOfType<CubeJumperGameManager>();
             Camera camera = Camera.main;
             if (manager == null || manager.Jumper == null || camera == null)
             {
                 output.WriteLine("  no jumper on screen");
-                return;
+                return false;
             }
             Vector3 jumper = camera.WorldToScreenPoint(manager.Jumper.transform.position);
-            float dx = quadrant.EndsWith("L") ? -200 : 200;
-            float dy = quadrant.StartsWith("T") ? 200 : -200;
-            Input.QueueTouch(new Vector2(Mathf.Clamp(jumper.x + dx, 1, Screen.width - 1), Mathf.Clamp(jumper.y + dy, 1, Screen.height - 1)));
+            var touch = new Vector2(jumper.x + (quadrant.EndsWith("L") ? -200 : 200), jumper.y + (quadrant.StartsWith("T") ? 200 : -200));
+            if (touch.x < 0 || touch.x > Screen.width || touch.y < 0 || touch.y > Screen.height)
+            {
+                output.WriteLine("  the " + quadrant + " quadrant around the jumper is off the screen");
+                return false;
+            }
+            Input.QueueTouch(touch);
+            return true;
         }
 
         public void Show()

@@ -96,7 +96,9 @@ namespace CubeJumper.Example
             controller.TopAnchor = MakePoint("TopAnchor", controller.transform, new Vector3(7.5f, 8, 1.5f));
             controller.Elevator = Make("Elevator", controller.transform).transform;
             controller.Elevator.localPosition = new Vector3(7.5f, 0, 1.5f);
-            controller.ElevatorGroup = BuildGroup("ElevatorGroup", Grid(2, 2), controller.Elevator);
+            // Cube 0's BottomLeft, the side the springboards take, and cube 3's TopLeft, the push
+            // button's, face the void.
+            controller.ElevatorGroup = BuildGroup("ElevatorGroup", new List<(int x, int z)> { (0, 1), (0, 0), (1, 1), (1, 0) }, controller.Elevator);
             controller.TopFloor = BuildGroup("TopFloor", Grid(3, 3), controller.transform);
             controller.TopFloor.transform.localPosition = new Vector3(12, 8, 0);
 
@@ -110,7 +112,7 @@ namespace CubeJumper.Example
             controller.TopSpringboardPlatform.TargetCubes.Add(controller.TopFloor[0]);
             controller.TopSpringboardPlatform.TargetCubes.Add(controller.ElevatorGroup[0]);
 
-            controller.PushButtonPlatform = MakePushButton(controller.Elevator, new Vector3(3, 0, 1.5f));
+            controller.PushButtonPlatform = MakePushButton(controller.Elevator, new Vector3(3, 0, 0));
             controller.ElevatorGroup[3].TopLeft = controller.PushButtonPlatform;
             controller.PushButtonPlatform.BottomRight = controller.ElevatorGroup[3];
 

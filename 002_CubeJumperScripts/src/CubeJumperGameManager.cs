@@ -973,11 +973,6 @@ namespace CubeJumper.Scripts
                         levelToAdvanceTo = trainingLevels[currentLevelIndex];
                         break;
                     }
-                case MenuLaunchType.NeverEnding:
-                    {
-                        levelToAdvanceTo = neverEndingLevel;
-                        break;
-                    }
                 case MenuLaunchType.Debug:
                     {
                         // The order must match the bound above: training levels come first, then
@@ -1067,11 +1062,6 @@ namespace CubeJumper.Scripts
                 case "DoubleSwitchLevel":
                     {
                         ChangeScene("DoubleSwitchLevel");
-                        break;
-                    }
-                case "NeverEndingLevel":
-                    {
-                        ChangeScene("NeverEndingLevel");
                         break;
                     }
             }

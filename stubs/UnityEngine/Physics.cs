@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): plain physics. Gravity and forces on rigidbodies,
-// box and sphere colliders as axis-aligned boxes, collision and trigger messages, raycasts.
+// box colliders as axis-aligned boxes, spheres as boxes except where a trigger asks whether they
+// really touch, collision and trigger messages, raycasts.
 // Not Unity's code and not PhysX: no rotation response, no friction, no bounce.
 using System;
 using System.Collections.Generic;
@@ -163,6 +164,9 @@ namespace UnityEngine
                     foreach (Collider other in colliders)
                     {
                         if (other.isTrigger || other.attachedRigidbody == body || !Detects(other)) continue;
+                        // Only static colliders and kinematic bodies stop a moving body; two bodies
+                        // the engine would push apart do not stop each other dead.
+                        if (other.attachedRigidbody != null && !other.attachedRigidbody.isKinematic) continue;
                         Bounds a = mine.bounds, b = other.bounds;
                         if (!a.Intersects(b)) continue;
                         // Push back along the axis of least penetration and stop the motion on it.
@@ -207,10 +211,10 @@ namespace UnityEngine
                     // As in Unity, a solid pair needs a body that is not kinematic.
                     if (!trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
                     Bounds ba = a.bounds, bb = b.bounds;
-                    // Solid pairs touch when their faces meet; triggers need overlap.
+                    // Solid pairs touch when their faces meet; triggers need overlap, a sphere by its radius.
                     Bounds grown = ba;
                     if (!trigger) grown.extents += Vector3.one * 0.001f;
-                    if (grown.Intersects(bb)) now.Add((a, b));
+                    if (trigger ? Overlap(a, b) : grown.Intersects(bb)) now.Add((a, b));
                 }
             }
             foreach (var pair in now)
@@ -232,6 +236,26 @@ namespace UnityEngine
             }
             touching.Clear();
             touching.UnionWith(now);
+        }
+
+        /// <summary>Whether two colliders overlap: boxes by their bounds, a sphere by its distance to the other shape.</summary>
+        private static bool Overlap(Collider a, Collider b)
+        {
+            if (!(a is SphereCollider)) { Collider swap = a; a = b; b = swap; }
+            if (!(a is SphereCollider)) return a.bounds.Intersects(b.bounds);
+            Vector3 centre = a.bounds.center;
+            float radius = Radius(a);
+            if (b is SphereCollider) return (b.bounds.center - centre).magnitude <= radius + Radius(b);
+            Bounds box = b.bounds;
+            var closest = new Vector3(Mathf.Clamp(centre.x, box.min.x, box.max.x), Mathf.Clamp(centre.y, box.min.y, box.max.y), Mathf.Clamp(centre.z, box.min.z, box.max.z));
+            return (closest - centre).magnitude <= radius;
+        }
+
+        /// <summary>A sphere's radius in the world: scaled by the largest of its scale's axes, as Unity does.</summary>
+        private static float Radius(Collider sphere)
+        {
+            Vector3 e = sphere.bounds.extents;
+            return Math.Max(e.x, Math.Max(e.y, e.z));
         }
 
         private static void Notify(Collider a, Collider b, string message, bool trigger)

@@ -60,26 +60,6 @@ namespace CubeJumper.Tests
         }
 
         [Fact]
-        public void AtomManShocksOnlyAJumperThatCanDie()
-        {
-            AtomManMainController atom = SpawnAtomMan();
-            Collider jumper = Manager.Jumper.GetComponent<Collider>();
-
-            Manager.Jumper.CanBeKilled = false;
-            atom.OnTriggerEnter(jumper);
-            Assert.False(atom.Shocking);
-            Manager.Jumper.CanBeKilled = true;
-            Manager.Jumper.dead = true;
-            atom.OnTriggerEnter(jumper);
-            Assert.False(atom.Shocking);
-            Manager.Jumper.dead = false;
-
-            atom.OnTriggerEnter(jumper);
-            Assert.True(atom.Shocking);
-            Assert.True(Manager.Jumper.dead);
-        }
-
-        [Fact]
         public void HighVoltageIsWonBySurvivingFromTheFirstElectron()
         {
             AtomManMainController atom = SpawnAtomMan();
@@ -114,6 +94,33 @@ namespace CubeJumper.Tests
 
             Assert.True(Host.RunUntil(() => Manager.Jumper.dead, 20));
             Assert.True(Host.RunUntil(() => Manager.CurrentMonoState is GameOverState, 10));
+        }
+
+        [Fact]
+        public void TheUprightSlinkyArcsStraightOverToItsCube()
+        {
+            SlinkyMainController slinky = SpawnSlinky();
+            var slink = slinky.GetComponent<SlinkingBehaviour>();
+            Vector3 from = slink.StartCube.transform.position, to = slink.TargetCube.transform.position;
+            float farthest = 0, highest = float.MinValue;
+            Host.RunUntil(() =>
+            {
+                Vector3 head = slinky.transform.position;
+                farthest = System.Math.Max(farthest, DistanceFromLine(head, from, to));
+                highest = System.Math.Max(highest, head.y);
+                return !slink.enabled;
+            }, 5);
+
+            Assert.True(farthest < 0.5f, farthest.ToString());
+            Assert.True(highest > from.y + 2, highest.ToString());
+        }
+
+        /// <summary>How far the point lies from the line through a and b, seen from above.</summary>
+        private static float DistanceFromLine(Vector3 point, Vector3 a, Vector3 b)
+        {
+            Vector3 along = Vector3.Scale(b - a, new Vector3(1, 0, 1)).normalized;
+            Vector3 offset = Vector3.Scale(point - a, new Vector3(1, 0, 1));
+            return (offset - along * Vector3.Dot(offset, along)).magnitude;
         }
 
         [Fact]

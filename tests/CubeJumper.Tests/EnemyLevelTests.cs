@@ -107,6 +107,21 @@ namespace CubeJumper.Tests
         }
 
         [Fact]
+        public void ARascalLandingOnACompletedCubeTakesBackItsCountAndScore()
+        {
+            HatchTheFirstRascal();
+            TakeAwayTheBomber();
+            // Round the rascal's far side to Cube.1, out of reach of the completed Cube.5 beside it.
+            foreach (var tap in new[] { "BL", "BL", "BR", "TR" }) session.Run("tap " + tap);
+            Assert.Equal("Cube.1", JumperCube());
+            int completed = Manager.CurrentLevel.CompletedCubeCount;
+            int score = Manager.CurrentLevel.LevelScore.TotalCubeScore;
+
+            Assert.True(Host.RunUntil(() => Manager.CurrentLevel.CompletedCubeCount < completed, 15));
+            Assert.Equal(score - 10, Manager.CurrentLevel.LevelScore.TotalCubeScore);
+        }
+
+        [Fact]
         public void ABomberShotWhileARascalIsOutIsAPill()
         {
             HatchTheFirstRascal();

@@ -155,9 +155,9 @@ namespace CubeJumper.Tests
             StartStandardGame();
             Assert.Equal(3, Manager.Lives);
             Assert.Equal(1f, Time.timeScale);
-            // Its traveling platform joins cube 2's bottom left side to cube 6's top left side.
-            Assert.Same(GameObject.Find("Cube.2").GetComponent<ScoringCube>().BottomLeft, GameObject.Find("Cube.6").GetComponent<ScoringCube>().TopLeft);
-            Assert.IsType<TravelingPlatformController>(GameObject.Find("Cube.6").GetComponent<ScoringCube>().TopLeft);
+            // Its traveling platform joins cube 4's bottom left side to cube 18's top left side.
+            Assert.Same(GameObject.Find("Cube.4").GetComponent<ScoringCube>().BottomLeft, GameObject.Find("Cube.18").GetComponent<ScoringCube>().TopLeft);
+            Assert.IsType<TravelingPlatformController>(GameObject.Find("Cube.18").GetComponent<ScoringCube>().TopLeft);
             Host.RunSeconds(1.5f);
             Assert.StartsWith("TIME 2:5", Text("TimeText"));
             Assert.Equal("SCORE 10", Text("ScoreText"));
@@ -167,7 +167,8 @@ namespace CubeJumper.Tests
             Assert.Equal(remaining, Manager.CurrentLevel.TimeRemaining);
             session.Run("click PlayButton");
 
-            foreach (var tap in new[] { "TL", "BL", "BR", "BL", "TL", "TL", "TR", "TR" }) session.Run("tap " + tap);
+            TakeAwayTheBomber();
+            foreach (var tap in "BL BL BL BL TL TR TR TR TR TL BL BL BL BL TL TR TR TR TR".Split(' ')) session.Run("tap " + tap + " 1");
 
             Assert.IsType<CompleteLevelState>(Manager.CurrentMonoState);
             Assert.InRange(Manager.TotalScore.TimeRemaining, 150, 180);

@@ -148,6 +148,11 @@ namespace CubeJumper.Tests
             Assert.True(TrajectoryCalculation.GetImpactPoint(force, new Vector3(0, 0.01f, 0), out Vector3 hit));
 
             Assert.True(Vector3.Distance(new Vector3(6, 0, 3), hit) < 0.1f, hit.ToString());
+
+            // A landing that falls exactly on a sample is found too.
+            force = TrajectoryCalculation.GetForce(new Vector3(0, 3, 0), new Vector3(-2, 0, 8), 1f);
+            Assert.True(TrajectoryCalculation.GetImpactPoint(force, new Vector3(0, 3, 0), out hit));
+            Assert.True(Vector3.Distance(new Vector3(-2, 0, 8), hit) < 0.01f, hit.ToString());
         }
 
         [Fact]

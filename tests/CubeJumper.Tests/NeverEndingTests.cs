@@ -136,7 +136,7 @@ namespace CubeJumper.Tests
 
             // The black hole climbs to the flight and tears it away, the slinky and the jumper
             // with it.
-            BlackHole.position = new Vector3(0, -7, 0);
+            BlackHole.position = new Vector3(0, -5, 0);
             Assert.True(Host.RunUntil(() => Manager.CurrentMonoState is GameOverState, 30));
             Assert.True(Host.RunUntil(() => slinky == null, 10));
             Assert.Equal("FallingBackwards", Manager.Jumper.AnimationController.CurrentState);

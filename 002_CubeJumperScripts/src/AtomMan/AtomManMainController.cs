@@ -365,10 +365,8 @@ namespace CubeJumper.Scripts.AtomMan
         public void OnTriggerEnter(Collider other)
         {
             // Shocking stays true while ShockBehaviour is enabled, so a second trigger during the
-            // shock is ignored. A player that cannot be killed (spawning), is already dead or has
-            // won the level is not shocked.
-            if (other.gameObject.CompareTag("Player") && !Shocking && Jumper.CanBeKilled && !Jumper.IsSpawning && !Jumper.dead
-                && !GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.LevelComplete)
+            // shock is ignored.
+            if (other.gameObject.CompareTag("Player") && !Shocking)
             {
                 shockBehaviour.enabled = true;
                 Animation.Play("Shock", -1, 0f);

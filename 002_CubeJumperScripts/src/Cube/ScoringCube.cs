@@ -219,14 +219,14 @@ namespace CubeJumper.Scripts.Cube
         }
 
         /// <summary>
-        /// Undoes one step only when the cube has a step and an IndexCard occupant. A full cube
+        /// Undoes one step only when the cube has a step and the rascal on it. A full cube
         /// first gives back its score and completed count, so scores never drop for a partial cube.
         /// </summary>
         protected override void OnCollisionWithRascal()
         {
             if (this.StepsCompleted > 0)
             {
-                if ((Occupant & (int)CubeOccupantType.IndexCard) == (int)CubeOccupantType.IndexCard)
+                if ((Occupant & (int)CubeOccupantType.Rascal) == (int)CubeOccupantType.Rascal)
                 {
                     if (StepsCompleted == StepTargetCount)
                     {

@@ -174,7 +174,9 @@ namespace CubeJumper.Scripts.Slinky
                         {
                             offsetY.y += mainController.UpRightHandToGroundOffset.y;
                         }
-                        else
+
+                        // Both ways up, the first part to leave sets the raised point the parts
+                        // arc through.
                         {
                             intermediatePos = Vector3.Lerp(tmp, TargetCube.ActiveTarget.transform.position, 0.7f);
                             float intermediateDistance = 4.5f;

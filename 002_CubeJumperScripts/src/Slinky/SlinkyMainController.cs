@@ -180,7 +180,8 @@ namespace CubeJumper.Scripts.Slinky
     }
 
     /// <summary>
-    /// The height above a cube's target that the first part to land rests at, as the feet do.
+    /// The height above a cube's target that the empty part lands at when the body flips upside
+    /// down, so that the head lands resting on the cube.
     /// </summary>
     public Vector3 UpRightHandToGroundOffset
     {
@@ -274,7 +275,6 @@ namespace CubeJumper.Scripts.Slinky
 
       // Points from the feet down to the ground; other parts use it to place the feet on a cube.
       feetToGroundOffset = currentCube.ActiveTarget.transform.position - position;
-      upRightHandToGroundOffset = feetToGroundOffset * -1;
 
       position.y += .15f;
 
@@ -298,6 +298,8 @@ namespace CubeJumper.Scripts.Slinky
 
       position.y += .4f;
       upRightHeadToGroundOffset = position - this.transform.position;
+      // Upside down the head rests on the cube, half its height up, with the empty part below it.
+      upRightHandToGroundOffset = new Vector3(0, GetComponent<Renderer>().bounds.size.y * .5f, 0) - upRightHeadToGroundOffset;
 
       this.emptyAboveHead = new GameObject();
       this.emptyAboveHead.transform.position = position;

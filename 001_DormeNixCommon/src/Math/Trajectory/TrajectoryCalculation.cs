@@ -101,12 +101,13 @@ namespace DormeNix.Common.Math.Trajectory
 
                 float t = i * (Maxtime / iterations);
 
-                // Each sample casts to the next sample, so the rays follow the arc.
+                // Each sample casts to the next sample, so the rays follow the arc; a millimetre
+                // past it, so a landing on the next sample itself is not lost to rounding.
                 Vector3 sample = GetPoint(force, point, t);
                 Vector3 step = GetPoint(force, point, t + (Maxtime / iterations)) - sample;
 
                 RaycastHit hit;
-                if (Physics.Raycast(sample, step, out hit, step.magnitude))
+                if (Physics.Raycast(sample, step, out hit, step.magnitude + 0.001f))
                 {
                     hitPoint = hit.point;
                     return true;
