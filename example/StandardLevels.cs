@@ -19,7 +19,9 @@ namespace CubeJumper.Example
         private static void RegisterStandardLevels()
         {
             Host.RegisterScene("CogLevel", () => BuildLevel<CogLevelController>(4, 7, BuildCog));
-            Host.RegisterScene("ElevatorLevel", () => BuildLevel<ElevatorLevelController>(3, 3, BuildElevator));
+            // Two floors of 12 and the elevator's 4: 28 cubes, so its power up at 250 points comes
+            // with cubes still to go.
+            Host.RegisterScene("ElevatorLevel", () => BuildLevel<ElevatorLevelController>(3, 4, BuildElevator));
             Host.RegisterScene("DoubleSwitchLevel", () => BuildLevel<DoubleSwitchLevelController>(5, 7, BuildDoubleSwitch));
         }
 
@@ -99,7 +101,7 @@ namespace CubeJumper.Example
             // Cube 0's BottomLeft, the side the springboards take, and cube 3's TopLeft, the push
             // button's, face the void.
             controller.ElevatorGroup = BuildGroup("ElevatorGroup", new List<(int x, int z)> { (0, 1), (0, 0), (1, 1), (1, 0) }, controller.Elevator);
-            controller.TopFloor = BuildGroup("TopFloor", Grid(3, 3), controller.transform);
+            controller.TopFloor = BuildGroup("TopFloor", Grid(3, 4), controller.transform);
             controller.TopFloor.transform.localPosition = new Vector3(12, 8, 0);
 
             controller.BottomSpringboardPlatform = MakeSpringboard(controller.transform, new Vector3(4.5f, 0, 4.5f));
