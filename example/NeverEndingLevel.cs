@@ -95,7 +95,9 @@ namespace CubeJumper.Example
             controller.ParticleCycleTime = 4f;
             controller.OuterEventHorizon = controller.ErgoSphere = Horizon("OuterEventHorizon", 16f, 0);
             controller.InnerEventHorizon = Horizon("InnerEventHorizon", 7f, 0);
-            Horizon("Singularity", 2.5f, 16);
+            // Wide enough that a flight's platform, falling beside the vortex's axis, reaches it
+            // there and when a continue puts the black hole below a rebuilt flight's origin.
+            Horizon("Singularity", 5f, 16);
             Make("Lighting", hole.transform).AddComponent<BlackholeLighting>();
             return hole;
         }

@@ -105,7 +105,9 @@ namespace CubeJumper.Example
             controller.TopFloor.transform.localPosition = new Vector3(12, 8, 0);
 
             controller.BottomSpringboardPlatform = MakeSpringboard(controller.transform, new Vector3(4.5f, 0, 4.5f));
-            controller.TopSpringboardPlatform = MakeSpringboard(controller.transform, new Vector3(10.5f, 8, 3));
+            // Beside the top floor's cube 0, clear of the circle the push button sweeps round the
+            // Elevator with the jumper on it.
+            controller.TopSpringboardPlatform = MakeSpringboard(controller.transform, new Vector3(11, 8, -1.5f));
             bottom[8].TopLeft = controller.BottomSpringboardPlatform;
             controller.ElevatorGroup[0].BottomLeft = controller.BottomSpringboardPlatform;
             controller.BottomSpringboardPlatform.TargetCubes.Add(bottom[8]);

@@ -52,9 +52,20 @@ namespace UnityEngine
 
     public class WaitForSecondsRealtime : CustomYieldInstruction
     {
-        private readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.unscaledTime + time; }
-        public override bool keepWaiting { get { return Time.unscaledTime < until; } }
+        private readonly float seconds;
+        private float until = -1;
+        public WaitForSecondsRealtime(float time) { seconds = time; }
+        /// <summary>Counts from when a coroutine starts waiting on it, each time it is waited on.</summary>
+        public override bool keepWaiting
+        {
+            get
+            {
+                if (until < 0) until = Time.unscaledTime + seconds;
+                if (Time.unscaledTime < until) return true;
+                until = -1;
+                return false;
+            }
+        }
     }
 
     public sealed class WaitWhile : CustomYieldInstruction

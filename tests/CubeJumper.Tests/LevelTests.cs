@@ -122,6 +122,21 @@ namespace CubeJumper.Tests
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         }
     
+        [Fact]
+        public void AJumperTheLevelHoldsStaysHeldThroughAPause()
+        {
+            Open("TapAndMoveLevel");
+            // The first tap indicator holds the jumper until it is clicked, pause or no pause.
+            session.Run("click PauseButton");
+            session.Run("click PlayButton");
+            session.Run("tap TL");
+            Assert.Equal("Cube.0", JumperCube());
+
+            session.Run("click TapIndicator1");
+            session.Run("wait 1");
+            Assert.NotEqual("Cube.0", JumperCube());
+        }
+
         /// <summary>The main menu of a player who has done that many training levels.</summary>
         private static void OpenMenu(int trainingLevelsDone)
         {

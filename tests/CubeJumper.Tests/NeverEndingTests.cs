@@ -171,6 +171,11 @@ namespace CubeJumper.Tests
             Assert.Equal(Vortex.Groups[1].transform.position.y - 16, BlackHole.position.y, 1);
             Play();
             Assert.Same(Vortex.Groups[1][0], Manager.Jumper.GetCurrentCube());
+
+            // The black hole now rises off the vortex's axis, and still the platform that climbs
+            // on falls into its singularity and a flight is added.
+            ClimbAFlight();
+            Assert.True(Host.RunUntil(() => Vortex.Groups[1].name == "Flight.4", 15));
             Assert.Empty(Host.Exceptions);
         }
 

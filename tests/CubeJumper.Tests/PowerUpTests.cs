@@ -64,6 +64,20 @@ namespace CubeJumper.Tests
         }
 
         [Fact]
+        public void APowerUpBouncesDownOntoTheJumpersCube()
+        {
+            StartFallingHelpers(PowerUpType.TimeWarp);
+            // Its first bounce is back onto the cube it dropped on; the next goes to the jumper below.
+            Assert.True(Host.RunUntil(() => Item() != null, 15));
+            BasePowerUpItem item = Item();
+            var below = (ScoringCube)item.TargetCube.BottomLeft;
+            JumpTo(below);
+            Assert.True(Host.RunUntil(() => item == null || !item.colliderComponent.enabled, 8));
+            Assert.True(item != null);
+            Assert.Same(below, item.TargetCube);
+        }
+
+        [Fact]
         public void ATimeWarpSlowsTheGameThroughAPauseAndGivesBackTheLevelsSpeed()
         {
             StartFallingHelpers(PowerUpType.TimeWarp);

@@ -1,4 +1,5 @@
 using System.Linq;
+using CubeJumper.Scripts.Constants;
 using CubeJumper.Scripts.Cube;
 using CubeJumper.Scripts.Level;
 using CubeJumper.Scripts.States;
@@ -75,6 +76,8 @@ namespace CubeJumper.Tests
             Assert.True(Host.RunUntil(() => elevator.ElevatorGroup.IsMoving, 4));
             Assert.True(Host.RunUntil(() => !elevator.ElevatorGroup.IsMoving && Manager.Jumper.GetCurrentCube() == elevator.ElevatorGroup[3], 10));
             Assert.True(elevator.ElevatorGroup.transform.position.y > bottom + 7);
+            // The top springboard stands clear of the ride: the top floor never had the jumper.
+            Assert.DoesNotContain(elevator.TopFloor.Cubes, c => (c.Occupant & (int)CubeOccupantType.Jumper) != 0);
             JumpTo(elevator.ElevatorGroup[1]);
             JumpTo(elevator.ElevatorGroup[0]);
             Manager.Jumper.JumpToNextTarget(elevator.TopSpringboardPlatform, 1.2f);

@@ -32,6 +32,7 @@ namespace CubeJumper.Scripts.Jumper
 
         private Guid pauseEventToken;
         private Guid unPauseEventToken;
+        private bool canJumpBeforePause;
         private Renderer meshRenderer;
         private Vector3 originalSpawnPoint;
         private Quaternion originalSpawnRotation;
@@ -514,10 +515,11 @@ namespace CubeJumper.Scripts.Jumper
 
         /// <summary>
         /// While paused the jump and animator run on scaled time so they freeze; on unpause they go
-        /// back to unscaled time.
+        /// back to unscaled time; the jumper gets back the CanJump it had when the pause came.
         /// </summary>
         public void OnPauseEvent()
         {
+            canJumpBeforePause = CanJump;
             CanJump = false;
             jumpBehaviour.UnScaledTime = false;
             AnimationController.updateMode = AnimatorUpdateMode.Normal;
@@ -525,7 +527,7 @@ namespace CubeJumper.Scripts.Jumper
 
         public void OnUnPauseEvent()
         {
-            CanJump = true;
+            CanJump = canJumpBeforePause;
             jumpBehaviour.UnScaledTime = true;
             AnimationController.updateMode = AnimatorUpdateMode.UnscaledTime;
         }

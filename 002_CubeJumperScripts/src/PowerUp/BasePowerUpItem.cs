@@ -27,6 +27,8 @@ namespace CubeJumper.Scripts.PowerUp
 
         private bool isPickedUp;
 
+        private Coroutine removal;
+
         private EventHorizonBehaviour eventHorizonBehaviour;
 
         protected ParticleSystem ps;
@@ -197,12 +199,17 @@ namespace CubeJumper.Scripts.PowerUp
                     DormeNix.Common.Math.Trajectory.TrajectoryCalculation.GetForce(transform.position,
                         TargetCube.ActiveTarget.transform.position, bounceTime), ForceMode.VelocityChange);
 
-                // Landing on an ordinary cube schedules removal in 3 s unless it is picked up
-                // by then; Bonus and NeverEnding cubes keep it alive.
+                // Each bounce replaces the removal before it, so the item goes 3 s after its last
+                // bounce unless it is picked up by then; a bounce toward a Bonus or NeverEnding
+                // cube keeps it alive.
+                if (removal != null)
+                {
+                    StopCoroutine(removal);
+                }
                 if (TargetCube.JumperCubeType != BaseCube.CubeType.Bonus &&
                     TargetCube.JumperCubeType != BaseCube.CubeType.NeverEnding)
                 {
-                    StartCoroutine(RemoveUnlessPickedUp());
+                    removal = StartCoroutine(RemoveUnlessPickedUp());
                 }
 
             }
