@@ -105,9 +105,10 @@ namespace CubeJumper.Example
             controller.TopFloor.transform.localPosition = new Vector3(12, 8, 0);
 
             controller.BottomSpringboardPlatform = MakeSpringboard(controller.transform, new Vector3(4.5f, 0, 4.5f));
-            // Beside the top floor's cube 0, clear of the circle the push button sweeps round the
+            // Beyond the elevator group's cube 0 at the top, so a pill flung toward it from there
+            // goes out over the void, and clear of the circle the push button sweeps round the
             // Elevator with the jumper on it.
-            controller.TopSpringboardPlatform = MakeSpringboard(controller.transform, new Vector3(11, 8, -1.5f));
+            controller.TopSpringboardPlatform = MakeSpringboard(controller.transform, new Vector3(11, 8, 5));
             bottom[8].TopLeft = controller.BottomSpringboardPlatform;
             controller.ElevatorGroup[0].BottomLeft = controller.BottomSpringboardPlatform;
             controller.BottomSpringboardPlatform.TargetCubes.Add(bottom[8]);

@@ -139,6 +139,8 @@ namespace UnityEngine
         /// <summary>One step: move the bodies, stop a moving body on a solid collider, send the messages.</summary>
         internal static void Simulate()
         {
+            // As the engine's fixed step, no step while the time scale is 0.
+            if (Time.timeScale == 0f) return;
             float dt = Time.deltaTime;
             List<Collider> colliders = Colliders();
             var bodies = Host.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Rigidbody>()).ToList();

@@ -135,6 +135,18 @@ namespace CubeJumper.Tests
             session.Run("click TapIndicator1");
             session.Run("wait 1");
             Assert.NotEqual("Cube.0", JumperCube());
+
+            // A jump that ends during a pause frees the jumper, and Play does not take that back.
+            session.Run("click TapIndicator2");
+            session.Run("wait 1");
+            session.Run("click TapIndicator3");
+            session.Run("wait 1");
+            session.Run("click PauseButton");
+            session.Run("click TapIndicator4");
+            session.Run("wait 1");
+            session.Run("click PlayButton");
+            session.Run("tap TR");
+            Assert.Equal("Cube.3", JumperCube());
         }
 
         /// <summary>The main menu of a player who has done that many training levels.</summary>

@@ -149,6 +149,17 @@ namespace CubeJumper.Tests
         }
 
         [Fact]
+        public void AJumperFallingOffItsArrivalCubeIsNotCarriedByThePlatformFallingAway()
+        {
+            StartNeverEnding();
+            NeverEndingCubeGroup next = ClimbAFlight();
+            // Straight off the front of cube 3, the pulled jumper overtakes the platform it came on.
+            Manager.Jumper.JumpToNextTarget(next[3].BottomRight);
+            Assert.True(Host.RunUntil(() => Manager.CurrentMonoState is GameOverState, 30));
+            Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
         public void AnAdContinuesOnTheRebuiltFlightWithTheScoreOfTheLastFlight()
         {
             StartNeverEnding();

@@ -69,6 +69,12 @@ namespace CubeJumper.Scripts.Cube
 
         protected override void OnCollisionWithJumper(GameObject jumper)
         {
+            // A jumper a void jump has handed to the black hole's pull is not carried.
+            if (jumper.GetComponent<JumperMainController>().IsFalling)
+            {
+                return;
+            }
+
             // The path is chosen by the platform's exact x and z matching a path source. Float
             // equality means any drift leaves CurrentPath null.
             this.CurrentPath = this.paths.FirstOrDefault(p => this.CompareVector3ByXandZ(p.Source.Position, this.transform.position));

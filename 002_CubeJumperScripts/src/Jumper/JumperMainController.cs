@@ -515,7 +515,8 @@ namespace CubeJumper.Scripts.Jumper
 
         /// <summary>
         /// While paused the jump and animator run on scaled time so they freeze; on unpause they go
-        /// back to unscaled time; the jumper gets back the CanJump it had when the pause came.
+        /// back to unscaled time; the jumper keeps a release that came during the pause, else gets
+        /// back the CanJump it had when the pause came.
         /// </summary>
         public void OnPauseEvent()
         {
@@ -527,7 +528,7 @@ namespace CubeJumper.Scripts.Jumper
 
         public void OnUnPauseEvent()
         {
-            CanJump = canJumpBeforePause;
+            CanJump = CanJump || canJumpBeforePause;
             jumpBehaviour.UnScaledTime = true;
             AnimationController.updateMode = AnimatorUpdateMode.UnscaledTime;
         }
