@@ -69,7 +69,7 @@ namespace CubeJumper.Scripts.Cube
 
         protected override void OnCollisionWithJumper(GameObject jumper)
         {
-            // A jumper a void jump has handed to the black hole's pull is not carried.
+            // A jumper falling after a void jump (into the black hole's pull in NeverEnding) is not carried.
             if (jumper.GetComponent<JumperMainController>().IsFalling)
             {
                 return;
