@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Xml.Serialization;
@@ -66,6 +67,10 @@ namespace CubeJumper.Tests
 
             Assert.Same(first, manager.CurrentMonoState);
             Assert.True(first.GetGameObject().activeSelf);
+
+            // Exiting the last state leaves none current.
+            manager.ExitMonoState();
+            Assert.Null(manager.CurrentMonoState);
         }
 
         [Fact]
@@ -111,6 +116,12 @@ namespace CubeJumper.Tests
             graph.GetPath("a", "c", ref path);
 
             Assert.Equal(new[] { "a", "b", "c" }, path);
+
+            // The goal first reached along the longer branch (a b c e) is reached again by a d e.
+            graph.AddPath("c", "e", "ce");
+            graph.AddPath("d", "e", "de");
+            graph.GetPath("a", "e", ref path);
+            Assert.Equal(new[] { "a", "d", "e" }, path);
         }
 
         [Fact]
@@ -169,6 +180,20 @@ namespace CubeJumper.Tests
             // The stroke on the SVG's first and last rows lands on the texture's top and bottom rows.
             Assert.Equal(Color.blue, texture.GetPixel(4, 8));
             Assert.Equal(Color.blue, texture.GetPixel(4, 0));
+
+            // A named colour is not drawn, and a fractional size reads the same in every culture.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                texture = new SvgConverter().ConvertSvgAssetToTexture(new TextAsset(svg.Replace("0 0 9 9", "0 0 9.4 9.4").Replace("#FF0000", "purple")));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            Assert.Equal(9, texture.width);
+            Assert.Equal(Color.clear, texture.GetPixel(4, 4));
         }
 
         [Fact]

@@ -72,8 +72,7 @@ namespace DormeNix.Common.Events {
             uevent.AddListener(newAction);
 		    Guid guid = Guid.NewGuid();
 
-            // The token entry stays in the dictionary after unsubscribing; it is never removed
-            // here.
+            // The token entry is removed when it is unsubscribed.
             Instance.normalTokens[guid] = newAction;
 		    return guid;
 		}
@@ -91,6 +90,7 @@ namespace DormeNix.Common.Events {
 		        // subscriptions at all returns before the lookup.
 		        UnityAction uaction = Instance.normalTokens[subscriptionToken];
                 uevent.RemoveListener(uaction);
+                Instance.normalTokens.Remove(subscriptionToken);
 		    }
 		}
 

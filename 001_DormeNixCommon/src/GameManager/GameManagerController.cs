@@ -100,9 +100,16 @@ namespace DormeNix.Common.GameManager
         public void ExitMonoState()
         {
             MonoStates.Pop().SetActive(false);
-            // Peek throws once the stack is empty.
-            CurrentMonoState = MonoStates.Peek();
-            CurrentMonoState.SetActive(true);
+            // Exiting the last state leaves none current.
+            if (MonoStates.Count > 0)
+            {
+                CurrentMonoState = MonoStates.Peek();
+                CurrentMonoState.SetActive(true);
+            }
+            else
+            {
+                CurrentMonoState = null;
+            }
         }
 
         public void ExitState()
@@ -148,7 +155,7 @@ namespace DormeNix.Common.GameManager
 
             // Only the components are destroyed here; their GameObjects are removed when the new
             // scene loads.
-            foreach (MonoState component in MonoStates)
+            foreach (Component component in MonoStates)
             {
                 Destroy(component);
             }

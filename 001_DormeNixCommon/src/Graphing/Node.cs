@@ -69,12 +69,14 @@ namespace DormeNix.Common.Graphing
             Visited[StartingPoint.Id] = true;
             StartingPoint.Distance = 0;
 
-            // Search is a recursive depth-first pass that relaxes edges. Because visited nodes are
-            // never revisited, the result is not guaranteed to be shortest, and deep graphs can
+            // Search is a recursive depth-first pass that relaxes edges; a node reached again by a
+            // shorter route is explored again, so the path is a shortest one. Deep graphs can
             // overflow the stack.
             CalculateEdges(StartingPoint, FinishPoint);
             Node<T> current = FinishPoint;
-            // When Finish cannot be reached, the path holds only Finish.
+            // When Finish cannot be reached, the path stays empty.
+            if (current != StartingPoint && current.PreviousVertex == null)
+                return;
             path.Add(current.Element);
             while ((current = current.PreviousVertex) != null)
                 path.Add(current.Element);
@@ -89,12 +91,6 @@ namespace DormeNix.Common.Graphing
             for (int i = 0; i < Paths.Count; i++)
             {
                 Node<T> neighbor = Paths[i];
-                //ignore explored nodes
-                if (Visited[neighbor.Id])
-                {
-                    continue;
-                }
-
                 int DistanceFromRoot = Current.Distance + 1;
                 var IsClosestStepToGoal = DistanceFromRoot < neighbor.Distance;
                 if (IsClosestStepToGoal)
@@ -102,6 +98,8 @@ namespace DormeNix.Common.Graphing
 
                     neighbor.Distance = DistanceFromRoot;
                     neighbor.PreviousVertex = Current;
+                    // A shorter route opens an explored node again.
+                    Visited[neighbor.Id] = false;
                 }
 
             }

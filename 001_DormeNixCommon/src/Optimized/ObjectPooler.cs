@@ -32,11 +32,15 @@ namespace DormeNix.Common.Optimized
             component = prefab.GetComponent<PoolComponent>();
             component.Index = index;
 
-            // Loading an index again replaces the template but keeps the existing stack and the
-            // objects already in it.
+            // Loading an index again destroys and replaces the template but keeps the existing
+            // stack and the objects already in it.
             if (!prefabs.ContainsKey(index))
                 prefabs.Add(index, prefab);
-            else prefabs[index] = prefab;
+            else
+            {
+                UnityEngine.Object.Destroy(prefabs[index]);
+                prefabs[index] = prefab;
+            }
             if (!pool.ContainsKey(index))
                 pool.Add(index, new Stack<GameObject>());
             component.PoolReference = pool[index];

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -45,8 +46,8 @@ namespace DormeNix.Common.Svg
                 var splitString = this.SplitValues(this.Reader.Value);
                 // The third and fourth viewBox values are the size; for "0 0 64.4 32.6" that gives
                 // 64 by 33.
-                this.width = Mathf.RoundToInt(float.Parse(splitString[2]));
-                this.height = Mathf.RoundToInt(float.Parse(splitString[3]));
+                this.width = Mathf.RoundToInt(float.Parse(splitString[2], CultureInfo.InvariantCulture));
+                this.height = Mathf.RoundToInt(float.Parse(splitString[3], CultureInfo.InvariantCulture));
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using DormeNix.Common.Svg.Constants;
 using UnityEngine;
@@ -154,7 +155,7 @@ namespace DormeNix.Common.Svg
             hex = hex.Replace(AttributeTokens.ColorHash, string.Empty);
             // Only six-digit colours are accepted. Short forms and named colours become clear,
             // which means they are not drawn.
-            if (hex.Length != 6) return Color.clear;
+            if (hex.Length != 6 || !int.TryParse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out _)) return Color.clear;
 
             // Parse out digits.
             Color parsedColor = new Color(
