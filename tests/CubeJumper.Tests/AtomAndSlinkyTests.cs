@@ -35,6 +35,14 @@ namespace CubeJumper.Tests
             AtomManMainController atom = SpawnAtomMan();
             TakeAwayTheBomber();
             Assert.True(Host.RunUntil(() => atom.Electrons.All(e => e.gameObject.activeSelf), 3));
+            // After the hop each electron spreads out on its own side of AtomMan's new cube.
+            Assert.True(Host.RunUntil(() => atom.orbitExpandBehaviour.enabled, 10));
+            Electron electron = atom.Electrons[0];
+            Host.Step();
+            Vector3 centre = electron.OrbitPoint.ActiveTarget.transform.position + Vector3.up * .5f;
+            Vector3 side = electron.transform.position - centre;
+            Host.Step();
+            Assert.True(Vector3.Dot(side, electron.transform.position - centre) > 0);
             Assert.True(Host.RunUntil(() => atom.moveBehaviour.CurrentCube != Cube(7), 10));
             BaseCube next = atom.moveBehaviour.CurrentCube;
             // Beside it, standing still: it hops onto the jumper and shocks it.
@@ -44,6 +52,8 @@ namespace CubeJumper.Tests
             Assert.True(Manager.Jumper.dead);
             Assert.Equal("Electricuted", Manager.Jumper.AnimationController.CurrentState);
             Assert.True(Host.RunUntil(() => Manager.CurrentMonoState is GameOverState, 10));
+            // The shocked jumper is left down on the cubes, where its descent ended.
+            Assert.True(Manager.Jumper.transform.position.y < beside.ActiveTarget.transform.position.y + 0.1f);
         }
 
         [Fact]

@@ -207,7 +207,12 @@ namespace CubeJumper.Tests
         public void RunningOutOfTimeOffersRetry()
         {
             StartStandardGame();
-            RunOutOfTime();
+            TakeAwayTheBomber();
+            Assert.True(Host.RunUntil(() => Manager.CurrentMonoState is CompleteLevelState, 200));
+            // Pause and Play before the intermission do not start the expired timer again.
+            session.Run("click PauseButton");
+            session.Run("click PlayButton");
+            Assert.True(Host.RunUntil(() => GameObject.Find("Intermission") != null, 8));
             Assert.Equal(2, Manager.Lives);
             Assert.Equal("TIME EXPIRED!", Text("LevelCompleteTitle"));
             Assert.Equal("Retry", Text("NextButtonText"));

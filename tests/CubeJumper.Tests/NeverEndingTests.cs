@@ -2,6 +2,7 @@ using System.Linq;
 using CubeJumper.Scripts.Blackhole;
 using CubeJumper.Scripts.Cube;
 using CubeJumper.Scripts.Level;
+using CubeJumper.Scripts.Slinky;
 using CubeJumper.Scripts.States;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -146,6 +147,30 @@ namespace CubeJumper.Tests
             // What reached the singularity exploded there.
             Assert.NotNull(Object.FindObjectOfType<DestructableCube>());
             Assert.Empty(Host.Exceptions);
+        }
+
+        [Fact]
+        public void ASlinkyWhoseNextCubeIsTornAwayWhileItTurnsFallsWithoutSlinkingOntoIt()
+        {
+            StartNeverEnding();
+            TakeAwayTheBomber();
+            ScoringCube trigger = Manager.ActiveGroup.Cubes.First(c => c.CanSpawnSlinky);
+            typeof(ScoringCube).GetMethod("SpawnSlinky", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(trigger, null);
+            Assert.True(Host.RunUntil(() => Vortex.SlinkyInstance != null, 6));
+            var slinky = Vortex.SlinkyInstance;
+            var turn = slinky.GetComponent<RotateToTargetBehaviour>();
+            // The jumper steps aside, so the slinky has to turn on its way down.
+            JumpTo(Manager.ActiveGroup[1]);
+            Assert.True(Host.RunUntil(() => turn.enabled, 20));
+
+            // Its next cube is torn away while it turns toward it.
+            var next = (NeverEndingScoringCube)Manager.ActiveGroup.Cubes.First(c => c.ActiveTarget.transform.position == turn.LookAtTarget);
+            next.RipAwayIntoEventHorizon();
+            var slink = slinky.GetComponent<SlinkingBehaviour>();
+            var horizon = slinky.GetComponent<SlinkyEventHorizonBehaviour>();
+            Assert.True(Host.RunUntil(() => horizon.enabled || slink.enabled, 10));
+            Assert.True(horizon.enabled);
+            Assert.False(slink.enabled);
         }
 
         [Fact]

@@ -297,8 +297,8 @@ namespace CubeJumper.Scripts.AtomMan
 
         private void AddPossibleTarget(BaseCube mappedCube, List<ScoringCube> targets)
         {
-            // Throws if mappedCube is null, since neighbours are passed in unchecked.
-            if (mappedCube.JumperCubeType == BaseCube.CubeType.ScoringCube || mappedCube.JumperCubeType == BaseCube.CubeType.NeverEnding)
+            // A missing neighbour is no target.
+            if (mappedCube != null && (mappedCube.JumperCubeType == BaseCube.CubeType.ScoringCube || mappedCube.JumperCubeType == BaseCube.CubeType.NeverEnding))
             {
                 ScoringCube cube = mappedCube as ScoringCube;
 

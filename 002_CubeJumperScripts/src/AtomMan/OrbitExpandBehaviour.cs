@@ -53,7 +53,7 @@ namespace CubeJumper.Scripts.AtomMan
             for (int i = 0; i < main.Electrons.Length; i++)
             {
                 Electron electron = main.Electrons[i];
-                Vector3 axis = electron.OrbitPoint.ActiveTarget.transform.position + Vector3.up * .5f - electron.transform.position;
+                Vector3 axis = electron.transform.position - (electron.OrbitPoint.ActiveTarget.transform.position + Vector3.up * .5f);
                 // For example, halfway through with TotalTime 1, the radius is 0.5 × 0.5 = 0.25.
                 electron.transform.position = electron.OrbitPoint.ActiveTarget.transform.position + Vector3.up * .5f + axis.normalized * (endRadius * Mathf.Clamp(time / TotalTime, .01f, 1f));
             }

@@ -57,7 +57,11 @@ namespace CubeJumper.Scripts.Blackhole
       /// </summary>
       void Update()
       {
-         // These keys explode and reset the object in any build while it is active.
+         // These keys explode and reset the object in a debug build while it is active.
+         if (!Debug.isDebugBuild)
+         {
+            return;
+         }
          if (Input.GetKeyUp(KeyCode.E))
          {
             Explode();
@@ -77,6 +81,8 @@ namespace CubeJumper.Scripts.Blackhole
       /// </summary>
       public void Reset()
       {
+         // A clean-up that Explode started would destroy the reset pieces.
+         StopAllCoroutines();
          for (int a = 0; a < RigidBodies.Length; a++)
          {
             Rigidbody body = RigidBodies[a];

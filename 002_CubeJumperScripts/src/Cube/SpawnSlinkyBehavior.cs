@@ -57,7 +57,7 @@ namespace CubeJumper.Scripts.Cube
         protected override void OnStartBehaviour()
         {
             // don't ever do any of this stuff if the level is complete
-            if (GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.LevelComplete)
+            if (GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel != null && GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.LevelComplete)
             {
                 this.enabled = false;
                 return;

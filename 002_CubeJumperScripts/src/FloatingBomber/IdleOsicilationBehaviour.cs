@@ -38,7 +38,7 @@ namespace CubeJumper.Scripts.FloatingBomber {
                 if (transform.position.y > mainController.OsicilationMin.y) {
                     source = transform.position;
                     var totalDistance = mainController.OsicilationMax.y - mainController.OsicilationMin.y;
-                    var pct = (source.y - mainController.OsicilationMin.y) / totalDistance;
+                    var pct = (mainController.OsicilationMax.y - source.y) / totalDistance;
                     TotalTime = StandardTime * pct;
                 }
                 else {
@@ -51,7 +51,7 @@ namespace CubeJumper.Scripts.FloatingBomber {
                 if (transform.position.y < mainController.OsicilationMax.y) {
                     source = transform.position;
                     var totalDistance = mainController.OsicilationMax.y - mainController.OsicilationMin.y;
-                    var pct = (mainController.OsicilationMax.y - source.y) / totalDistance;
+                    var pct = (source.y - mainController.OsicilationMin.y) / totalDistance;
                     TotalTime = StandardTime * pct;
                 }
                 else {

@@ -52,9 +52,8 @@ namespace CubeJumper.Scripts.FloatingBomber
                                  .ActiveGroup
                                  .BomberPositions[mainController.CurrentStoppingPointIndex].transform;
             curve[0] = mainController.SpawnPoint;
-            // The compound assignment also moves SpawnPoint itself down 5 units, so each spawn
-            // starts lower than the last.
-            curve[1] = mainController.SpawnPoint += Vector3.up * -5;
+            // 5 units below the spawn point, which stays where it is for the next spawn.
+            curve[1] = mainController.SpawnPoint + Vector3.up * -5;
             // Control points 5 units above the stop make the bomber drop in from above and settle
             // vertically onto it.
             curve[2] = endTransform.position + (Vector3.up * 5);

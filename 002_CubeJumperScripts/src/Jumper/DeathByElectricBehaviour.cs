@@ -125,8 +125,8 @@ namespace CubeJumper.Scripts.Jumper
 
 		protected override void OnComplete()
 		{
-			// Puts the jumper back at the ascension point before physics resumes.
-			transform.position = ascensionTarget;
+			// Leaves the jumper on the target cube, where the descent ended, before physics resumes.
+			transform.position = targetPosition;
 			mainController.TurnOffIsKinematic();
 			mainController.OnDeathComplete();
 		}

@@ -36,6 +36,7 @@ namespace CubeJumper.Scripts.Level
         protected CubeJumperGameManager gameManager;
         protected float previousUpdateTime;
         protected bool isTimerAlive;
+        private bool isTimerAliveBeforePause;
         protected bool hasTimerStarted;
         protected bool isLevelComplete;
 
@@ -107,9 +108,10 @@ namespace CubeJumper.Scripts.Level
             LevelScore = new JumperScore();
 
             // Each call adds a fresh subscription and overwrites the saved tokens, so only the
-            // latest pair is removed in OnDestroy.
-            pauseEventToken = EventManager.Subscribe(EventKey.PauseEvent, () => { isTimerAlive = false; });
-            unPauseEventToken = EventManager.Subscribe(EventKey.UnPauseEvent, () => { isTimerAlive = true; });
+            // latest pair is removed in OnDestroy. Play restarts the timer only if it ran before the
+            // pause, so an expired or stopped timer stays stopped.
+            pauseEventToken = EventManager.Subscribe(EventKey.PauseEvent, () => { isTimerAliveBeforePause = isTimerAlive; isTimerAlive = false; });
+            unPauseEventToken = EventManager.Subscribe(EventKey.UnPauseEvent, () => { isTimerAlive = isTimerAlive || isTimerAliveBeforePause; });
             cleanUpObjects.Clear();
 
             genericTheme = level.GenericTheme;

@@ -255,7 +255,7 @@ namespace CubeJumper.Scripts.Pill
             jumpBehaviour.StartCube.Occupant &= ~(int)Constants.CubeOccupantType.Pill;
             if (jumpBehaviour.StartCube.JumperCubeType == BaseCube.CubeType.NeverEnding)
             {
-                eventHorizonBehaviour.enabled = true;
+                ActivateEventHorizonBehaviour();
             }
         }
 
@@ -264,6 +264,11 @@ namespace CubeJumper.Scripts.Pill
             // Every destroyed pill lowers the global count, including one destroyed in Launch with
             // no target.
             GameManagerController<CubeJumperGameManager>.Instance.PillCount--;
+            // The shot origin helper goes with the pill, unless its cube took it already.
+            if (transformSource != null)
+            {
+                Destroy(transformSource.gameObject);
+            }
         }
 
         internal void TurnOnIsKinematic()
@@ -323,6 +328,8 @@ namespace CubeJumper.Scripts.Pill
                 return jumpBehaviour.TargetCube.Group.IsMoving;
             });
 
+            // As after a flatten, the next jump lasts 1 second.
+            FlightTime = 1.0f;
             ChooseNextTarget();
         }
     }

@@ -131,9 +131,9 @@ namespace CubeJumper.Scripts.Services
                     // For example, a total of 1000 with an offset of 600 sends 200.
                     step -= doYouEvenJumpOffset;
                     step /= 2;
-                    // Takes the offset from DoYouEvenJumpSteps, not from the step argument, so the
-                    // next call is measured against whatever that property holds now.
-                    doYouEvenJumpOffset = DoYouEvenJumpSteps;
+                    // The offset moves on by the steps sent, so an odd step left over is sent
+                    // with the next report.
+                    doYouEvenJumpOffset += step * 2;
                     break;
             }
 

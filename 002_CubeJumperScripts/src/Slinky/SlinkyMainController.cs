@@ -237,6 +237,14 @@ namespace CubeJumper.Scripts.Slinky
       isSlinking = true;
       this.nextTargetCube = targetCube;
 
+      // Never-ending cubes are tracked so the event horizon can start if either end of the move
+      // is ripped away, through the rotate and hop as well.
+      if (GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.LevelType == LevelType.NeverEnding)
+      {
+        currentNeverEndingCube = slinkingBehaviour.StartCube as NeverEndingScoringCube;
+        targetNeverEndingCube = targetCube as NeverEndingScoringCube;
+      }
+
       if (needsToRotate)
       {
         this.rotateBehaviour.LookAtTarget = this.nextTargetCube.ActiveTarget.transform.position;
@@ -244,14 +252,6 @@ namespace CubeJumper.Scripts.Slinky
       }
       else
       {
-        // Never-ending cubes are tracked so the event horizon can start if either end of the move
-        // is ripped away.
-        if (GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.LevelType == LevelType.NeverEnding)
-        {
-          currentNeverEndingCube = slinkingBehaviour.StartCube as NeverEndingScoringCube;
-          targetNeverEndingCube = targetCube as NeverEndingScoringCube;
-        }
-
         this.slinkingBehaviour.StartMove(slinkingBehaviour.StartCube, targetCube);
       }
     }

@@ -259,16 +259,18 @@ namespace CubeJumper.Scripts.UI
             this.playButton.gameObject.SetActive(false);
             this.pauseButton.gameObject.SetActive(true);
             this.exitButton.gameObject.SetActive(false);
-            this.cubeInstructionPanel.SetActive(true);
+            // The pan title comes back only if the level is still in its camera pan state, and
+            // the live elements the pan hides only if it is not.
+            var isPanning = GameManagerController<CubeJumperGameManager>.Instance.CurrentMonoState.GetType() == typeof(PanLevelState);
+            this.cubeInstructionPanel.SetActive(!isPanning);
             this.cameraPanTitleText.text = this.cameraPanTitle;
-            // The pan title comes back only if the level is still in its camera pan state.
-            cameraPanTitleText.gameObject.SetActive(GameManagerController<CubeJumperGameManager>.Instance.CurrentMonoState.GetType() == typeof(PanLevelState));
+            cameraPanTitleText.gameObject.SetActive(isPanning);
             this.progressText.gameObject.SetActive(true);
             this.levelText.gameObject.SetActive(true);
-            this.specialMessageText.gameObject.SetActive(true);
+            this.specialMessageText.gameObject.SetActive(!isPanning);
             this.timeText.gameObject.SetActive(this.canShowTime);
             this.scoreText.gameObject.SetActive(true);
-            this.extraLifeQueue.SetActive(true);
+            this.extraLifeQueue.SetActive(!isPanning);
             // The game manager resumes before the resume event goes out, so listeners see an
             // unpaused game.
             GameManagerController<CubeJumperGameManager>.Instance.ResumeFromPause();

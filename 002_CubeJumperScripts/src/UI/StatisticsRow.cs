@@ -81,14 +81,13 @@ namespace CubeJumper.Scripts.UI
         }
 
         /// <summary>
-        /// The getter reads the Text component's enabled flag while the setter toggles its
-        /// GameObject, so the two can disagree.
+        /// Shows or hides the level score's GameObject.
         /// </summary>
         public bool IsLevelScoreEnabled
         {
             get
             {
-                return this.levelScoreText.enabled;
+                return this.levelScoreText.gameObject.activeSelf;
             }
             set
             {
