@@ -71,6 +71,15 @@ namespace CubeJumper.Tests
             // Exiting the last state leaves none current.
             manager.ExitMonoState();
             Assert.Null(manager.CurrentMonoState);
+
+            // A scene change drops the states it destroys, so exiting the next one leaves none.
+            Host.RegisterScene("Blank", () => { });
+            manager.SetMonoState<FirstState>();
+            manager.ChangeScene("Blank");
+            Host.Step();
+            manager.SetMonoState<SecondState>();
+            manager.ExitMonoState();
+            Assert.Null(manager.CurrentMonoState);
         }
 
         [Fact]
