@@ -125,6 +125,12 @@ namespace CubeJumper.Tests
             Assert.True(highest > from.y + 2, highest.ToString());
         }
 
+        /// <summary>Starts the slinky trigger's spawn, as the jumper's landing elsewhere would.</summary>
+        private static void RaiseSlinky(ScoringCube trigger)
+        {
+            typeof(ScoringCube).GetMethod("SpawnSlinky", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(trigger, null);
+        }
+
         /// <summary>How far the point lies from the line through a and b, seen from above.</summary>
         private static float DistanceFromLine(Vector3 point, Vector3 a, Vector3 b)
         {
@@ -145,7 +151,7 @@ namespace CubeJumper.Tests
             // Once the level is won, a slinky trigger raises no cube.
             ScoringCube trigger = Manager.ActiveGroup.Cubes.First(c => c.CanSpawnSlinky);
             Vector3 at = trigger.transform.position;
-            typeof(ScoringCube).GetMethod("SpawnSlinky", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(trigger, null);
+            RaiseSlinky(trigger);
             Host.RunSeconds(1);
             Assert.Equal(at, trigger.transform.position);
             Assert.Empty(Host.Exceptions);

@@ -131,7 +131,7 @@ namespace CubeJumper.Tests
             Assert.True(Host.RunUntil(() => flight.Cubes.Cast<NeverEndingScoringCube>().Any(c => c.IsShaking), 2));
             // A slinky comes out of the top step.
             ScoringCube trigger = flight.Cubes.First(c => c.CanSpawnSlinky);
-            typeof(ScoringCube).GetMethod("SpawnSlinky", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(trigger, null);
+            RaiseSlinky(trigger);
             Assert.True(Host.RunUntil(() => Vortex.SlinkyInstance != null, 6));
             var slinky = Vortex.SlinkyInstance;
 
@@ -155,7 +155,7 @@ namespace CubeJumper.Tests
             StartNeverEnding();
             TakeAwayTheBomber();
             ScoringCube trigger = Manager.ActiveGroup.Cubes.First(c => c.CanSpawnSlinky);
-            typeof(ScoringCube).GetMethod("SpawnSlinky", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(trigger, null);
+            RaiseSlinky(trigger);
             Assert.True(Host.RunUntil(() => Vortex.SlinkyInstance != null, 6));
             var slinky = Vortex.SlinkyInstance;
             var turn = slinky.GetComponent<RotateToTargetBehaviour>();
