@@ -1,5 +1,6 @@
 using System.IO;
 using System.Xml;
+using DormeNix.Common.Svg.Constants;
 using UnityEngine;
 
 namespace DormeNix.Common.Svg
@@ -25,7 +26,7 @@ namespace DormeNix.Common.Svg
 
                         switch (reader.LocalName)
                         {
-                            case "svg":
+                            case ElementTokens.Svg:
                                 document = new SvgDocument(reader);
                                 // The texture is created when the svg element is read, so an
                                 // ellipse that comes before it would receive a null texture to
@@ -38,7 +39,7 @@ namespace DormeNix.Common.Svg
                                 Color[] pixels = new Color[document.Width * document.Height];
                                 this.texture.SetPixels(pixels);
                                 break;
-                            case "ellipse":
+                            case ElementTokens.Ellipse:
                                 var ellipse = new SvgEllipse(reader, this.texture);
                                 // Fill goes first so the stroke is drawn over it and covers the
                                 // fill's expanded edge.

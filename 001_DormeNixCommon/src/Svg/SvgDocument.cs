@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.Xml;
+using DormeNix.Common.Svg.Constants;
 using UnityEngine;
 
 namespace DormeNix.Common.Svg
@@ -41,7 +42,7 @@ namespace DormeNix.Common.Svg
         /// </summary>
         protected override void ReadAttributes()
         {
-            if (this.Reader.MoveToAttribute("viewBox"))
+            if (this.Reader.MoveToAttribute(AttributeTokens.Viewbox))
             {
                 var splitString = this.SplitValues(this.Reader.Value);
                 // The third and fourth viewBox values are the size; for "0 0 64.4 32.6" that gives
