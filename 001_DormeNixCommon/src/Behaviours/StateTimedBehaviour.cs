@@ -68,13 +68,13 @@ namespace DormeNix.Common.Behaviours
         // stage moves on only after it has been called with its own progress of 1.
         private void RunStage(StateFunctionType functionType)
         {
-            var behaviour = functions[currentFunctionIndex];
-            if (behaviour.FunctionType != functionType)
+            var stage = functions[currentFunctionIndex];
+            if (stage.FunctionType != functionType)
             {
                 return;
             }
 
-            behaviour.Function(currentProgress);
+            stage.Function(currentProgress);
 
             if (currentProgress >= 1)
             {

@@ -151,8 +151,6 @@ namespace DormeNix.Common.GameManager
         public void ChangeScene(string SceneName)
         {
             //First destroy all MonoBehaviours who inherit State before destroying the objects themselves.
-            AsyncOperation operation;
-
             // Only the components are destroyed here; their GameObjects are removed when the new
             // scene loads.
             foreach (Component component in MonoStates)
@@ -161,17 +159,17 @@ namespace DormeNix.Common.GameManager
             }
             MonoStates.Clear();
             CurrentMonoState = null;
-            operation = SceneManager.LoadSceneAsync(SceneName);
+            AsyncOperation operation = SceneManager.LoadSceneAsync(SceneName);
 
-            operation.completed += OnOperationcompleted;
+            operation.completed += OnOperationCompleted;
 
         }
 
-        private void OnOperationcompleted(AsyncOperation obj)
+        private void OnOperationCompleted(AsyncOperation obj)
         {
             // Unsubscribing prevents the handler from running twice if the operation object is
             // reused.
-            obj.completed -= OnOperationcompleted;
+            obj.completed -= OnOperationCompleted;
             OnSceneChangeCompleted();
         }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 namespace DormeNix.Common.Graphing
 {
     /// <summary>
@@ -92,8 +93,8 @@ namespace DormeNix.Common.Graphing
             {
                 Node<T> neighbor = Paths[i];
                 int DistanceFromRoot = Current.Distance + 1;
-                var IsClosestStepToGoal = DistanceFromRoot < neighbor.Distance;
-                if (IsClosestStepToGoal)
+                var IsShorterRoute = DistanceFromRoot < neighbor.Distance;
+                if (IsShorterRoute)
                 {
 
                     neighbor.Distance = DistanceFromRoot;
@@ -104,7 +105,7 @@ namespace DormeNix.Common.Graphing
 
             }
             // Unvisited neighbours are explored nearest first.
-            Paths = System.Linq.Enumerable.ToList(System.Linq.Enumerable.OrderBy(Paths, o => o.Distance));
+            Paths = Paths.OrderBy(o => o.Distance).ToList();
             for (int i = 0; i < Paths.Count; i++)
             {
                 Node<T> node = Paths[i];

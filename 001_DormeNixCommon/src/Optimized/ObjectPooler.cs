@@ -53,10 +53,9 @@ namespace DormeNix.Common.Optimized
 
         public GameObject Get(string index)
         {
-            Stack<GameObject> stack = null;
             // Throws KeyNotFoundException for an index that was never loaded. Objects come back
             // inactive, so the caller must activate them.
-            stack = pool[index];
+            Stack<GameObject> stack = pool[index];
             if (stack.Count > 0)
                 return stack.Pop();
             return GenerateObject(index);
@@ -71,9 +70,9 @@ namespace DormeNix.Common.Optimized
             if (!prefabs.ContainsKey(index))
                 return null;
             GameObject generatedObject = UnityEngine.Object.Instantiate(prefabs[index]);
-            var test = generatedObject.GetComponent<PoolComponent>();
+            var component = generatedObject.GetComponent<PoolComponent>();
             // A new clone needs its stack reference set again, so it can recycle itself.
-            test.PoolReference = pool[test.Index];
+            component.PoolReference = pool[component.Index];
             return generatedObject;
         }
 

@@ -38,14 +38,14 @@ namespace DormeNix.Common.Svg
             //Loop through all the points of the ellipse and write those that are wihtin its area.
             for (float y = -a; y <= a; y++)
             {
-                float sqrYRad = y / a;
+                float normalizedY = y / a;
                 for (float x = -b; x <= b; x++)
                 {
-                    //Find x squared radians over a squared radians. If its <= 1 the point is within the ellipse.
-                    float sqrXRad = x / b;
+                    //Find x over its radius. If the squared sum is <= 1 the point is within the ellipse.
+                    float normalizedX = x / b;
                     // The normalised ellipse equation: values up to 1 lie inside. At x = b, y = 0
                     // it is exactly 1.
-                    float isInsideEllipse = (sqrXRad * sqrXRad) + (sqrYRad * sqrYRad);
+                    float isInsideEllipse = (normalizedX * normalizedX) + (normalizedY * normalizedY);
                     if (isInsideEllipse <= 1)
                     {
                         this.WritePixel(this.centerX + x, this.centerY + y, this.FillColor);
@@ -77,11 +77,11 @@ namespace DormeNix.Common.Svg
 
             for (float y = -a; y <= a; y++)
             {
-                float sqrYRad = y / a;
+                float normalizedY = y / a;
                 for (float x = -b; x <= b; x++)
                 {
-                    float sqrXRad = x / b;
-                    float isInsideEllipse = (sqrXRad * sqrXRad) + (sqrYRad * sqrYRad);
+                    float normalizedX = x / b;
+                    float isInsideEllipse = (normalizedX * normalizedX) + (normalizedY * normalizedY);
                     // Only points in the band between the threshold and the boundary are stroked.
                     if (isInsideEllipse <= 1 && isInsideEllipse >= outlineSqrtThreshold)
                     {
@@ -105,9 +105,9 @@ namespace DormeNix.Common.Svg
             float diameterX = this.radiusX * 2;
             float diameterY = this.radiusY * 2;
 
-            float fourAastbb = Mathf.Pow(this.radiusX, 2);
-            float fourBastaa = Mathf.Pow(this.radiusY, 2);
-            float fourAastbbMultfourBastaa = fourBastaa * fourAastbb;
+            float radiusXSquared = Mathf.Pow(this.radiusX, 2);
+            float radiusYSquared = Mathf.Pow(this.radiusY, 2);
+            float radiiSquaredProduct = radiusYSquared * radiusXSquared;
 
             if (!isFill)
             {
@@ -142,9 +142,8 @@ namespace DormeNix.Common.Svg
 
                 while (xOffsetLowerBound > 0)
                 {
-                    // Here fourBastaa holds ry squared and fourAastbb holds rx squared, so this
-                    // tests x²·ry² + y²·rx² ≤ rx²·ry².
-                    if ((xOffsetLowerBound * xOffsetLowerBound * fourBastaa) + (yOffset * yOffset * fourAastbb) <= fourAastbbMultfourBastaa)
+                    // Tests x²·ry² + y²·rx² ≤ rx²·ry².
+                    if ((xOffsetLowerBound * xOffsetLowerBound * radiusYSquared) + (yOffset * yOffset * radiusXSquared) <= radiiSquaredProduct)
                         break;
                     xOffsetLowerBound--;
                 }

@@ -51,8 +51,7 @@ namespace DormeNix.Common.Math.Curves
                     float inverseT = 1f - percentage;
                     float inverseTsqr = inverseT * inverseT;
                     float tsqr = percentage * percentage;
-                    Vector3 point;
-                    point = default(Vector3);
+                    Vector3 point = default(Vector3);
                     point += inverseTsqr * points[0];
                     point += 2f * inverseT * percentage * points[1];
                     point += tsqr * points[2];
@@ -60,17 +59,15 @@ namespace DormeNix.Common.Math.Curves
                 // The cubic case does not clamp percentage, unlike the 2 and 3 point cases, so
                 // values outside 0–1 extrapolate.
                 case 4:
-                    Vector3 point2;
-                    point2 = default(Vector3);
                     float inverseT2 = 1f - percentage;
                     float tsqrT = percentage * percentage;
                     float inverseTsqr2 = inverseT2 * inverseT2;
                     float inverseT3 = inverseT2 * inverseT2 * inverseT2;
-                    float executionTimes = percentage * percentage * percentage;
-                    point2 = inverseT3 * points[0];
+                    float tCubed = percentage * percentage * percentage;
+                    Vector3 point2 = inverseT3 * points[0];
                     point2 += (3f * inverseTsqr2) * percentage * points[1];
                     point2 += (3f * inverseT2 * tsqrT) * points[2];
-                    point2 += executionTimes * points[3];
+                    point2 += tCubed * points[3];
                     return point2;
                 default:
                     return Vector3.zero;
@@ -122,8 +119,7 @@ namespace DormeNix.Common.Math.Curves
             float iT = 1f - t;
             float iTSquared = iT * iT;
             float tSquared = t * t;
-            Vector3 output;
-            output = default(Vector3);
+            Vector3 output = default(Vector3);
             output += (iTSquared) * p0;
             output += (2f * iT * t) * p1;
             output += tSquared * p2;
@@ -142,14 +138,12 @@ namespace DormeNix.Common.Math.Curves
         public static Vector3 Bezier(Vector3 p0, Vector3 p1, Vector3 p2, Vector3 p3, float t)
         {
             // Cubic Bernstein form; t is not clamped here either.
-            Vector3 output;
-            output = default(Vector3);
             float iT = 1f - t;
             float tSquared = t * t;
             float iTSquared = iT * iT;
-            float ITDepricated = (1 - t) * (1 - t) * (1 - t);
+            float iTCubic = (1 - t) * (1 - t) * (1 - t);
             float tCubic = t * t * t;
-            output = ITDepricated * p0;
+            Vector3 output = iTCubic * p0;
             output += (3f * iTSquared) * t * p1;
             output += (3f * iT * tSquared) * p2;
             output += tCubic * p3;

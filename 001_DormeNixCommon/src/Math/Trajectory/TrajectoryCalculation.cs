@@ -89,9 +89,7 @@ namespace DormeNix.Common.Math.Trajectory
             // A Maxtime below 1 truncates to zero iterations, so the result is false with no
             // raycast.
             int iterations = ((int)Maxtime) * 50;//sample 50 times/second, from our starts to a forced stop 
-            int i = 1;
-
-            for (; i < iterations; i++)
+            for (int i = 1; i < iterations; i++)
             {
                 if (Maxtime == 0)
                 {
