@@ -17,6 +17,7 @@ using DormeNix.Common.GameManager;
 using UnityEngine;
 using UnityEngine.Monetization;
 using UnityEngine.SceneManagement;
+using CubeJumper.Scripts.Constants;
 using CubeContactsSource = CubeJumper.Scripts.Constants.CubeContactSource;
 using LevelType = CubeJumper.Scripts.Constants.LevelType;
 using MenuLaunchType = CubeJumper.Scripts.Constants.MenuLaunchType;
@@ -292,11 +293,11 @@ namespace CubeJumper.Scripts
                     case LevelType.Training:
                         // Training levels always show 0, even though totalScore still keeps the
                         // assigned value.
-                        outputString = string.Format("SCORE {0}", 0);
+                        outputString = string.Format(UITokens.ScoreFormat, 0);
                         break;
                     case LevelType.Standard:
                     case LevelType.NeverEnding:
-                        outputString = string.Format("SCORE {0}", totalScore);
+                        outputString = string.Format(UITokens.ScoreFormat, totalScore);
                         break;
                 }
 
@@ -397,7 +398,7 @@ namespace CubeJumper.Scripts
             string activeScene = SceneManager.GetActiveScene().name;
             switch (activeScene)
             {
-                case "MainMenu":
+                case LevelToken.MainMenuScene:
                     currentLevelIndex = -1;
                     currentThemeIndex = -1;
                     currentLevelNumber = 0;
@@ -406,26 +407,26 @@ namespace CubeJumper.Scripts
                     cubeGroups = new List<CubeGroup>();
                     break;
 
-                case "TapAndMoveLevel":
-                case "WatchYourStepLevel":
-                case "LeapOfFaithLevel":
-                case "SurfTheGapLevel":
-                case "LookOutFromAboveLevel":
-                case "ThatButtonDoesStuffLevel":
-                case "HighVoltageLevel":
-                case "SlinkyOnTheHuntLevel":
-                case "StompThatRascalLevel":
-                case "FallingHelpersLevel":
-                case "UpsideDownPyramidLevel":
-                case "StaircaseLevel":
-                case "StairCaseLevel":
-                case "CogLevel":
-                case "ElevatorLevel":
-                case "DoubleSwitchLevel":
-                case "NeverEndingLevel":
+                case LevelToken.TapAndMoveLevelName:
+                case LevelToken.WatchYourStepLevelName:
+                case LevelToken.LeapOfFaithLevelName:
+                case LevelToken.SurfTheGapLevelName:
+                case LevelToken.LookOutFromAboveLevelName:
+                case LevelToken.ThatButtonDoesStuffLevelName:
+                case LevelToken.HighVoltageLevelName:
+                case LevelToken.SlinkyOnTheHuntLevelName:
+                case LevelToken.StompThatRascalLevelName:
+                case LevelToken.FallingHelpersLevelName:
+                case LevelToken.UpsideDownPyramidLevelSceneName:
+                case LevelToken.StaircaseLevelName:
+                case LevelToken.StaircaseDerpLevelName:
+                case LevelToken.CogLevelName:
+                case LevelToken.ElevatorLevelName:
+                case LevelToken.DoubleSwitchLevelName:
+                case LevelToken.NeverEndingLevelName:
                 {
                     MenuLevelLaunch = MenuLaunchType.Debug;
-                    if (activeScene == "NeverEndingLevel")
+                    if (activeScene == LevelToken.NeverEndingLevelName)
                     {
                         lives = 1;
                     }
@@ -451,88 +452,88 @@ namespace CubeJumper.Scripts
 
             switch (SceneManager.GetActiveScene().name)
             {
-                case "TapAndMoveLevel":
+                case LevelToken.TapAndMoveLevelName:
                     {
                         StartLevel(typeof(TapAndMoveLevel));
                         break;
                     }
-                case "WatchYourStepLevel":
+                case LevelToken.WatchYourStepLevelName:
                     {
                         StartLevel(typeof(WatchYourStepLevel));
                         break;
                     }
-                case "LeapOfFaithLevel":
+                case LevelToken.LeapOfFaithLevelName:
                     {
                         StartLevel(typeof(LeapOfFaithLevel));
                         break;
                     }
-                case "SurfTheGapLevel":
+                case LevelToken.SurfTheGapLevelName:
                     {
                         StartLevel(typeof(SurfTheGapLevel));
                         break;
                     }
-                case "LookOutFromAboveLevel":
+                case LevelToken.LookOutFromAboveLevelName:
                     {
                         StartLevel(typeof(LookOutFromAboveLevel));
                         break;
                     }
-                case "ThatButtonDoesStuffLevel":
+                case LevelToken.ThatButtonDoesStuffLevelName:
                     {
                         StartLevel(typeof(ThatButtonDoesStuffLevel));
                         break;
                     }
-                case "HighVoltageLevel":
+                case LevelToken.HighVoltageLevelName:
                     {
                         StartLevel(typeof(HighVoltageLevel));
                         break;
                     }
-                case "SlinkyOnTheHuntLevel":
+                case LevelToken.SlinkyOnTheHuntLevelName:
                     {
                         StartLevel(typeof(SlinkyOnTheHuntLevel));
                         break;
                     }
-                case "StompThatRascalLevel":
+                case LevelToken.StompThatRascalLevelName:
                     {
                         StartLevel(typeof(StompThatRascalLevel));
                         break;
                     }
-                case "FallingHelpersLevel":
+                case LevelToken.FallingHelpersLevelName:
                     {
                         StartLevel(typeof(FallingHelpersLevel));
                         break;
                     }
-                case "UpsideDownPyramidLevel":
+                case LevelToken.UpsideDownPyramidLevelSceneName:
                     {
                         StartLevel(typeof(UpsideDownPyramidLevel));
                         break;
                     }
-                case "StaircaseLevel":
-                case "StairCaseLevel":
+                case LevelToken.StaircaseLevelName:
+                case LevelToken.StaircaseDerpLevelName:
                 {
                     StartLevel(typeof(StaircaseLevel));
                     break;
                 }
-                case "CogLevel":
+                case LevelToken.CogLevelName:
                     {
                         StartLevel(typeof(CogLevel));
                         break;
                     }
-                case "ElevatorLevel":
+                case LevelToken.ElevatorLevelName:
                     {
                         StartLevel(typeof(ElevatorLevel));
                         break;
                     }
-                case "DoubleSwitchLevel":
+                case LevelToken.DoubleSwitchLevelName:
                     {
                         StartLevel(typeof(DoubleSwitchLevel));
                         break;
                     }
-                case "NeverEndingLevel":
+                case LevelToken.NeverEndingLevelName:
                     {
                         StartLevel(typeof(NeverEndingLevel));
                         break;
                     }
-                case "MainMenu":
+                case LevelToken.MainMenuScene:
                     {
                         ResetTimeScale();
                         PlayMainMenuMusic();
@@ -555,14 +556,14 @@ namespace CubeJumper.Scripts
 
             SetMonoState<PanLevelState>();
 
-            currentLevel = GameObject.Find("LevelStructure").GetComponent<LevelController>();
+            currentLevel = GameObject.Find(LevelToken.StructureName).GetComponent<LevelController>();
 
-            GameObject levelHudView = GameObject.Find("LevelHud");
+            GameObject levelHudView = GameObject.Find(UITokens.LevelHudObjectName);
             levelHud = levelHudView.GetComponent<LevelHudViewModel>();
 
             if (Jumper == null)
             {
-                Jumper = GameObject.Find("JumperGameObject").GetComponent<JumperMainController>();
+                Jumper = GameObject.Find(JumperTokens.GameObjectName).GetComponent<JumperMainController>();
                 Jumper.dead = false;
                 Jumper.HasLandedOnFirstCube = false;
             }
@@ -610,7 +611,7 @@ namespace CubeJumper.Scripts
                 case LevelType.Standard:
                     // Standard levels are labelled by number. Training and endless levels use
                     // their pan title.
-                    levelLabel = string.Format("LEVEL {0}", CurrentLevelNumber);
+                    levelLabel = string.Format(UITokens.LevelFormat, CurrentLevelNumber);
 
                     break;
                 case LevelType.Training:
@@ -792,7 +793,7 @@ namespace CubeJumper.Scripts
 
         public void LoadUserSettings()
         {
-            settingsStoragePath = Path.Combine(Application.persistentDataPath, "UserSettings.xml");
+            settingsStoragePath = Path.Combine(Application.persistentDataPath, StringTokens.SettingsFileName);
 
             if (File.Exists(settingsStoragePath))
             {
@@ -942,7 +943,7 @@ namespace CubeJumper.Scripts
                         // the main menu.
                         if (currentLevelIndex >= trainingLevels.Count)
                         {
-                            ChangeScene("MainMenu");
+                            ChangeScene(LevelToken.MainMenuScene);
                             return;
                         }
 
@@ -990,78 +991,78 @@ namespace CubeJumper.Scripts
             {
                 case "TapAndMoveLevel":
                     {
-                        ChangeScene("TapAndMoveLevel");
+                        ChangeScene(LevelToken.TapAndMoveLevelName);
                         break;
                     }
                 case "WatchYourStepLevel":
                     {
-                        ChangeScene("WatchYourStepLevel");
+                        ChangeScene(LevelToken.WatchYourStepLevelName);
                         break;
                     }
                 case "LeapOfFaithLevel":
                     {
-                        ChangeScene("LeapOfFaithLevel");
+                        ChangeScene(LevelToken.LeapOfFaithLevelName);
                         break;
                     }
                 case "SurfTheGapLevel":
                     {
-                        ChangeScene("SurfTheGapLevel");
+                        ChangeScene(LevelToken.SurfTheGapLevelName);
                         break;
                     }
                 case "LookOutFromAboveLevel":
                     {
-                        ChangeScene("LookOutFromAboveLevel");
+                        ChangeScene(LevelToken.LookOutFromAboveLevelName);
                         break;
                     }
                 case "ThatButtonDoesStuffLevel":
                     {
-                        ChangeScene("ThatButtonDoesStuffLevel");
+                        ChangeScene(LevelToken.ThatButtonDoesStuffLevelName);
                         break;
                     }
                 case "HighVoltageLevel":
                     {
-                        ChangeScene("HighVoltageLevel");
+                        ChangeScene(LevelToken.HighVoltageLevelName);
                         break;
                     }
                 case "SlinkyOnTheHuntLevel":
                     {
-                        ChangeScene("SlinkyOnTheHuntLevel");
+                        ChangeScene(LevelToken.SlinkyOnTheHuntLevelName);
                         break;
                     }
                 case "StompThatRascalLevel":
                     {
-                        ChangeScene("StompThatRascalLevel");
+                        ChangeScene(LevelToken.StompThatRascalLevelName);
                         break;
                     }
                 case "FallingHelpersLevel":
                     {
-                        ChangeScene("FallingHelpersLevel");
+                        ChangeScene(LevelToken.FallingHelpersLevelName);
                         break;
                     }
                 case "UpsideDownPyramidLevel":
                     {
-                        ChangeScene("UpsideDownPyramidLevel");
+                        ChangeScene(LevelToken.UpsideDownPyramidLevelSceneName);
                         break;
                     }
                 case "StaircaseLevel":
                 case "StairCaseLevel":
                 {
-                    ChangeScene("StaircaseLevel");
+                    ChangeScene(LevelToken.StaircaseLevelName);
                     break;
                 }
                 case "CogLevel":
                     {
-                        ChangeScene("CogLevel");
+                        ChangeScene(LevelToken.CogLevelName);
                         break;
                     }
                 case "ElevatorLevel":
                     {
-                        ChangeScene("ElevatorLevel");
+                        ChangeScene(LevelToken.ElevatorLevelName);
                         break;
                     }
                 case "DoubleSwitchLevel":
                     {
-                        ChangeScene("DoubleSwitchLevel");
+                        ChangeScene(LevelToken.DoubleSwitchLevelName);
                         break;
                     }
             }
@@ -1092,7 +1093,7 @@ namespace CubeJumper.Scripts
                 for (int index = 0; index < backGroundMusicTracks.Length; index++)
                 {
                     backGroundMusicTracks[index] = this.gameObject.AddComponent<AudioSource>();
-                    string filename = string.Format("Track.{0}", index);
+                    string filename = string.Format(LevelToken.MusicTrackFormat, index);
                     AudioClip newClip = Resources.Load<AudioClip>(filename);
                     backGroundMusicTracks[index].clip = newClip;
                     backGroundMusicTracks[index].loop = true;
@@ -1106,7 +1107,7 @@ namespace CubeJumper.Scripts
             ShowAdPlacementContent ad = null;
             // A missing or non-showable rewarded placement is handled the same way as a failed
             // view.
-            ad = Monetization.GetPlacementContent("rewardedVideo") as ShowAdPlacementContent;
+            ad = Monetization.GetPlacementContent(AdToken.rewardVideo) as ShowAdPlacementContent;
 
             if (ad == null)
             {
@@ -1141,7 +1142,7 @@ namespace CubeJumper.Scripts
                 case ShowResult.Skipped:
                 case ShowResult.Failed:
                     // Skipping or failing the ad ends the run.
-                    ChangeScene("MainMenu");
+                    ChangeScene(LevelToken.MainMenuScene);
                     break;
             }
         }

@@ -1,4 +1,5 @@
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts
 {
@@ -52,13 +53,13 @@ namespace CubeJumper.Scripts
         {
             // Points per destroyed enemy: Electron, Slinky and Bomber 25, Rascal 15, Pill 5. For
             // example 2 Pills and 1 Rascal give 25.
-            return (ElectronExplodeCount * 25) + (SlinkyExplodeCount * 25) + (PillExplodeCount * 5) + (RascalExplodeCount * 15) + (BomberExplodeCount * 25);
+            return (ElectronExplodeCount * Score.ElectronExplode) + (SlinkyExplodeCount * Score.SlinkyExplode) + (PillExplodeCount * Score.PillExplode) + (RascalExplodeCount * Score.RascalExplode) + (BomberExplodeCount * Score.FloatingBomberExplode);
         }
 
         public int GetRascalStompScore()
         {
             // Each stomp is 25 points, counted apart from rascals destroyed in other ways.
-            return RascalStomp * 25;
+            return RascalStomp * Score.RascalStomp;
         }
 
         public int GetTotalScore()

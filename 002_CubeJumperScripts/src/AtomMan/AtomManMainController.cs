@@ -5,6 +5,7 @@ using CubeJumper.Scripts.Jumper;
 using DormeNix.Common.GameManager;
 using DormeNix.Common.Math.Curves;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 using Random = UnityEngine.Random;
 
 namespace CubeJumper.Scripts.AtomMan
@@ -78,7 +79,7 @@ namespace CubeJumper.Scripts.AtomMan
 
             // Electrons are separate scene objects, not children, so OnDestroy and DestroyAtom
             // must remove them explicitly.
-            GameObject comp = Resources.Load("ElectronParticle") as GameObject;
+            GameObject comp = Resources.Load(AtomToken.ElectronParticlePrefabPath) as GameObject;
 
             for (int i = 0; i < Electrons.Length; i++)
             {
@@ -213,7 +214,7 @@ namespace CubeJumper.Scripts.AtomMan
 
             // The LightningSpawn clip is expected to fire SpawnBehaviour events that end in
             // OnSpawnComplete.
-            Animation.Play("LightningSpawn", -1, 0f);
+            Animation.Play(AtomToken.LightingSpawnName, -1, 0f);
         }
 
         public void OnSpawnComplete()
@@ -369,7 +370,7 @@ namespace CubeJumper.Scripts.AtomMan
             if (other.gameObject.CompareTag("Player") && !Shocking)
             {
                 shockBehaviour.enabled = true;
-                Animation.Play("Shock", -1, 0f);
+                Animation.Play(AtomToken.ShockAnimationName, -1, 0f);
                 other.gameObject.GetComponent<JumperMainController>().RunDeathType(Constants.JumperDeathType.Electron);
             }
         }

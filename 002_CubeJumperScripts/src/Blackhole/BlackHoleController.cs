@@ -1,5 +1,6 @@
 using DormeNix.Common.GameManager;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Blackhole
 {
@@ -75,8 +76,8 @@ namespace CubeJumper.Scripts.Blackhole
       {
          // Both prefabs must sit in a Resources folder under exactly these names. A wrong name
          // gives null, and Start then fails on Instantiate.
-         particleResource = Resources.Load("BlackHoleParticle") as GameObject;
-         armResource = Resources.Load("BlackHoleArm") as GameObject;
+         particleResource = Resources.Load(BlackholeToken.BlackholeParticleName) as GameObject;
+         armResource = Resources.Load(BlackholeToken.BlackholeArmName) as GameObject;
 
          MaxParticleScale = new Vector3(1.1f, 1.1f, 1.1f);
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Blackhole
 {
@@ -63,7 +64,7 @@ namespace CubeJumper.Scripts.Blackhole
 
          // Needs an object named exactly "BlackHole" with a BlackHoleController, or this line
          // throws.
-         blackhole = GameObject.Find("BlackHole").GetComponent<BlackHoleController>();
+         blackhole = GameObject.Find(BlackholeToken.GameObjectName).GetComponent<BlackHoleController>();
       }
 
       /// <summary>

@@ -59,20 +59,20 @@ namespace CubeJumper.Scripts.CameraEffects {
          Shader.SetGlobalVector(CameraToken.ShaderPositionProperty, position);
          // These names match CameraToken.ShaderMinProperty, ShaderMaxProperty and
          // ShaderUseGlobalProperty.
-         Shader.SetGlobalFloat("_Min", 1.5f);
-         Shader.SetGlobalFloat("_Max", 50);
-         Shader.SetGlobalInt("useGlobal", 1);
+         Shader.SetGlobalFloat(CameraToken.ShaderMinProperty, 1.5f);
+         Shader.SetGlobalFloat(CameraToken.ShaderMaxProperty, 50);
+         Shader.SetGlobalInt(CameraToken.ShaderUseGlobalProperty, 1);
       }
 
       protected override void TimedUpdate (float pct) {
          fadePlaneProperties.SetFloat(CameraToken.ShaderAlphaProperty, pct);
          planeRender.SetPropertyBlock(fadePlaneProperties);
          // The global _Max shrinks from 50 to 6 as the plane's alpha rises from 0 to 1.
-         Shader.SetGlobalFloat("_Max", Mathf.Lerp(50, 6, (float)pct));
+         Shader.SetGlobalFloat(CameraToken.ShaderMaxProperty, Mathf.Lerp(50, 6, (float)pct));
       }
 
       protected override void OnComplete () {
-         Shader.SetGlobalInt("useGlobal", 0);
+         Shader.SetGlobalInt(CameraToken.ShaderUseGlobalProperty, 0);
          FadePlane.gameObject.SetActive(false);
          DeathFadeCamera.gameObject.SetActive(false);
 

@@ -4,6 +4,7 @@ using DormeNix.Common.Behaviours.Movement;
 using DormeNix.Common.GameManager;
 using CubeJumper.Scripts.LevelXml;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.CameraEffects
 {
@@ -68,7 +69,7 @@ namespace CubeJumper.Scripts.CameraEffects
       protected override void OnStartBehaviour()
       {
          // Parks the jumper 200 units up, with no physics, so it stays out of view during the pan.
-         jumper = GameObject.Find("JumperGameObject");
+         jumper = GameObject.Find(JumperTokens.GameObjectName);
          jumperBody = jumper.GetComponent<Rigidbody>();
          jumperBody.isKinematic = true;
          jumperBody.useGravity = false;

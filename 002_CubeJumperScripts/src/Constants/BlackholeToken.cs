@@ -28,7 +28,7 @@ namespace CubeJumper.Scripts.Constants
       /// <summary>
       /// Singularity plane that destroys the jumper
       /// </summary>
-      public const string SingulatiryPlaneName = "SingularityPlane";
+      public const string SingularityPlaneName = "SingularityPlane";
 
       /// <summary>
       /// Black hole arm resource

@@ -19,7 +19,7 @@ namespace CubeJumper.Scripts.Constants
         public const string StompAnimationName = "Stomp";
         public const string HardStompAnimationName = "HardStomp";
         public const string DeathAnimationName = "Death";
-        public const string ElectricutedAnimmationName = "Electricuted";
+        public const string ElectricutedAnimationName = "Electricuted";
         public const string SurfingAnimationName = "Surfing";
         public const string BackToLifeAnimationName = "BackToLife";
         public const string BlownForwardsAnimationName = "BlownForwards";

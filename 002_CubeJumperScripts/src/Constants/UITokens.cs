@@ -43,7 +43,7 @@ namespace CubeJumper.Scripts.Constants
         /// <summary>
         /// Shows two decimals; 0.5 gives "TIME SCALE: 0.50".
         /// </summary>
-        public const string SpecialMessageTimeScaleFormate = "TIME SCALE: {0:0.00}";
+        public const string SpecialMessageTimeScaleFormat = "TIME SCALE: {0:0.00}";
         public const string NeverEndingCompletedFormat = "{0} COMPLETED";
         public const string SoundVolumeBarNameFormat = "SoundVolumeBar.{0}";
         public const string IconQueueStartTransformName  = "Start";

@@ -4,6 +4,7 @@ using CubeJumper.Scripts.LevelXml;
 using DormeNix.Common.GameManager;
 using System.Collections;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Cube
 {
@@ -160,7 +161,7 @@ namespace CubeJumper.Scripts.Cube
         /// </summary>
         public void ReplaceWithVoidCubeAndRemap(NeverEndingScoringCube cube)
         {
-            var voidCubePrefab = Resources.Load("VoidCube") as GameObject;
+            var voidCubePrefab = Resources.Load(CubeToken.VoidCubeResourceName) as GameObject;
             var voidCubeGameObject = Object.Instantiate(voidCubePrefab);
             voidCubeGameObject.transform.parent = gameObject.transform;
             VoidCube voidCube = voidCubeGameObject.GetComponent<VoidCube>();

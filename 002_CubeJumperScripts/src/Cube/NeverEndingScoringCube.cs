@@ -1,6 +1,7 @@
 using CubeJumper.Scripts.Cube.Behaviours;
 using DormeNix.Common.GameManager;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Cube
 {
@@ -41,13 +42,13 @@ namespace CubeJumper.Scripts.Cube
             // names.
             switch (collider.name)
             {
-                case "OuterEventHorizon":
+                case BlackholeToken.OuterEventHorizonName:
                     if (ergoSphereBehaviour != null)
                     {
                         ergoSphereBehaviour.enabled = true;
                     }
                     break;
-                case "InnerEventHorizon":
+                case BlackholeToken.InnerEventHorizonName:
                     if (eventHorizonBehaviour != null)
                     {
                         // The void cube is placed before the tear-away so neighbours are remapped
@@ -101,7 +102,7 @@ namespace CubeJumper.Scripts.Cube
             if ((Occupant & (int)Constants.CubeOccupantType.Jumper) == (int)Constants.CubeOccupantType.Jumper && GameManagerController<CubeJumperGameManager>.Instance.Jumper.CanJump == true)
             {
                 GameManagerController<CubeJumperGameManager>.Instance.Jumper.CanJump = false;
-                GameManagerController<CubeJumperGameManager>.Instance.Jumper.AnimationController.Play("FallingBackwards");
+                GameManagerController<CubeJumperGameManager>.Instance.Jumper.AnimationController.Play(JumperTokens.FallingBackwardAnimationName);
                 var audioSource = GameManagerController<CubeJumperGameManager>.Instance.Jumper.AudioSources[5];
                 GameManagerController<CubeJumperGameManager>.Instance.PlayAudio(audioSource, 1f);
 

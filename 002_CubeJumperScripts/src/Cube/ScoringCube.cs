@@ -77,9 +77,9 @@ namespace CubeJumper.Scripts.Cube
             this.topPropertyBlock = new MaterialPropertyBlock();
             // The cube prefab needs "ButtonTop" and "ButtonBottom" children, or Find returns null
             // and Awake throws.
-            this.topRenderer = this.GetRendererAndPropertyBlock(this.transform.Find("ButtonTop").gameObject, this.topPropertyBlock);
+            this.topRenderer = this.GetRendererAndPropertyBlock(this.transform.Find(CubeToken.ButtonTop).gameObject, this.topPropertyBlock);
             this.bottomPropertyBlock = new MaterialPropertyBlock();
-            this.bottomRenderer = this.GetRendererAndPropertyBlock(this.transform.Find("ButtonBottom").gameObject, this.bottomPropertyBlock);
+            this.bottomRenderer = this.GetRendererAndPropertyBlock(this.transform.Find(CubeToken.ButtonBottom).gameObject, this.bottomPropertyBlock);
 
             this.JumperCubeType = CubeType.ScoringCube;
             EnablePlatformNotification = true;

@@ -1,3 +1,4 @@
+using CubeJumper.Scripts.Constants;
 namespace CubeJumper.Scripts.Cube
 {
     using CubeJumper.Scripts.Slinky;
@@ -66,7 +67,7 @@ namespace CubeJumper.Scripts.Cube
             // Marks the cube as occupied so nothing else claims it until the animation completes.
             mainController.Occupant = (int)Constants.CubeOccupantType.Slinky;
 
-            normalAnchor = new GameObject("SlinkySpawnNormalAnchor");
+            normalAnchor = new GameObject(CubeToken.SlinkySpawnNormalAnchor);
             normalAnchor.transform.position = transform.position;
             normalAnchor.transform.rotation = transform.rotation;
             normalAnchor.transform.parent = mainController.Group.transform;
@@ -75,7 +76,7 @@ namespace CubeJumper.Scripts.Cube
             // The cube rises 4.5 units above its starting position.
             topPosition.y += 4.5f;
 
-            targetAnchor = new GameObject("SlinkySpawnTargetAnchor");
+            targetAnchor = new GameObject(CubeToken.SlinkySpawnTargetAnchor);
             targetAnchor.transform.position = topPosition;
             targetAnchor.transform.rotation = transform.rotation;
             targetAnchor.transform.parent = mainController.Group.transform;
@@ -89,7 +90,7 @@ namespace CubeJumper.Scripts.Cube
         /// </summary>
         void OnCreateSlinkyInstanceUpdate(float progress)
         {
-            var prefab = Resources.Load("VoidCube") as GameObject;
+            var prefab = Resources.Load(CubeToken.VoidCubeResourceName) as GameObject;
             temporaryPlatform = Instantiate(prefab);
             Vector3 temporaryPosition = normalAnchor.transform.position;
             temporaryPlatform.transform.position = new Vector3(temporaryPosition.x, temporaryPosition.y - 2f, temporaryPosition.z);
@@ -128,7 +129,7 @@ namespace CubeJumper.Scripts.Cube
             // level spawns it and owns the instance.
             if (GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel == null)
             {
-                var slinkyPrefab = Resources.Load("SlinkyHead") as GameObject;
+                var slinkyPrefab = Resources.Load(SlinkyToken.HeadPrefabPath) as GameObject;
                 var slinkyInstance = Instantiate(slinkyPrefab);
                 MainSlinkyController = slinkyInstance.GetComponent<SlinkyMainController>();
 

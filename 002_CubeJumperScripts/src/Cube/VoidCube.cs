@@ -1,4 +1,5 @@
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Cube
 {
@@ -15,7 +16,7 @@ namespace CubeJumper.Scripts.Cube
             base.Start();
 
             Destroy(GetComponent<Renderer>());
-            this.ActiveTarget = this.transform.Find("TargetTop").gameObject;
+            this.ActiveTarget = this.transform.Find(CubeToken.TargetTopName).gameObject;
             this.JumperCubeType = CubeType.Void;
         }
     }

@@ -101,13 +101,13 @@ namespace CubeJumper.Scripts.FloatingBomber {
             if (mainController.CurrentSide == FloatingBomberSide.Right) {
                 // The second argument picks the animator layer: 0 for the right side, 1 for the
                 // left, matching the weights set by CurrentSide.
-                mainController.BomberAnimation.Play("FireFromRightSide", 0);
+                mainController.BomberAnimation.Play(FloatingBomberToken.FireFromRightSideAnimationName, 0);
             }
             else {
-                mainController.BomberAnimation.Play("FireFromLeftSide", 1);
+                mainController.BomberAnimation.Play(FloatingBomberToken.FireFromLeftSideAnimationName, 1);
             }
 
-            mainController.CannonAnimation.Play("Fire");
+            mainController.CannonAnimation.Play(FloatingBomberToken.CannonFireAnimationName);
 
             // Keeps the cannon in the hands so the fire animation does not leave it displaced.
             SetCannonPosition();

@@ -79,7 +79,7 @@ namespace CubeJumper.Scripts.FloatingBomber {
         }
 
         private void Awake() {
-            resourceBarrier = Resources.Load("Barrier") as GameObject;
+            resourceBarrier = Resources.Load(CubeToken.BarrierName) as GameObject;
             
             pillCounter = 0;
             
@@ -97,8 +97,8 @@ namespace CubeJumper.Scripts.FloatingBomber {
 
             // The Left and Right fields are assigned from the oppositely named child objects;
             // OnMoveToNewPositionComplete relies on this mapping.
-            LeftCatchTransform = transform.Find("RightCatchPosition");
-            RightCatchTransform = transform.Find("LeftCatchPosition");
+            LeftCatchTransform = transform.Find(FloatingBomberToken.RightToLeftCatchTransformName);
+            RightCatchTransform = transform.Find(FloatingBomberToken.LeftToRightCatchTransformName);
 
             CurrentSide = FloatingBomberSide.Right;
             IsCannonAirBorne = false;
@@ -159,10 +159,10 @@ namespace CubeJumper.Scripts.FloatingBomber {
             if ((CurrentSide == FloatingBomberSide.Right && leftCatch > rightCatch) ||
                 (CurrentSide == FloatingBomberSide.Left && rightCatch > leftCatch)) {
                 if (CurrentSide == FloatingBomberSide.Right) {
-                    BomberAnimation.Play("JumpRightToLeft");
+                    BomberAnimation.Play(FloatingBomberToken.JumpRightToLeftAnimationName);
                 }
                 else {
-                    BomberAnimation.Play("JumpLeftToRight");
+                    BomberAnimation.Play(FloatingBomberToken.JumpLeftToRightAnimationName);
                 }
             }
             else {
@@ -352,9 +352,9 @@ namespace CubeJumper.Scripts.FloatingBomber {
                 case FloatingBomberShotType.Pill:
                     // Live pill and creature counts gate later shots in RunShootingCycle.
                     GameManagerController<CubeJumperGameManager>.Instance.PillCount++;
-                    var pillResource = Resources.Load("Pill") as GameObject;
+                    var pillResource = Resources.Load(PillToken.PillPrefabPath) as GameObject;
                     var launchedPill = Instantiate(pillResource);
-                    launchedPill.name = string.Format("Pill.{0}", pillCounter);
+                    launchedPill.name = string.Format(PillToken.NameFormat, pillCounter);
 
                     GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.AddCleanUpObject(launchedPill);
 
@@ -367,9 +367,9 @@ namespace CubeJumper.Scripts.FloatingBomber {
                     GameManagerController<CubeJumperGameManager>.Instance.RascalCount++;
                     // A rascal pill is a pill too, and its OnDestroy lowers PillCount.
                     GameManagerController<CubeJumperGameManager>.Instance.PillCount++;
-                    var pillPopperResource = Resources.Load("RascalSpawnPill") as GameObject;
+                    var pillPopperResource = Resources.Load(PillToken.RascalSpawnPillPrefabPath) as GameObject;
                     var launchedPopper = Instantiate(pillPopperResource);
-                    launchedPopper.name = string.Format("Pill.{0}", pillCounter);
+                    launchedPopper.name = string.Format(PillToken.NameFormat, pillCounter);
                     launchedPopper.transform.position = CannonBarrell.position;
                     
                     GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.AddCleanUpObject(launchedPopper);

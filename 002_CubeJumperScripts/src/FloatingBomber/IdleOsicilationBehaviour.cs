@@ -20,7 +20,7 @@ namespace CubeJumper.Scripts.FloatingBomber {
         protected override void Awake() {
             enabled = false;
             base.Awake();
-            var idleClip = mainController.BomberAnimation.runtimeAnimatorController.animationClips.FirstOrDefault(clip => clip.name == "IdleLeft");
+            var idleClip = mainController.BomberAnimation.runtimeAnimatorController.animationClips.FirstOrDefault(clip => clip.name == FloatingBomberToken.IdleLeftAnimationName);
             // One leg lasts half the IdleLeft clip, so a full up-and-down cycle matches the clip
             // length.
             StandardTime = idleClip.length * 0.5f;

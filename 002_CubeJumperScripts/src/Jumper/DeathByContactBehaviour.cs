@@ -1,5 +1,6 @@
 using DormeNix.Common.Behaviours;
 using DormeNix.Common.GameManager;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Jumper
 {
@@ -18,7 +19,7 @@ namespace CubeJumper.Scripts.Jumper
             GameManagerController<CubeJumperGameManager>.Instance.Lives--;
             GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.CleanUpLevel();
             GameManagerController<CubeJumperGameManager>.Instance.PlayAudio(mainController.AudioSources[4], 1f);
-            mainController.AnimationController.Play("Death", -1);
+            mainController.AnimationController.Play(JumperTokens.DeathAnimationName, -1);
         }
         protected override void TimedUpdate(float pct)
         {

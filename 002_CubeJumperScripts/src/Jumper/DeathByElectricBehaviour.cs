@@ -2,6 +2,7 @@ using DigitalRuby.ThunderAndLightning;
 using DormeNix.Common.Behaviours;
 using DormeNix.Common.GameManager;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Jumper
 {
@@ -28,7 +29,7 @@ namespace CubeJumper.Scripts.Jumper
 			base.Awake();
 			Lightning = GetComponent<LightningMeshSurfaceScript>();
 			ElectricSmoke = GetComponent<ParticleSystem>();
-			ElectricutedId = Animator.StringToHash("Electricuted");
+			ElectricutedId = Animator.StringToHash(JumperTokens.ElectricutedAnimationName);
 		}
 
 		protected override void OnStartBehaviour()
@@ -45,7 +46,7 @@ namespace CubeJumper.Scripts.Jumper
 			ascensionTarget += mainController.GetCurrentCube().ActiveTarget.transform.forward * .25f;
 			distanceToMove = Vector3.Distance(transform.position, ascensionTarget);
 			originalPosition = transform.position;
-			mainController.AnimationController.Play("Electricuted", -1);
+			mainController.AnimationController.Play(JumperTokens.ElectricutedAnimationName, -1);
 			hasStartedDying = false;
 		}
 
@@ -104,7 +105,7 @@ namespace CubeJumper.Scripts.Jumper
 			if (hasStartedDying)
 				return;
 
-			mainController.AnimationController.Play("Death");
+			mainController.AnimationController.Play(JumperTokens.DeathAnimationName);
 			hasStartedDying = true;
 		}
 

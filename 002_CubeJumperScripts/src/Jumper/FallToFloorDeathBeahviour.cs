@@ -1,6 +1,7 @@
 using DormeNix.Common.Behaviours;
 using DormeNix.Common.GameManager;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Jumper
 {
@@ -15,7 +16,7 @@ namespace CubeJumper.Scripts.Jumper
 			// Moves the intact jumper 5 units down, out of view, while the shattered copy appears
 			// 1 unit above where it stood.
 			transform.position = new Vector3(transform.position.x, transform.position.y - 5, transform.position.z);
-			var jumperExplosion = Resources.Load("DestructableJumper") as GameObject;
+			var jumperExplosion = Resources.Load(JumperTokens.DestructableJumperName) as GameObject;
 			shatteredJumper = GameObject.Instantiate<GameObject>(jumperExplosion);
 			shatteredJumper.transform.position = new Vector3(currentPosition.x, currentPosition.y + 1, currentPosition.z);
 			GameManagerController<CubeJumperGameManager>.Instance.Lives--;

@@ -79,14 +79,14 @@ namespace CubeJumper.Scripts.Jumper
         {
             if(isDoingBackFlip)
             {
-                mainController.PlayAnimation("BackFlip");
+                mainController.PlayAnimation(JumperTokens.BackFlipAnimationName);
             }
             else
             {
                 // Only the front flip turns to face the target; a backflip keeps the current
                 // facing.
                 transform.rotation = Quaternion.LookRotation(lookAt, Vector3.up);
-                mainController.PlayAnimation("FrontFlip");
+                mainController.PlayAnimation(JumperTokens.FrontFlipAnimationName);
             }
 
         }

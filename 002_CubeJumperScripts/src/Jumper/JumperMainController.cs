@@ -412,7 +412,7 @@ namespace CubeJumper.Scripts.Jumper
             CurrentJumpTime = time <= 0f ? JumpTime : time;
             if ((targetCube.Occupant & (int)CubeOccupantType.Barrier) == (int)CubeOccupantType.Barrier)
             {
-                AnimationController.Play("BarrierReaction");
+                AnimationController.Play(JumperTokens.BarrierReactionAnimationName);
                 return;
             }
             if ((targetCube.Occupant & (int)CubeOccupantType.Rascal) == (int)CubeOccupantType.Rascal
@@ -510,7 +510,7 @@ namespace CubeJumper.Scripts.Jumper
             // vertical axis.
             var relativePos = new Vector3(barrierPosition.x, transform.position.y, barrierPosition.z) - transform.position;
             transform.rotation = Quaternion.LookRotation(relativePos, Vector3.up);
-            AnimationController.Play("BarrierReaction");
+            AnimationController.Play(JumperTokens.BarrierReactionAnimationName);
         }
 
         /// <summary>
@@ -546,7 +546,7 @@ namespace CubeJumper.Scripts.Jumper
         {
             if(GameManagerController<CubeJumperGameManager>.Instance.Lives <= 0)
             {
-                AnimationController.Play("StillDeath");
+                AnimationController.Play(JumperTokens.StillDeathAnimationName);
             }
         }
     }

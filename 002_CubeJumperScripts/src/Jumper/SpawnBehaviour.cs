@@ -1,5 +1,6 @@
 using DormeNix.Common.Behaviours.Movement;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Jumper
 {
@@ -32,7 +33,7 @@ namespace CubeJumper.Scripts.Jumper
 
             mainController.TurnOnIsKinematic();
 
-            mainController.AnimationController.Play("Spawn",-1);
+            mainController.AnimationController.Play(JumperTokens.SpawnAnimationName,-1);
         }
 
         protected override void TimedUpdate(float progress)

@@ -2,6 +2,7 @@ using CubeJumper.Scripts.Cube;
 using CubeJumper.Scripts.Rascal;
 using DormeNix.Common.Events;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Jumper
 {
@@ -38,12 +39,12 @@ namespace CubeJumper.Scripts.Jumper
         protected override void LookAtAndPlayAnimation(Vector3 lookAt)
         {
             transform.rotation = Quaternion.LookRotation(lookAt, Vector3.up);
-            mainController.PlayAnimation("HardStomp");
+            mainController.PlayAnimation(JumperTokens.HardStompAnimationName);
             
 
             // The rascal is looked up by object name when the stomp begins; if it is not found the
             // stomp still plays but nothing explodes.
-            var rascalObject = GameObject.Find("Rascal");
+            var rascalObject = GameObject.Find(RascalToken.GameObjectName);
             if (rascalObject != null)
             {
                 rascalMainController = rascalObject.GetComponent<RascalMainController>();

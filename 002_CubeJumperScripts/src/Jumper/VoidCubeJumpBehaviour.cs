@@ -4,6 +4,7 @@ using DormeNix.Common.Behaviours;
 using DormeNix.Common.GameManager;
 using DormeNix.Common.Math.Trajectory;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Jumper
 {
@@ -47,11 +48,11 @@ namespace CubeJumper.Scripts.Jumper
             }
             else if (isDoingBackFlip)
             {
-                mainController.PlayAnimation("FallingBackwards");
+                mainController.PlayAnimation(JumperTokens.FallingBackwardAnimationName);
             }
             else
             {
-                mainController.PlayAnimation("FallingForward");
+                mainController.PlayAnimation(JumperTokens.FallingForwardAnimationName);
             }
         }
 
@@ -71,11 +72,11 @@ namespace CubeJumper.Scripts.Jumper
 
             if (isDoingBackFlip)
             {
-                mainController.PlayAnimation("BackFlipToFall");
+                mainController.PlayAnimation(JumperTokens.BackFlipAndFallAnimationName);
             }
             else
             {
-                mainController.PlayAnimation("FrontFlipToFall");
+                mainController.PlayAnimation(JumperTokens.FrontFlipAndFallAnimationName);
                 
                 var relativePos = new Vector3(target.x, transform.position.y, target.z) - transform.position;
                 transform.rotation = Quaternion.LookRotation(relativePos, Vector3.up);

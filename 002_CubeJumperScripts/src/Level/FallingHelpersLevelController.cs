@@ -168,7 +168,7 @@ namespace CubeJumper.Scripts.Level
         numberOfPowerUpsUsed += 1;
       }
 
-      string message = string.Format("{0}/3 POWER UPS USED", numberOfPowerUpsUsed);
+      string message = string.Format(UITokens.FallingHelpersProgressFormat, numberOfPowerUpsUsed);
       GameManagerController<CubeJumperGameManager>.Instance.LevelHud.UpdateProgress(message);
 
       if (CheckIfGoalIsComplete() && !isLevelComplete)

@@ -2,6 +2,7 @@ using CubeJumper.Scripts.Cube;
 using CubeJumper.Scripts.States;
 using DormeNix.Common.GameManager;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Level
 {
@@ -36,7 +37,7 @@ namespace CubeJumper.Scripts.Level
 		{
       springBoardUseCount = 0;
       base.SetLevelDefinition(level);
-      GameObject barrier = Resources.Load("Barrier") as GameObject;
+      GameObject barrier = Resources.Load(CubeToken.BarrierName) as GameObject;
 
       // Barriers go on the first 9 cubes of each group, so each group must hold at least 9.
       for (int i = 0; i < 9; i++)
@@ -70,7 +71,7 @@ namespace CubeJumper.Scripts.Level
 
 		public override void UpdateLevelProgress()
 		{
-      string message = string.Format("{0}/2 SPRINGBOARD JUMPS", springBoardUseCount);
+      string message = string.Format(UITokens.LeapOfFaithProgressFormat, springBoardUseCount);
       GameManagerController<CubeJumperGameManager>.Instance.LevelHud.UpdateProgress(message);
 
       if (CheckIfGoalIsComplete() && !isLevelComplete)

@@ -230,7 +230,7 @@ namespace CubeJumper.Scripts.Level
             // scale Max gives 0.5 s. A MaxTimeScale of exactly 1 divides by zero; Clamp01 then
             // handles the resulting infinity, but not NaN.
             var t = Mathf.Clamp01((gameManager.CurrentTimeScale - 1f)/(gameManager.MaxTimeScale - 1f));
-            var value = Mathf.Lerp(6, .5f, t);
+            var value = Mathf.Lerp(FloatingBomberShotInterval.Max, FloatingBomberShotInterval.Min, t);
             return value;
         }
 
@@ -246,7 +246,7 @@ namespace CubeJumper.Scripts.Level
             {
                 var t = Mathf.Clamp01((gameManager.CurrentTimeScale - 1f)/(gameManager.MaxTimeScale - 1f));
                 // Lerps from 7 down to 3 and rounds to an int. Example: t = 0.5 gives 5.
-                value = Convert.ToInt32(Mathf.Lerp(7, 3, t));
+                value = Convert.ToInt32(Mathf.Lerp(RascalInterval.Max, RascalInterval.Min, t));
             }
 
             return value;
@@ -268,10 +268,10 @@ namespace CubeJumper.Scripts.Level
             {
                 case LevelType.Standard:
                 case LevelType.Training:
-                    s = string.Format("{0}/{1} COMPLETED", LevelScore.TotalCompletedCubeCount, LevelScore.TotalCubeCount);
+                    s = string.Format(UITokens.CompletedFormat, LevelScore.TotalCompletedCubeCount, LevelScore.TotalCubeCount);
                     break;
                 case LevelType.NeverEnding:
-                    s = string.Format("{0} COMPLETED", LevelScore.TotalCompletedCubeCount);
+                    s = string.Format(UITokens.NeverEndingCompletedFormat, LevelScore.TotalCompletedCubeCount);
                     break;
             }
 
@@ -308,9 +308,9 @@ namespace CubeJumper.Scripts.Level
             if (Debug.isDebugBuild && DebugAllowFloatingBomber == false)
                 return;
 
-            var resource = Resources.Load("FloatingBomber") as GameObject;
+            var resource = Resources.Load(FloatingBomberToken.GameObjectName) as GameObject;
             var obj = Instantiate(resource);
-            obj.name = "FloatingBomber";
+            obj.name = FloatingBomberToken.GameObjectName;
             BomberInstance = obj.GetComponent<FloatingBomberMainController>();
             // A fixed spawn point high above the play area.
             BomberInstance.SpawnPoint = new Vector3(0f, 45f, 0f);
@@ -378,7 +378,7 @@ namespace CubeJumper.Scripts.Level
         {
             if (slinkySetup != null)
             {
-                var resource = Resources.Load("SlinkyHead") as GameObject;
+                var resource = Resources.Load(SlinkyToken.HeadPrefabPath) as GameObject;
                 var obj = Instantiate(resource);
                 SlinkyInstance = obj.GetComponent<SlinkyMainController>();
                 SlinkyInstance.SetGroupConnections(slinkySetup.GroupConnections);
@@ -391,13 +391,13 @@ namespace CubeJumper.Scripts.Level
 
         public void SpawElectron(ScoringCube cube)
         {
-            var resource = Resources.Load("Atom") as GameObject;
+            var resource = Resources.Load(AtomToken.PrefabPath) as GameObject;
             var obj = Instantiate(resource);
             obj.name = "Atom";
             AtomInstance = obj.GetComponent<AtomManMainController>();
             AtomInstance.Difficulty = electronSetup.Difficulty;
             AtomInstance.Group = cube.Group;
-            AtomInstance.Jumper = GameObject.Find("JumperGameObject").GetComponent<JumperMainController>();
+            AtomInstance.Jumper = GameObject.Find(JumperTokens.GameObjectName).GetComponent<JumperMainController>();
             AtomInstance.Spawn(cube);
         }
 
@@ -447,7 +447,7 @@ namespace CubeJumper.Scripts.Level
 
         protected TravelingPlatformController CreateTravelingPlatform(TravelingPlatformSetup platformSetup)
         {
-            var resource = Resources.Load("TravelingPlatform") as GameObject;
+            var resource = Resources.Load(CubeToken.TravelingPlatformPrefabPath) as GameObject;
             var obj = Instantiate(resource);
             var setup = platformSetup;
             var controller = obj.GetComponent<TravelingPlatformController>();
@@ -472,18 +472,18 @@ namespace CubeJumper.Scripts.Level
         protected virtual List<GameObject> GetBackdropObjects()
         {
             var backdrops = new List<GameObject>();
-            var parent = GameObject.Find("BackdropWalls");
+            var parent = GameObject.Find(LevelToken.BackdropWallsGameObjectName);
             // Expects exactly four walls named Backdrop.0 through Backdrop.3 under BackdropWalls;
             // a missing one throws. The ceiling, by contrast, is optional.
             for (var i = 0; i < 4; i++)
             {
                 backdrops.Add(parent.transform
-                    .Find(string.Format("Backdrop.{0}", i))
+                    .Find(string.Format(LevelToken.BackdropWallStringFormat, i))
                     .gameObject);
             }
 
-            backdrops.Add(GameObject.Find("BackdropFloor"));
-            var ceiling = GameObject.Find("BackdropCeiling");
+            backdrops.Add(GameObject.Find(LevelToken.BackdropFloorGameObjectName));
+            var ceiling = GameObject.Find(LevelToken.BackdropCeilingGameObjectName);
             if (ceiling != null)
             {
                 backdrops.Add(ceiling);
@@ -494,7 +494,7 @@ namespace CubeJumper.Scripts.Level
 
         public void CreateSpringboardPlatform(SpringboardPlatformSetup platformSetup)
         {
-            var resource = Resources.Load("SpringboardPlatform") as GameObject;
+            var resource = Resources.Load(CubeToken.SpringboardPlatformPrefabPath) as GameObject;
             var obj = Instantiate(resource);
             var setup = platformSetup;
             obj.transform.position = setup.Position;
@@ -634,7 +634,7 @@ namespace CubeJumper.Scripts.Level
                         seconds = newUpdateTime%60;
                     }
 
-                    UpdateTimeOnLevelHud(string.Format("TIME {0}:{1:00}", mins, seconds));
+                    UpdateTimeOnLevelHud(string.Format(UITokens.TimeRemainingFormat, mins, seconds));
                 }
                 // Expiry waits until the jumper can be killed, so the timer keeps running below
                 // zero while it can't be.
@@ -648,7 +648,7 @@ namespace CubeJumper.Scripts.Level
 
             if (Debug.isDebugBuild && ShowTimeScale)
             {
-                var message = string.Format("TIME SCALE: {0:0.00}", Time.timeScale);
+                var message = string.Format(UITokens.SpecialMessageTimeScaleFormat, Time.timeScale);
                 if (message != lastTimeScaleMessage)
                 {
                     lastTimeScaleMessage = message;

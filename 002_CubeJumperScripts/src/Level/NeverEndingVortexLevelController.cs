@@ -52,7 +52,7 @@ namespace CubeJumper.Scripts.Level
             // Index of the last flight created. Groups starts out holding flights 0 to Length-1.
             this.flightCount = this.Groups.Length - 1;
             this.targetBlackholeSpeed = BlackholeSpeed;
-            this.flightPrefab = Resources.Load("BlackholeStaircaseGroup") as GameObject;
+            this.flightPrefab = Resources.Load(BlackholeToken.BlackholeStaircaseGroupName) as GameObject;
             this.scoreAfterLastGroup = new JumperScore();
         }
 
@@ -84,7 +84,7 @@ namespace CubeJumper.Scripts.Level
 			PanLevelState levelState = this.gameManager.CurrentMonoState as PanLevelState;
 			levelState.currentLevel = level;
 			levelState.Pan ();
-            this.gameManager.LevelHud.UpdateSpecialMessage(string.Format("FLIGHT LEVEL {0}", 1));
+            this.gameManager.LevelHud.UpdateSpecialMessage(string.Format(UITokens.NeverEndingFlightLevelFormat, 1));
         }
 
         protected override void Update()
@@ -125,8 +125,8 @@ namespace CubeJumper.Scripts.Level
                 var item = backdropWallRenders[index];
                 // The shader band runs from 100 to 30 units below the black hole, so it follows
                 // the black hole every frame.
-                item.material.SetFloat("_LoY", BlackholeTransform.position.y - 100f);
-                item.material.SetFloat("_HiY", BlackholeTransform.position.y - 30f);
+                item.material.SetFloat(BlackholeToken.LowYShaderProperty, BlackholeTransform.position.y - 100f);
+                item.material.SetFloat(BlackholeToken.HighYShaderProperty, BlackholeTransform.position.y - 30f);
             }
 
             // Once the black hole passes the top segment, the bottom segment jumps above it. With
@@ -153,10 +153,10 @@ namespace CubeJumper.Scripts.Level
             List<GameObject> objs = new List<GameObject>();
             for (int i = 0; i < 3; i++)
             {
-                GameObject backdropWallContainer = GameObject.Find(string.Format("BackdropWalls.{0}", i));
+                GameObject backdropWallContainer = GameObject.Find(string.Format(LevelToken.NeverEndingBackdropNameFormat, i));
                 for (int j = 0; j < 4; j++)
                 {
-                    objs.Add(backdropWallContainer.transform.Find(string.Format("Backdrop.{0}", j)).gameObject); 
+                    objs.Add(backdropWallContainer.transform.Find(string.Format(LevelToken.BackdropWallStringFormat, j)).gameObject); 
                 }
 
             }
@@ -265,7 +265,7 @@ namespace CubeJumper.Scripts.Level
             }
             this.BlackholeSpeed = this.targetBlackholeSpeed;
             this.gameManager.IncrementTimeScaleDifficulty();
-            this.gameManager.LevelHud.UpdateSpecialMessage(string.Format("FLIGHT LEVEL {0}", this.currentFlightIndex + 1));
+            this.gameManager.LevelHud.UpdateSpecialMessage(string.Format(UITokens.NeverEndingFlightLevelFormat, this.currentFlightIndex + 1));
 
             // Unlocks once, only when signed in and the flight count has reached the target.
             if (gameManager.AchievementsService.IsSignedIn && !this.gameManager.AchievementsService.CheckIfAchievementIsUnlocked(AchievementToken.MileHighClub)
@@ -282,9 +282,9 @@ namespace CubeJumper.Scripts.Level
                 return;
             }
 
-            var bomber = Resources.Load("FloatingBomber") as GameObject;
+            var bomber = Resources.Load(FloatingBomberToken.GameObjectName) as GameObject;
             var bomberObject = GameObject.Instantiate(bomber) as GameObject;
-            bomberObject.name = "FloatingBomber";
+            bomberObject.name = FloatingBomberToken.GameObjectName;
             this.bomberSetup = new FloatingBomberSetup()
             {
                 ShotInterval = this.CalculateBomberShotInterval(),

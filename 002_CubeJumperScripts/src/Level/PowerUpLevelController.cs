@@ -44,9 +44,9 @@ namespace CubeJumper.Scripts.Level
             this.OverridePowerUpType = PowerUpType.None;
             this.targetCubes = new List<ScoringCube>();
             this.percentages = new Dictionary<PowerUpType, float>();
-            timeWarpPrefab = Resources.Load("TimeWarpPowerUpItem") as GameObject;
-            this.bombPrefab = Resources.Load("BombPowerUp") as GameObject;
-            this.fireworkPrefab = Resources.Load("FireworkPowerUpItem") as GameObject;
+            timeWarpPrefab = Resources.Load(PowerUpToken.TimeWarpPrefabName) as GameObject;
+            this.bombPrefab = Resources.Load(PowerUpToken.BombPrefabName) as GameObject;
+            this.fireworkPrefab = Resources.Load(PowerUpToken.FireworkPrefabName) as GameObject;
             this.powerUpTypes = new PowerUpType[]
             {
                 PowerUpType.Firework,

@@ -32,7 +32,7 @@ namespace CubeJumper.Scripts.Level
 
         public override void UpdateLevelProgress()
         {
-            string levelHudMessage = string.Format("{0}/3 RASCALS STOMPED", LevelScore.RascalStomp);
+            string levelHudMessage = string.Format(UITokens.StompThatRascalProgressFormat, LevelScore.RascalStomp);
             GameManagerController<CubeJumperGameManager>.Instance.LevelHud.UpdateProgress(levelHudMessage);
             // isLevelComplete ensures the complete state is entered only once.
             if (this.CheckIfGoalIsComplete() && !isLevelComplete)

@@ -4,6 +4,7 @@ using CubeJumper.Scripts.LevelXml;
 using CubeJumper.Scripts.States;
 using DormeNix.Common.GameManager;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Level
 {
@@ -50,7 +51,7 @@ namespace CubeJumper.Scripts.Level
 
         public override void UpdateLevelProgress()
         {
-            string levelHudMessage = string.Format("{0}/2 TRIPS MADE", surfingTripsCompleted);
+            string levelHudMessage = string.Format(UITokens.SurfTheGapProgressFormat, surfingTripsCompleted);
             GameManagerController<CubeJumperGameManager>.Instance.LevelHud.UpdateProgress(levelHudMessage);
             if (this.CheckIfGoalIsComplete() && !isLevelComplete)
             {

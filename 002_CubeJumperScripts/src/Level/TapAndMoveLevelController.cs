@@ -3,6 +3,7 @@ using CubeJumper.Scripts.UI;
 using DormeNix.Common.GameManager;
 using UnityEngine;
 using UnityEngine.UI;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Level
 {
@@ -32,7 +33,7 @@ namespace CubeJumper.Scripts.Level
             base.SetLevelDefinition(level);
             // Barriers are added only to the first cube group.
             var group = GameManagerController<CubeJumperGameManager>.Instance.GetCurrentCubeGroups()[0];
-            var barrierPrefab = Resources.Load("Barrier") as GameObject;
+            var barrierPrefab = Resources.Load(CubeToken.BarrierName) as GameObject;
             for (int i = 0; i < group.Count; i++)
             {
                 var scoringCube = group[i];

@@ -6,6 +6,7 @@ using CubeJumper.Scripts.Level.ThatButtonDoesStuff;
 using CubeJumper.Scripts.States;
 using DormeNix.Common.GameManager;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Level
 {
@@ -79,7 +80,7 @@ namespace CubeJumper.Scripts.Level
 
         public override void UpdateLevelProgress()
         {
-            var progress = string.Format("{0}/3 GROUPS REACHED", groupsReached.Count);
+            var progress = string.Format(UITokens.ThatButtonDoesStuffProgressFormat, groupsReached.Count);
             GameManagerController<CubeJumperGameManager>.Instance.LevelHud.UpdateProgress(progress);
 
             // The flag stops a second completion coroutine if progress is updated again after the

@@ -1,5 +1,6 @@
 using CubeJumper.Scripts.Cube;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Level
 {
@@ -19,7 +20,7 @@ namespace CubeJumper.Scripts.Level
         public override void SetLevelDefinition<WatchYourStepLevel>(WatchYourStepLevel level)
         {
             base.SetLevelDefinition(level);
-            var barrier = Resources.Load("Barrier") as GameObject;
+            var barrier = Resources.Load(CubeToken.BarrierName) as GameObject;
 
             for (var i = 0; i < 9; i++)
             {

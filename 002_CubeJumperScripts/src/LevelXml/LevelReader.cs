@@ -3,6 +3,7 @@ using System.IO;
 using System.Xml.Serialization;
 using CubeJumper.Scripts.Theme;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.LevelXml
 {
@@ -14,7 +15,7 @@ namespace CubeJumper.Scripts.LevelXml
         public List<Level> ReadLevels()
         {
             // A missing resource gives null and the bytes access then throws.
-            var textAsset = Resources.Load("Levels") as TextAsset;
+            var textAsset = Resources.Load(LevelToken.LevelDefinitionsFilePath) as TextAsset;
             
             using (var memoryStream = new MemoryStream(textAsset.bytes))
             {
@@ -27,7 +28,7 @@ namespace CubeJumper.Scripts.LevelXml
 
         public List<GenericTheme> ReadThemes()
         {
-            var themeTextAsset = Resources.Load("Themes") as TextAsset;
+            var themeTextAsset = Resources.Load(LevelToken.ThemeDefinitionsFilePath) as TextAsset;
 
             using (var memoryStream = new MemoryStream(themeTextAsset.bytes))
             {

@@ -87,7 +87,7 @@ namespace CubeJumper.Scripts.Pill
         {
             if (collisionObject != null &&
                 collisionObject.collider != null &&
-                collisionObject.collider.gameObject.CompareTag("ScoringCube"))
+                collisionObject.collider.gameObject.CompareTag(CubeToken.ScoringCubeTagName))
             {
                 var scoringCube = collisionObject.collider.gameObject.GetComponent<ScoringCube>();
                 // A landing on a moving group is not flattened; the pill waits for the group to
@@ -119,7 +119,7 @@ namespace CubeJumper.Scripts.Pill
         protected virtual void OnTriggerEnter(Collider collisionObject)
         {
             if (collisionObject != null && collisionObject.gameObject != null &&
-                collisionObject.gameObject.CompareTag("ScoringCube"))
+                collisionObject.gameObject.CompareTag(CubeToken.ScoringCubeTagName))
             {
                 var scoringCube = collisionObject.gameObject.GetComponent<ScoringCube>();
                 // Ignores triggers from cubes other than the intended target, such as cubes

@@ -39,7 +39,7 @@ namespace CubeJumper.Scripts.Pill
         {
             if (collisionObject != null &&
                 collisionObject.collider != null &&
-                collisionObject.collider.gameObject.CompareTag("ScoringCube"))
+                collisionObject.collider.gameObject.CompareTag(CubeToken.ScoringCubeTagName))
             {
                 Rigidbody.velocity = Vector3.zero;
                 spawnCube =
@@ -53,7 +53,7 @@ namespace CubeJumper.Scripts.Pill
 
         protected override void OnTriggerEnter(Collider collisionObject)
         {
-            if (collisionObject != null && collisionObject.gameObject.CompareTag("ScoringCube"))
+            if (collisionObject != null && collisionObject.gameObject.CompareTag(CubeToken.ScoringCubeTagName))
             {
                 Rigidbody.velocity = Vector3.zero;
                 spawnCube =
@@ -97,9 +97,9 @@ namespace CubeJumper.Scripts.Pill
 
                 if (drawRascal)
                 {
-                    var prefab = Resources.Load("Rascal") as GameObject;
+                    var prefab = Resources.Load(RascalToken.RascalPrefabPath) as GameObject;
                     var newRascal = (GameObject)Instantiate(prefab);
-                    newRascal.name = "Rascal";
+                    newRascal.name = RascalToken.GameObjectName;
                     hatched = true;
                     GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.AddCleanUpObject(newRascal);
                     newRascal.GetComponent<RascalMainController>().SetCubeGroupAndCurrentCube(GameManagerController<CubeJumperGameManager>.Instance.ActiveGroup, spawnCube);                    

@@ -4,6 +4,7 @@ using DormeNix.Common.GameManager;
 using UnityEngine;
 using CubeJumper.Scripts.Blackhole;
 using System;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Rascal
 {
@@ -18,7 +19,7 @@ namespace CubeJumper.Scripts.Rascal
         protected override void Awake()
         {
             base.Awake();
-            meshRenderer = transform.Find("RascalMesh").gameObject.GetComponent<SkinnedMeshRenderer>();
+            meshRenderer = transform.Find(RascalToken.MeshName).gameObject.GetComponent<SkinnedMeshRenderer>();
         }
 
         /// <summary>
@@ -40,7 +41,7 @@ namespace CubeJumper.Scripts.Rascal
             CameraController<CubeJumperCameraController>.Instance.ShakeCamera(1f, 1f);
             // The pieces are a separate object, so they outlive this rascal, which is destroyed
             // once the state sequence completes.
-            var go = Instantiate(Resources.Load("DestructableRascal") as GameObject);
+            var go = Instantiate(Resources.Load(RascalToken.DestructableRascalName) as GameObject);
             go.transform.position = transform.position;
             pieces = go.GetComponentsInChildren<Rigidbody>();
 

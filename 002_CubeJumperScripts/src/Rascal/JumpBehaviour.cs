@@ -52,7 +52,7 @@ namespace CubeJumper.Scripts.Rascal
             // transform position.
             force = TrajectoryCalculation.GetForce(StartCube.ActiveTarget.transform.position, TargetCube.ActiveTarget.transform.position, TotalTime);
             mainController.TurnOnIsKinematic();
-            mainController.AnimationController.Play("Jump");
+            mainController.AnimationController.Play(RascalToken.JumpAnimationName);
             GameManagerController<CubeJumperGameManager>.Instance.PlayAudio(mainController.AudioSources[0], 1);
         }
 

@@ -73,12 +73,12 @@ namespace CubeJumper.Scripts.Rascal
             seededMoves[1] = 1;
             seededMoves[2] = 2;
             seededMoves[3] = 3;
-            jumper = GameObject.Find("JumperGameObject").GetComponent<JumperMainController>();
+            jumper = GameObject.Find(JumperTokens.GameObjectName).GetComponent<JumperMainController>();
         }
 
         private void Start()
         {
-            AnimationController.Play("Jump");
+            AnimationController.Play(RascalToken.JumpAnimationName);
         }
 
         private void Update()
@@ -133,7 +133,7 @@ namespace CubeJumper.Scripts.Rascal
             imAboutToGetMyAssSmashed = true;
             Target = target;
             turnToTargetBehaviour.enabled = true;
-            AnimationController.Play("ImAboutToGetCrushed");
+            AnimationController.Play(RascalToken.ImAboutToGetCrushedAnimationName);
         }
 
         public void ExplodeAndDestroy()

@@ -192,7 +192,7 @@ namespace CubeJumper.Scripts.Slinky
                     case SlinkyPartType.Feet:
                         if (isUpRight)
                         {
-                            offsetY.y += 0.15f;
+                            offsetY.y += SlinkyToken.SpineSpacing;
                         }
                         else
                         {
@@ -208,12 +208,12 @@ namespace CubeJumper.Scripts.Slinky
                         }
                         break;
                     case SlinkyPartType.Spine:
-                        offsetY.y += 0.15f;
+                        offsetY.y += SlinkyToken.SpineSpacing;
                         // Reads the previous part, so the parts array must not start with a Spine
                         // part.
                         if (isUpRight && parts[i - 1].Type == SlinkyPartType.Head)
                         {
-                            offsetY.y += 0.12f;
+                            offsetY.y += SlinkyToken.ExtraHeadSpacing;
                         }
                         break;
                 }

@@ -44,7 +44,7 @@ namespace CubeJumper.Scripts.Slinky
         {
             time = 0;
             // Depends on a scene object named exactly "BlackHole" that has a BlackHoleController.
-            blackhole = GameObject.Find("BlackHole").GetComponent<BlackHoleController>();
+            blackhole = GameObject.Find(BlackholeToken.GameObjectName).GetComponent<BlackHoleController>();
             hasHitSingularity = false;
 
             // Every part is launched toward a point 16 units above the black hole.

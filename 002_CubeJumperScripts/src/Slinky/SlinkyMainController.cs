@@ -262,10 +262,10 @@ namespace CubeJumper.Scripts.Slinky
 
       Vector3 position = currentCube.ActiveTarget.transform.position;
 
-      GameObject feetResource = Resources.Load("SlinkyFeet") as GameObject;
+      GameObject feetResource = Resources.Load(SlinkyToken.FeetPrefabPath) as GameObject;
 
       feet = Instantiate(feetResource) as GameObject;
-      feet.name = "SlinkyFeet";
+      feet.name = SlinkyToken.FeetPrefabPath;
 
       var renderer = feet.GetComponent<Renderer>();
 
@@ -276,34 +276,34 @@ namespace CubeJumper.Scripts.Slinky
       // Points from the feet down to the ground; other parts use it to place the feet on a cube.
       feetToGroundOffset = currentCube.ActiveTarget.transform.position - position;
 
-      position.y += .15f;
+      position.y += SlinkyToken.SpineSpacing;
 
       // Seven spine rings stacked .15 apart above the feet; parts below relies on exactly seven.
-      spine = new GameObject[7];
+      spine = new GameObject[SlinkyToken.SpineCount];
 
-      for (int s = 0; s < 7; s++)
+      for (int s = 0; s < SlinkyToken.SpineCount; s++)
       {
-        GameObject spineResource = Resources.Load("SlinkySpine") as GameObject;
+        GameObject spineResource = Resources.Load(SlinkyToken.SpinePrefabPath) as GameObject;
 
         spine[s] = Instantiate(spineResource) as GameObject;
         spine[s].transform.position = position;
-        spine[s].name = string.Format("SlinkySpine.{0}", s);
-        position.y += .15f;
+        spine[s].name = string.Format(SlinkyToken.SpineNameFormat, s);
+        position.y += SlinkyToken.SpineSpacing;
       }
 
       // Head goes .12 above the top ring, and the empty part .4 above the head.
-      position.y += .12f;
+      position.y += SlinkyToken.ExtraHeadSpacing;
       this.transform.position = position;
       upsideDownHeadToGroundOffset = position - spine[spine.Length - 1].transform.position;
 
-      position.y += .4f;
+      position.y += SlinkyToken.EmptySpacing;
       upRightHeadToGroundOffset = position - this.transform.position;
       // Upside down the head rests on the cube, half its height up, with the empty part below it.
       upRightHandToGroundOffset = new Vector3(0, GetComponent<Renderer>().bounds.size.y * .5f, 0) - upRightHeadToGroundOffset;
 
       this.emptyAboveHead = new GameObject();
       this.emptyAboveHead.transform.position = position;
-      this.emptyAboveHead.name = "SlinkyEmptyPart";
+      this.emptyAboveHead.name = SlinkyToken.EmptyAboveHeadName;
 
       // Ten parts ordered top to bottom: empty, head, seven spine rings from the top down, then
       // feet.
@@ -341,7 +341,7 @@ namespace CubeJumper.Scripts.Slinky
         parts[p].Transform.rotation = rotation;
       }
 
-      GameObject handsResource = Resources.Load("SlinkyHands") as GameObject;
+      GameObject handsResource = Resources.Load(SlinkyToken.HandsPrefabPath) as GameObject;
       hands = Instantiate(handsResource) as GameObject;
 
       Vector3 handsPosition = feet.transform.position;
@@ -355,7 +355,7 @@ namespace CubeJumper.Scripts.Slinky
       hands.transform.position = handsPosition;
       hands.transform.rotation = rotation;
 
-      hands.name = "SlinkyHands";
+      hands.name = SlinkyToken.HandsPrefabPath;
 
       if (GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.LevelType == LevelType.NeverEnding)
       {

@@ -25,7 +25,7 @@ namespace CubeJumper.Scripts.States
 
     public override void EnterState()
     {
-      this.jumper = GameObject.Find("JumperGameObject").gameObject;
+      this.jumper = GameObject.Find(JumperTokens.GameObjectName).gameObject;
       this.jumperTransform = this.jumper.transform;
       this.animationController = this.jumper.GetComponent<Animator>();
       this.controller = jumper.GetComponent<JumperMainController>();

@@ -50,13 +50,13 @@ namespace CubeJumper.Scripts.States
       GameManagerController<CubeJumperGameManager>.Instance.ResumeTimeScale();
       GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.CleanUpLevel();
 
-      this.cameraTransform = GameObject.Find("Main Camera").transform;
+      this.cameraTransform = GameObject.Find(StringTokens.MainCameraName).transform;
 
       // A timed non-training level that ran out of time plays the times-up animation instead of a
       // random celebration.
       if (GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.IsTimed && GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.TimeRemaining <= 0 && GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.LevelType != LevelType.Training)
       {
-        animationName = "TimesUpCelebration";
+        animationName = JumperTokens.TimesUpCelebrationAnimationName;
       }
       else
       {
@@ -64,7 +64,7 @@ namespace CubeJumper.Scripts.States
 
         for (int c = 1; c <= CompleteLevelState.celebrationCount; c++)
         {
-          celebrations[c - 1] = string.Format("Celebration_00{0}", c);
+          celebrations[c - 1] = string.Format(JumperTokens.CelebrationAnimationNameFormat, c);
         }
 
         // The upper bound is exclusive, so this picks one of the five celebrations.

@@ -5,6 +5,7 @@ using CubeJumper.Scripts.Cube;
 using CubeJumper.Scripts.Jumper;
 
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.States
 {
@@ -36,7 +37,7 @@ namespace CubeJumper.Scripts.States
 
       screenMap = new Rect[4];
 
-      RectTransform pauseButtonRect = GameObject.Find("PauseButton").GetComponent<RectTransform>();
+      RectTransform pauseButtonRect = GameObject.Find(UITokens.PauseButton).GetComponent<RectTransform>();
 
       float width = (pauseButtonRect.anchorMax.x - pauseButtonRect.anchorMin.x) * Screen.width;
       float height = (pauseButtonRect.anchorMax.y - pauseButtonRect.anchorMin.y) * Screen.height;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.UI
 {
@@ -12,8 +13,8 @@ namespace CubeJumper.Scripts.UI
 
         protected virtual void Start()
         {
-            var backdropWalls = GameObject.Find("BackdropWalls");
-            var backdropFloor = GameObject.Find("BackdropFloor");
+            var backdropWalls = GameObject.Find(UITokens.BackdropWallsName);
+            var backdropFloor = GameObject.Find(UITokens.BackdropFloorName);
             // Slots 0 to 3 hold the walls found by name, slot 4 holds the floor.
             var backdrops = new GameObject[5];
             for (var i = 0; i < 4; i++)

@@ -38,8 +38,8 @@ namespace CubeJumper.Scripts.UI
         {
             var gameManager = GameManagerController<CubeJumperGameManager>.Instance;
 
-            this.totalScoreSumText.text = string.Format("TOTAL SCORE {0}", 0);
-            this.levelScoreSumText.text = string.Format("LEVEL SCORE {0}", 0);
+            this.totalScoreSumText.text = string.Format(UITokens.TotalScoreSumFormat, 0);
+            this.levelScoreSumText.text = string.Format(UITokens.LevelScoreSumFormat, 0);
 
             this.cubesCompletedRow.TotalScore = 0;
             this.enemiesExplodedRow.TotalScore = 0;
@@ -72,15 +72,15 @@ namespace CubeJumper.Scripts.UI
                     // and no time bonus is counted.
                     if (gameManager.CurrentLevel.TimeRemaining <= 0)
                     {
-                        this.LevelCompleteTitle.text = "TIME EXPIRED!";
+                        this.LevelCompleteTitle.text = UITokens.TimeExpiredText;
                         this.timeBonusRow.TotalScore = 0;
-                        this.NextLevelButtonText.text = "Retry";
+                        this.NextLevelButtonText.text = UITokens.RetryButtonText;
 
                         this.isRetry = true;
                     }
                     else
                     {
-                        this.LevelCompleteTitle.text = string.Format("LEVEL {0} COMPLETE", GameManagerController<CubeJumperGameManager>.Instance.CurrentLevelNumber);
+                        this.LevelCompleteTitle.text = string.Format(UITokens.IntermissionTitleFormat, GameManagerController<CubeJumperGameManager>.Instance.CurrentLevelNumber);
                         // The achievement is unlocked only when the last cube was completed by a
                         // firework and the player is signed in.
                         if (gameManager.LastCubeContactSource == CubeContactSource.FireWork && gameManager.AchievementsService.IsSignedIn && !gameManager.AchievementsService.CheckIfAchievementIsUnlocked(AchievementToken.EndItWithABang))
@@ -94,7 +94,7 @@ namespace CubeJumper.Scripts.UI
                 // are hidden.
                 case LevelType.NeverEnding:
                     this.timeBonusRow.gameObject.SetActive(false);
-                    this.LevelCompleteTitle.text = "GAME OVER";
+                    this.LevelCompleteTitle.text = UITokens.GameOverText;
                     this.levelScoreSumText.gameObject.SetActive(false);
                     this.headerRow.IsLevelScoreEnabled = false;
                     this.cubesCompletedRow.IsLevelScoreEnabled = false;
@@ -119,7 +119,7 @@ namespace CubeJumper.Scripts.UI
                     }
                     else
                     {
-                        this.NextLevelButtonText.text = "Main Menu";
+                        this.NextLevelButtonText.text = UITokens.MainMenuButtonText;
                         this.quitButton.SetActive(false);
                     }
 
@@ -129,8 +129,8 @@ namespace CubeJumper.Scripts.UI
             // OnGameOver runs before the panel is shown, so its screen is set after the level type's.
             if (this.isGameOver)
             {
-                this.LevelCompleteTitle.text = "GAME OVER";
-                this.NextLevelButtonText.text = "Main Menu";
+                this.LevelCompleteTitle.text = UITokens.GameOverText;
+                this.NextLevelButtonText.text = UITokens.MainMenuButtonText;
             }
 
             this.StartCoroutine(this.PopulateScores());
@@ -165,7 +165,7 @@ namespace CubeJumper.Scripts.UI
         public void OnGameOver()
         {
             this.quitButton.SetActive(false);
-            this.NextLevelButtonText.text = "Main Menu";
+            this.NextLevelButtonText.text = UITokens.MainMenuButtonText;
             this.isGameOver = true;
         }
 
@@ -204,7 +204,7 @@ namespace CubeJumper.Scripts.UI
             // The time scale is reset before leaving so the main menu does not inherit a paused or
             // slowed clock.
             gameManager.ResetTimeScale();
-            gameManager.ChangeScene("MainMenu");
+            gameManager.ChangeScene(LevelToken.MainMenuScene);
         }
 
         private IEnumerator PopulateScores()
@@ -223,13 +223,13 @@ namespace CubeJumper.Scripts.UI
                 this.StartCoroutine(this.LevelScoreGen(0, level.GetTimeScore(), this.timeBonusRow, this.rnd(1, 2)));
                 this.StartCoroutine(this.LevelScoreGen(0, level.GetRascalStompScore(), this.rascalsStompedRow, this.rnd(1, 2)));
                 yield return new WaitForSeconds(this.rnd(2, 2.5f));
-                this.levelScoreSumText.text = string.Format("LEVEL SCORE {0}", level.GetTotalScore());
+                this.levelScoreSumText.text = string.Format(UITokens.LevelScoreSumFormat, level.GetTotalScore());
                 this.StartCoroutine(this.TotalScoreGen(preTotal.TotalCompletedCubeCount, total.TotalCompletedCubeCount, this.cubesCompletedRow, this.rnd(1, 2)));
                 this.StartCoroutine(this.TotalScoreGen(preTotal.GetEnemyExplodeScore(), total.GetEnemyExplodeScore(), this.enemiesExplodedRow, this.rnd(1, 2)));
                 this.StartCoroutine(this.TotalScoreGen(preTotal.GetTimeScore(), total.GetTimeScore(), this.timeBonusRow, this.rnd(1, 2)));
                 this.StartCoroutine(this.TotalScoreGen(preTotal.GetRascalStompScore(), total.GetRascalStompScore(), this.rascalsStompedRow, this.rnd(1, 2)));
                 yield return new WaitForSeconds(this.rnd(2, 2.5f));
-                this.totalScoreSumText.text = string.Format("TOTAL SCORE {0}", total.GetTotalScore());
+                this.totalScoreSumText.text = string.Format(UITokens.TotalScoreSumFormat, total.GetTotalScore());
             }
             else
             {
@@ -244,7 +244,7 @@ namespace CubeJumper.Scripts.UI
                 // Training shows no total sum line, so only endless mode fills it in.
                 if (GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.LevelType == LevelType.NeverEnding)
                 {
-                    this.totalScoreSumText.text = string.Format("TOTAL SCORE {0}", level.GetTotalScore());
+                    this.totalScoreSumText.text = string.Format(UITokens.TotalScoreSumFormat, level.GetTotalScore());
                 }
             }
         }

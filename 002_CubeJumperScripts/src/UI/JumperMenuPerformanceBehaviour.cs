@@ -1,6 +1,7 @@
 using System.Collections;
 using CubeJumper.Scripts.Cube;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.UI
 {
@@ -25,7 +26,7 @@ namespace CubeJumper.Scripts.UI
             {
                 // Toggling first makes the first flip a front flip, then the two alternate.
                 this.flipSide = !this.flipSide;
-                var animationName = this.flipSide ? "FrontFlip" : "BackFlip";
+                var animationName = this.flipSide ? JumperTokens.FrontFlipAnimationName : JumperTokens.BackFlipAnimationName;
                 this.AnimationController.Play(animationName);
                 yield return new WaitForSeconds(2.2f);
             }

@@ -5,6 +5,7 @@ using DormeNix.Common.GameManager;
 using UnityEngine;
 using UnityEngine.Monetization;
 using UnityEngine.UI;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.UI
 {
@@ -52,7 +53,7 @@ namespace CubeJumper.Scripts.UI
         public void OnExitButtonClicked()
         {
             this.UnPauseGame();
-            GameManagerController<CubeJumperGameManager>.Instance.ChangeScene("MainMenu");
+            GameManagerController<CubeJumperGameManager>.Instance.ChangeScene(LevelToken.MainMenuScene);
         }
 
         public void OnPauseButtonClickedEvent()
@@ -66,7 +67,7 @@ namespace CubeJumper.Scripts.UI
             this.pauseButton.gameObject.SetActive(false);
             this.playButton.gameObject.SetActive(true);
             this.cameraPanTitleText.gameObject.SetActive(true);
-            this.cameraPanTitleText.text = "PAUSED";
+            this.cameraPanTitleText.text = UITokens.GamePausedText;
             this.progressText.gameObject.SetActive(false);
             this.levelText.gameObject.SetActive(false);
             this.specialMessageText.gameObject.SetActive(false);
@@ -205,7 +206,7 @@ namespace CubeJumper.Scripts.UI
         {
             var attempts = 0;
             // Polls once per frame for up to about 100 frames for an ad to be ready.
-            while(!Monetization.IsReady("rewardedVideo")) {
+            while(!Monetization.IsReady(AdToken.rewardVideo)) {
                 attempts++;
                 if (attempts > 100)
                     break;
@@ -214,7 +215,7 @@ namespace CubeJumper.Scripts.UI
             }
             // If no ad became ready the run ends: the intermission switches to game-over mode so
             // the next button goes to the main menu.
-            if (attempts <= 100 && Monetization.IsReady("rewardedVideo"))
+            if (attempts <= 100 && Monetization.IsReady(AdToken.rewardVideo))
             {
                 this.adDialog.gameObject.SetActive(true);
                 this.intermissionPanel.gameObject.SetActive(false);

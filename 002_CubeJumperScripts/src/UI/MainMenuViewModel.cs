@@ -94,12 +94,12 @@ namespace CubeJumper.Scripts.UI
             GameManagerController<CubeJumperGameManager>.Instance.Lives = 1;
             GameManagerController<CubeJumperGameManager>.Instance.MenuLevelLaunch = MenuLaunchType.NeverEnding;
             GameManagerController<CubeJumperGameManager>.Instance.TotalScore.ResetScore();
-            GameManagerController<CubeJumperGameManager>.Instance.ChangeScene("NeverEndingLevel");
+            GameManagerController<CubeJumperGameManager>.Instance.ChangeScene(LevelToken.NeverEndingLevelName);
         }
 
         public void OnSettingsButtonClickEvent()
         {
-            GameManagerController<CubeJumperGameManager>.Instance.ChangeScene("Settings");
+            GameManagerController<CubeJumperGameManager>.Instance.ChangeScene(StringTokens.SettingsSceneName);
         }
 
         public void OnLeaderboardsButtonClickEvent()

@@ -131,7 +131,7 @@ namespace CubeJumper.Scripts.UI
         public void OnBackToMainMenu()
         {
             GameManagerController<CubeJumperGameManager>.Instance.SaveUserSettings();
-            GameManagerController<CubeJumperGameManager>.Instance.ChangeScene("MainMenu");
+            GameManagerController<CubeJumperGameManager>.Instance.ChangeScene(LevelToken.MainMenuScene);
         }
     }
 }

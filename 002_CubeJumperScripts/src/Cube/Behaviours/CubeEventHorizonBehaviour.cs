@@ -1,5 +1,6 @@
 using CubeJumper.Scripts.Blackhole;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 
 namespace CubeJumper.Scripts.Cube.Behaviours
@@ -20,7 +21,7 @@ namespace CubeJumper.Scripts.Cube.Behaviours
 
         protected override void GetConsumedByBlackhole()
         {
-            var prefab = Resources.Load("NeverEndingExplodingCube") as GameObject;
+            var prefab = Resources.Load(CubeToken.DestructableCubeName) as GameObject;
             var explodingCube = Instantiate(prefab).GetComponent<DestructableCube>();
             explodingCube.TopColor = scoringCube.TopColor;
             explodingCube.SideColor = scoringCube.SideColor;

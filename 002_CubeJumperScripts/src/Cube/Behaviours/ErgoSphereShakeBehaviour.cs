@@ -1,4 +1,5 @@
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Cube.Behaviours
 {
@@ -24,9 +25,9 @@ namespace CubeJumper.Scripts.Cube.Behaviours
         }
         void OnEnable()
         {
-            var blackholeObject = GameObject.Find("BlackHole");
-            var ergo = blackholeObject.transform.Find("OuterEventHorizon").GetComponent<SphereCollider>();
-            var eventHorizon = blackholeObject.transform.Find("InnerEventHorizon").GetComponent<SphereCollider>();
+            var blackholeObject = GameObject.Find(BlackholeToken.GameObjectName);
+            var ergo = blackholeObject.transform.Find(BlackholeToken.OuterEventHorizonName).GetComponent<SphereCollider>();
+            var eventHorizon = blackholeObject.transform.Find(BlackholeToken.InnerEventHorizonName).GetComponent<SphereCollider>();
             // The radius is scaled by the x scale only, so it assumes uniform scaling of the
             // horizons.
             ergoSphereRadius = ergo.radius * ergo.transform.localScale.x;

@@ -1,5 +1,6 @@
 using DormeNix.Common.Behaviours;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Cube.Behaviours
 {
@@ -54,7 +55,7 @@ namespace CubeJumper.Scripts.Cube.Behaviours
             {
                 Connection.SideColor = Color.Lerp(Connection.OriginalSideColor, beaconColor, progress);
                 Connection.UpdateSideColor();
-                propertyBlock.SetFloat("_ALPHA", progress);
+                propertyBlock.SetFloat(CubeToken.Alpha, progress);
                 Beacon.SetPropertyBlock(propertyBlock);
             }
         }
@@ -66,7 +67,7 @@ namespace CubeJumper.Scripts.Cube.Behaviours
             {
                 Connection.SideColor = Color.Lerp(beaconColor, Connection.OriginalSideColor, progress);
                 Connection.UpdateSideColor();
-                propertyBlock.SetFloat("_ALPHA", 1 - progress);
+                propertyBlock.SetFloat(CubeToken.Alpha, 1 - progress);
                 Beacon.SetPropertyBlock(propertyBlock);
             }
         }

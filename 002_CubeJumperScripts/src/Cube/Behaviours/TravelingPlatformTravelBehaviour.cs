@@ -113,7 +113,7 @@ namespace CubeJumper.Scripts.Cube.Behaviours
             Vector3 direction = new Vector3(destination.x, mainController.CurrentJumper.transform.position.y, destination.z) - mainController.CurrentJumper.transform.position;
             Quaternion rotation = Quaternion.LookRotation(direction, Vector3.up);
 
-            mainController.CurrentJumper.PlayAnimation("Surfing");
+            mainController.CurrentJumper.PlayAnimation(JumperTokens.SurfingAnimationName);
             // Using pct as the slerp factor makes the turn converge by the end of the trip,
             // whatever the starting rotation.
             mainController.CurrentJumper.transform.rotation = Quaternion.Slerp(mainController.CurrentJumper.transform.rotation, rotation, pct);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.PowerUp.BombPowerUp
 {
@@ -60,9 +61,9 @@ namespace CubeJumper.Scripts.PowerUp.BombPowerUp
 			rigidBody = GetComponent<Rigidbody>();
 			
 			// Pieces are made up front and kept inactive so Explode only has to switch them on.
-			GameObject go = Resources.Load("ExplodeParticle") as GameObject;
+			GameObject go = Resources.Load(PowerUpToken.ExplodeParticleName) as GameObject;
 			
-			var orig = Resources.Load("ExplodeSmoke") as GameObject;
+			var orig = Resources.Load(PowerUpToken.ExplodeSmokeName) as GameObject;
 			
 			GameObject obj = Instantiate(orig);
 			
