@@ -73,7 +73,7 @@ namespace CubeJumper.Tests
         {
             StartTrainingLevel(8, 9);
             Assert.True(Host.RunUntil(() => (Cube(6).Occupant & (int)CubeOccupantType.RascalPill) != 0, 10));
-            Assert.True(Cube(6).TopLeftBarrier.IsRascalGaurd && Cube(6).BottomRightBarrier.IsRascalGaurd);
+            Assert.True(Cube(6).TopLeftBarrier.IsRascalGuard && Cube(6).BottomRightBarrier.IsRascalGuard);
             session.Run("tap TL");
             Assert.True(Host.RunUntil(() => Object.FindObjectOfType<RascalMainController>() != null, 5));
             Assert.Equal(1, Manager.RascalCount);

@@ -79,11 +79,11 @@ namespace CubeJumper.Scripts.AtomMan
 
             // Electrons are separate scene objects, not children, so OnDestroy and DestroyAtom
             // must remove them explicitly.
-            GameObject comp = Resources.Load(AtomToken.ElectronParticlePrefabPath) as GameObject;
+            GameObject electronPrefab = Resources.Load(AtomToken.ElectronParticlePrefabPath) as GameObject;
 
             for (int i = 0; i < Electrons.Length; i++)
             {
-                Electron electron = Instantiate(comp).GetComponent<Electron>();
+                Electron electron = Instantiate(electronPrefab).GetComponent<Electron>();
                 Electrons[i] = electron;
                 // Kept inactive until OnSpawnComplete turns them on.
                 electron.gameObject.SetActive(false);

@@ -19,7 +19,7 @@ namespace CubeJumper.Scripts.AtomMan
         private Quaternion startRotation;
         private Quaternion endRotation;
 
-        private float halfTIme;
+        private float halfTime;
 
         private enum LookDirection
         {
@@ -41,7 +41,7 @@ namespace CubeJumper.Scripts.AtomMan
         {
             time = 0;
             // Computed but never read below; each phase lasts the full TotalTime.
-            halfTIme = TotalTime * .5f;
+            halfTime = TotalTime * .5f;
             startRotation = transform.rotation;
             // The target rotation is fixed when the behaviour is enabled; later player movement is
             // not followed.

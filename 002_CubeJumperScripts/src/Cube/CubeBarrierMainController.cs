@@ -12,9 +12,9 @@ namespace CubeJumper.Scripts.Cube
     public class CubeBarrierMainController : MonoBehaviour
     {
         /// <summary>
-        /// Spelling is kept as is; the flag is not read inside this class.
+        /// The flag is not read inside this class.
         /// </summary>
-        public bool IsRascalGaurd { get; set; }
+        public bool IsRascalGuard { get; set; }
 
         #region Components
         /// <summary>

@@ -17,7 +17,7 @@ namespace CubeJumper.Scripts.Cube
     public class CubeGroup : MonoBehaviour
     {
         #region Component References
-        private int explodeindex;
+        private int explodeIndex;
         private bool isActive;
         private NodeGraph<BaseCube> cubeGraph;
         private ScoringCube[] bomberTargets;
@@ -192,9 +192,9 @@ namespace CubeJumper.Scripts.Cube
 
         public void ExplodeBarriers()
         {
-            this[explodeindex].ExplodeBarriers();
+            this[explodeIndex].ExplodeBarriers();
             // Cycles through the cubes in order, wrapping back to 0 after the last one.
-            explodeindex = (explodeindex + 1) % Cubes.Count;
+            explodeIndex = (explodeIndex + 1) % Cubes.Count;
         }
     }
 }

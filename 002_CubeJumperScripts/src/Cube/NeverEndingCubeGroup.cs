@@ -121,8 +121,8 @@ namespace CubeJumper.Scripts.Cube
         /// </summary>
         internal void AssignTravelingPlatform()
         {
-            var networkLevel = GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel as NeverEndingVortexLevelController;
-            var nextNextCubeGroup = networkLevel.GetNextCubeGroup();
+            var neverEndingLevel = GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel as NeverEndingVortexLevelController;
+            var nextCubeGroup = neverEndingLevel.GetNextCubeGroup();
             // Cube 18's top-left neighbour becomes the platform, which is how the player leaves
             // this group.
             this[18].TopLeft = TravelingPlatform;
@@ -133,11 +133,10 @@ namespace CubeJumper.Scripts.Cube
             travelingPlatform.HandleTwo = TravelingPlatformCurve[2].position;
             travelingPlatform.Target = new TravelingPlatformDestination();
             travelingPlatform.Target.Position = TravelingPlatformCurve[3].position;
-            travelingPlatform.Target.Position = TravelingPlatformCurve[3].position;
-            travelingPlatform.Target.Targets.Add(new PlatformCubeTarget { Group = nextNextCubeGroup.name, CubeIndex = 3, Mapping = Constants.MappingType.None });
+            travelingPlatform.Target.Targets.Add(new PlatformCubeTarget { Group = nextCubeGroup.name, CubeIndex = 3, Mapping = Constants.MappingType.None });
             TravelingPlatform.ChangeOscilationTarget();
             TravelingPlatform.AddDestinations(new System.Collections.Generic.List<TravelingPlatformPath> { travelingPlatform }, true);
-            TravelingPlatform.gameObject.GetComponent<TravelingPlatformTravelBehaviour>().Level = networkLevel;
+            TravelingPlatform.gameObject.GetComponent<TravelingPlatformTravelBehaviour>().Level = neverEndingLevel;
             TravelingPlatform.NotifyAvailableConnection(neverEndingCubes[18]);
         }
 

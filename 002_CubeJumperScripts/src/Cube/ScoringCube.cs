@@ -96,7 +96,7 @@ namespace CubeJumper.Scripts.Cube
             this.UpdateShaderProperties(this.bottomPropertyBlock, this.bottomRenderer, this.TopColor);
         }
 
-        public void StopRendereing()
+        public void StopRendering()
         {
             this.topRenderer.enabled = false;
             this.bottomRenderer.enabled = false;
@@ -349,7 +349,7 @@ namespace CubeJumper.Scripts.Cube
 
         private void SpawnAtom()
         {
-            GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.SpawElectron(this);
+            GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.SpawnElectron(this);
         }
 
         internal virtual Color GetSourceColorForBlend()

@@ -288,19 +288,19 @@ namespace CubeJumper.Scripts.FloatingBomber {
             if (cube == null || cube.gameObject == null) return;
             
             cube.BottomLeftBarrier = BaseCube.SetupBarrier(resource, cube, cube.BottomLeft.ActiveTarget.transform.position);
-            cube.BottomLeftBarrier.IsRascalGaurd = true;
+            cube.BottomLeftBarrier.IsRascalGuard = true;
             GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.AddCleanUpObject(cube.BottomLeftBarrier.gameObject);
 
             cube.BottomRightBarrier = BaseCube.SetupBarrier(resource, cube, cube.BottomRight.ActiveTarget.transform.position);
-            cube.BottomRightBarrier.IsRascalGaurd = true;
+            cube.BottomRightBarrier.IsRascalGuard = true;
             GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.AddCleanUpObject(cube.BottomRightBarrier.gameObject);
 
             cube.TopLeftBarrier = BaseCube.SetupBarrier(resource, cube, cube.TopLeft.ActiveTarget.transform.position);
-            cube.TopLeftBarrier.IsRascalGaurd = true;
+            cube.TopLeftBarrier.IsRascalGuard = true;
             GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.AddCleanUpObject(cube.TopLeftBarrier.gameObject);
 
             cube.TopRightBarrier = BaseCube.SetupBarrier(resource, cube, cube.TopRight.ActiveTarget.transform.position);
-            cube.TopRightBarrier.IsRascalGaurd = true;
+            cube.TopRightBarrier.IsRascalGuard = true;
             GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.AddCleanUpObject(cube.TopRightBarrier.gameObject);
         }
         

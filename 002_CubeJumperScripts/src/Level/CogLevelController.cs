@@ -51,7 +51,7 @@ namespace CubeJumper.Scripts.Level
 			}
 		}
 
-		public override void SetLevelDefinition<CogLevel>(CogLevel level)
+		public override void SetLevelDefinition<T>(T level)
 		{
 			base.SetLevelDefinition(level);
 			// Pressing the button starts the rotation.

@@ -33,7 +33,7 @@ namespace CubeJumper.Scripts.Level
 		/// The count is reset before the base setup because UpdateLevelProgress runs at the end and
 		/// reads it.
 		/// </summary>
-		public override void SetLevelDefinition<WatchYourStepLevel>(WatchYourStepLevel level)
+		public override void SetLevelDefinition<T>(T level)
 		{
       springBoardUseCount = 0;
       base.SetLevelDefinition(level);

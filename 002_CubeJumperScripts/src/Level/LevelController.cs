@@ -389,7 +389,7 @@ namespace CubeJumper.Scripts.Level
             }
         }
 
-        public void SpawElectron(ScoringCube cube)
+        public void SpawnElectron(ScoringCube cube)
         {
             var resource = Resources.Load(AtomToken.PrefabPath) as GameObject;
             var obj = Instantiate(resource);

@@ -56,7 +56,7 @@ namespace CubeJumper.Scripts.Level
             this.scoreAfterLastGroup = new JumperScore();
         }
 
-        public override void SetLevelDefinition<NeverEndingLevel>(NeverEndingLevel level)
+        public override void SetLevelDefinition<T>(T level)
         {
             gameManager = GameManagerController<CubeJumperGameManager>.Instance;
             SetPowerUpParameters();

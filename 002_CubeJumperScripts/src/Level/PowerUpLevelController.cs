@@ -85,11 +85,11 @@ namespace CubeJumper.Scripts.Level
                 return;
             }
 
-            var val = UnityEngine.Random.Range(0f, 1f);
+            var roll = UnityEngine.Random.Range(0f, 1f);
             for (int index = 0; index < powerUpTypes.Length; index++)
             {
                 var item = powerUpTypes[index];
-                if (val <= this.percentages[item])
+                if (roll <= this.percentages[item])
                 {
                     this.nextType = item;
                     if (this.nextType == PowerUpType.Firework)
@@ -108,8 +108,8 @@ namespace CubeJumper.Scripts.Level
 
                             // If at least half the cubes have all their steps done, or there is no
                             // active group, a rolled firework becomes a bomb.
-                            float val2 = Mathf.Clamp01(( (float)perfectSteps / (float)activeGroup.Count));
-                            if (val2 >= .5f)
+                            float completedRatio = Mathf.Clamp01(( (float)perfectSteps / activeGroup.Count));
+                            if (completedRatio >= .5f)
                             {
                                 print("Pulled a Firework for a Bomb");
                                 this.nextType = PowerUpType.Bomb;
@@ -261,7 +261,7 @@ namespace CubeJumper.Scripts.Level
 
         private void CheckIfBarrierNeedsToExplode(CubeBarrierMainController barrier)
         {
-            if (barrier != null && barrier.IsRascalGaurd)
+            if (barrier != null && barrier.IsRascalGuard)
             {
                 barrier.Explode();
             }

@@ -13,7 +13,7 @@ namespace CubeJumper.Scripts.Level
 {
     public class StaircaseController : PowerUpLevelController
     {
-        public override void SetLevelDefinition<StaircaseLevel>(StaircaseLevel level)
+        public override void SetLevelDefinition<T>(T level)
         {
             base.SetLevelDefinition(level);
             var staircaseLevel = (object)level as CubeJumper.Scripts.LevelXml.StaircaseLevel;

@@ -19,7 +19,7 @@ namespace CubeJumper.Scripts.Level
             }
         }
 
-        public override void SetLevelDefinition<SurfTheGapLevel>(SurfTheGapLevel level)
+        public override void SetLevelDefinition<T>(T level)
         {
             // Reset before the base setup so progress from a previous run never carries over.
             this.surfingTripsCompleted = 0;

@@ -28,7 +28,7 @@ namespace CubeJumper.Scripts.Level
             this.tapIndicatorBehaviour = this.GetComponent<TapAndMoveIndicatorBehaviour>();
         }
 
-        public override void SetLevelDefinition<TapAndMoveLevel>(TapAndMoveLevel level)
+        public override void SetLevelDefinition<T>(T level)
         {
             base.SetLevelDefinition(level);
             // Barriers are added only to the first cube group.

@@ -9,7 +9,7 @@ namespace CubeJumper.Scripts.Level
     /// </summary>
     public class UpsidedownPyramidController : PowerUpLevelController
     {   
-        public override void SetLevelDefinition<UpsideDownPyramidLevel>(UpsideDownPyramidLevel level)
+        public override void SetLevelDefinition<T>(T level)
         {
             base.SetLevelDefinition(level);
             // The cast relies on the level passed in being an UpsideDownPyramidLevel; any other

@@ -17,7 +17,7 @@ namespace CubeJumper.Scripts.Level
         /// Puts barriers on the first nine cubes of the guarded group; the group must hold at least
         /// nine.
         /// </summary>
-        public override void SetLevelDefinition<WatchYourStepLevel>(WatchYourStepLevel level)
+        public override void SetLevelDefinition<T>(T level)
         {
             base.SetLevelDefinition(level);
             var barrier = Resources.Load(CubeToken.BarrierName) as GameObject;

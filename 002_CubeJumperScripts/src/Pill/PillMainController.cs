@@ -28,7 +28,7 @@ namespace CubeJumper.Scripts.Pill
         private FlattenOnImpactBehaviour flattenBehaviour;
         private JumpBehaviour jumpBehaviour;
         private EventHorizonBehaviour eventHorizonBehaviour;
-        private WaitForSecondsRealtime waitTimeForNextDescision;
+        private WaitForSecondsRealtime waitTimeForNextDecision;
         /// <summary>
         /// Hidden helper transform whose position is the shot origin; parenting it to the target
         /// cube keeps the origin fixed relative to a moving group.
@@ -58,7 +58,7 @@ namespace CubeJumper.Scripts.Pill
             eventHorizonBehaviour = GetComponent<EventHorizonBehaviour>();
 
             CannonShotScale = new Vector3(0.3f, 0.3f, 0.3f);
-            waitTimeForNextDescision = new WaitForSecondsRealtime(0.1f);
+            waitTimeForNextDecision = new WaitForSecondsRealtime(0.1f);
             transformSource = new GameObject().transform;
         }
 
@@ -315,7 +315,7 @@ namespace CubeJumper.Scripts.Pill
         {
             // The same 0.1 second realtime wait object is reused for every retry, so it keeps
             // running while the game is paused.
-            yield return waitTimeForNextDescision;
+            yield return waitTimeForNextDecision;
 
             ChooseNextTarget();
         }

@@ -290,7 +290,7 @@ namespace CubeJumper.Scripts.Rascal
                     {
                         // With no such cube, it heads towards a free cube that borders the void,
                         // again one safe step at a time.
-                        var badThing = Group.Cubes.FirstOrDefault
+                        var cubeBesideVoid = Group.Cubes.FirstOrDefault
                             (
                                 c =>
                                     c.Occupant == 0 &&
@@ -301,9 +301,9 @@ namespace CubeJumper.Scripts.Rascal
                             );
 
                         // With no such cube either, the rascal stays where it is.
-                        if (badThing != null)
+                        if (cubeBesideVoid != null)
                         {
-                            Group.GetPath(Group[CurrentCubeIndex], badThing, ref path);
+                            Group.GetPath(Group[CurrentCubeIndex], cubeBesideVoid, ref path);
                             if (path.Count > 1 && path[1] != null && path[1].Occupant == 0 && !CheckIfJumperCanJumpToTarget(path[1]))
                             {
                                 NextCubeIndex = FindGroupIndex(path[1]);

@@ -162,7 +162,7 @@ namespace CubeJumper.Scripts.Slinky
 
             for (int i = 0; i < parts.Length; i++)
             {
-                Vector3 tmp = StartCube.ActiveTarget.transform.position + parts[i].SourceCubeOffset;
+                Vector3 sourcePosition = StartCube.ActiveTarget.transform.position + parts[i].SourceCubeOffset;
 
                 switch (parts[i].Type)
                 {
@@ -178,7 +178,7 @@ namespace CubeJumper.Scripts.Slinky
                         // Both ways up, the first part to leave sets the raised point the parts
                         // arc through.
                         {
-                            intermediatePos = Vector3.Lerp(tmp, TargetCube.ActiveTarget.transform.position, 0.7f);
+                            intermediatePos = Vector3.Lerp(sourcePosition, TargetCube.ActiveTarget.transform.position, 0.7f);
                             float intermediateDistance = 4.5f;
                             if (mainController.IsGroupJump)
                             {
@@ -197,7 +197,7 @@ namespace CubeJumper.Scripts.Slinky
                         else
                         {
                             offsetY.y += mainController.FeetToGroundOffset.y * -1;
-                            intermediatePos = Vector3.Lerp(tmp, TargetCube.ActiveTarget.transform.position, 0.7f);
+                            intermediatePos = Vector3.Lerp(sourcePosition, TargetCube.ActiveTarget.transform.position, 0.7f);
                             float intermediateDistance = 4.5f;
                             if (mainController.IsGroupJump)
                             {
@@ -220,7 +220,7 @@ namespace CubeJumper.Scripts.Slinky
 
                 // Every part uses the same curve shape: its start, the shared raised point, its
                 // stacked landing spot, and a control point 1 unit above that spot.
-                parts[i].Curve[0] = tmp;
+                parts[i].Curve[0] = sourcePosition;
                 parts[i].Curve[1] = intermediatePos;
                 parts[i].Curve[3] = TargetCube.ActiveTarget.transform.position + offsetY;
                 parts[i].Curve[2] = parts[i].Curve[3] + Vector3.up;

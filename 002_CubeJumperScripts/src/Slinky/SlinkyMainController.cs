@@ -459,9 +459,9 @@ namespace CubeJumper.Scripts.Slinky
 
       // Time is normalised over the 2 second window and clamped, so the pitch falls from 2.1 at
       // time 0 to .5 at 2 or later.
-      float cutDownProperly = (Mathf.Clamp01(time / (endTime - startTime)));
+      float pitchProgress = (Mathf.Clamp01(time / (endTime - startTime)));
 
-      this.audioSources[0].pitch = Vector3.Lerp(start, end, cutDownProperly).x;
+      this.audioSources[0].pitch = Vector3.Lerp(start, end, pitchProgress).x;
       GameManagerController<CubeJumperGameManager>.Instance.PlayAudio(this.audioSources[0], 1f);
     }
 

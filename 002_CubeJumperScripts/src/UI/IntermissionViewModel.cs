@@ -30,7 +30,7 @@ namespace CubeJumper.Scripts.UI
         /// Captured from the time bonus row's font size before it is zeroed, and used as the size
         /// every counter grows back to.
         /// </summary>
-        private int fontsizeStart;
+        private int fontSizeStart;
         private bool isGameOver;
         private bool isRetry;
 
@@ -48,7 +48,7 @@ namespace CubeJumper.Scripts.UI
 
             // Must be read before the font sizes are set to zero below, or every counter would
             // grow to zero.
-            this.fontsizeStart = this.timeBonusRow.LevelScoreFontSize;
+            this.fontSizeStart = this.timeBonusRow.LevelScoreFontSize;
 
             this.timeBonusRow.LevelScoreFontSize = 0;
             this.rascalsStompedRow.LevelScoreFontSize = 0;
@@ -256,7 +256,7 @@ namespace CubeJumper.Scripts.UI
 
         /// <summary>
         /// Counts a row's level score from startVal to endVal, growing its font from 0 to
-        /// fontsizeStart, with random tick sounds.
+        /// fontSizeStart, with random tick sounds.
         /// </summary>
         private IEnumerator LevelScoreGen(int startVal, int endVal, StatisticsRow row, float totalTime)
         {
@@ -275,7 +275,7 @@ namespace CubeJumper.Scripts.UI
                 row.LevelScore = Mathf.RoundToInt(Mathf.Lerp(start, stop, pct));
                 pct = Mathf.Clamp01(dTime / totalTime);
                 dTime += Time.deltaTime;
-                row.LevelScoreFontSize = (int)(this.fontsizeStart * pct);
+                row.LevelScoreFontSize = (int)(this.fontSizeStart * pct);
 
                 var index = 0;
                 index = UnityEngine.Random.Range(0, this.AudioSources.Length);
@@ -291,7 +291,7 @@ namespace CubeJumper.Scripts.UI
 
             // Pins the exact final value and size in case rounding or the last frame fell short.
             row.LevelScore = endVal;
-            row.LevelScoreFontSize = this.fontsizeStart;
+            row.LevelScoreFontSize = this.fontSizeStart;
         }
 
         /// <summary>
@@ -312,7 +312,7 @@ namespace CubeJumper.Scripts.UI
                 row.TotalScore = Mathf.RoundToInt(Mathf.Lerp(start, stop, pct));
                 pct = Mathf.Clamp01(dTime / totalTime);
                 dTime += Time.deltaTime;
-                row.TotalScoreFontSize = (int)(this.fontsizeStart * pct);
+                row.TotalScoreFontSize = (int)(this.fontSizeStart * pct);
 
                 var index = 0;
                 index = UnityEngine.Random.Range(0, this.AudioSources.Length);
@@ -326,7 +326,7 @@ namespace CubeJumper.Scripts.UI
             }
 
             row.TotalScore = endVal;
-            row.TotalScoreFontSize = this.fontsizeStart;
+            row.TotalScoreFontSize = this.fontSizeStart;
         }
     }
 }

@@ -27,10 +27,10 @@ namespace CubeJumper.Scripts.Cube.Behaviours
                 if (BarrierPieces[index] == null) continue;
                 // Random unit direction, so every piece leaves at speed 1 regardless of its mass
                 // because of VelocityChange.
-                var exploteVector = Random.onUnitSphere;
+                var explodeVector = Random.onUnitSphere;
                 BarrierPieces[index].isKinematic = false;
                 BarrierPieces[index].useGravity = true;
-                BarrierPieces[index].AddForce(exploteVector, ForceMode.VelocityChange);
+                BarrierPieces[index].AddForce(explodeVector, ForceMode.VelocityChange);
                 Renderers[index].enabled = true;
             }
         }

@@ -30,7 +30,7 @@ namespace CubeJumper.Scripts.Cube.Behaviours
             explodingCube.transform.rotation = transform.rotation;
             explodingCube.transform.localScale = transform.localScale;
             // The cube stops drawing before the copy explodes so the two never show together.
-            scoringCube.StopRendereing();
+            scoringCube.StopRendering();
             scoringCube.enabled = false;
             explodingCube.enabled = true;
             explodingCube.Explode();

@@ -59,7 +59,7 @@ namespace CubeJumper.Scripts.Cube.Behaviours
 
             stateFunctions[1] = new StateFunction()
             {
-                Function = RecoilUpate,
+                Function = RecoilUpdate,
                 TotalTime = 0.1f
             };
 
@@ -87,7 +87,7 @@ namespace CubeJumper.Scripts.Cube.Behaviours
             mainController.Jumper.transform.position = mainController.ActiveTarget.transform.position;
         }
 
-        private void RecoilUpate(float percent)
+        private void RecoilUpdate(float percent)
         {
             UseScaledTime = playPauseBehaviour.IsPaused;
 

@@ -15,26 +15,26 @@ namespace CubeJumper.Scripts.PowerUp.FireWorks
 
         public float moveTimeDelay;
         
-        private float tdTime;
+        private float elapsedTime;
         
         void Start ()
         {
             startLocation = transform.position;
-            tdTime = 0f;
+            elapsedTime = 0f;
         }
 	
         // Update is called once per frame
         void Update ()
         {
-            tdTime += Time.deltaTime;
+            elapsedTime += Time.deltaTime;
 		
             // The timer resets to zero, so leftover time past the delay is dropped.
-            if (tdTime > moveTimeDelay)
+            if (elapsedTime > moveTimeDelay)
             {
                 var move = Random.insideUnitSphere * drift;
                 transform.position = move + startLocation;
 			
-                tdTime = 0f;
+                elapsedTime = 0f;
             }
         }
     }
