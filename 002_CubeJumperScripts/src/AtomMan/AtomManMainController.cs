@@ -209,8 +209,8 @@ namespace CubeJumper.Scripts.AtomMan
 
             transform.position = cube.ActiveTarget.transform.position + Vector3.up * 0.5f;
             moveBehaviour.CurrentCube = cube;
-            // Overwrites any other occupant flags on the spawn cube with this raw value.
-            moveBehaviour.CurrentCube.Occupant = 8;
+            // Overwrites any other occupant flags on the spawn cube with the electron bit.
+            moveBehaviour.CurrentCube.Occupant = (int)Constants.CubeOccupantType.Electron;
 
             // The LightningSpawn clip is expected to fire SpawnBehaviour events that end in
             // OnSpawnComplete.

@@ -105,8 +105,8 @@ namespace CubeJumper.Scripts.Blackhole
       /// <param name="collision"></param>
       void OnTriggerEnter(Collider collision)
       {
-         // Only triggers on layer 16 count as the singularity.
-         if (collision != null && collision.gameObject.layer == 16)
+         // Only triggers on the singularity plane's layer count as the singularity.
+         if (collision != null && collision.gameObject.layer == (int)Layer.BlackholeSingularityPlane)
          {
             if (!enabled)
             {

@@ -57,8 +57,6 @@ namespace CubeJumper.Scripts.CameraEffects {
 
          Vector4 position = new Vector4(cube.transform.position.x, cube.transform.position.y, cube.transform.position.z, 1);
          Shader.SetGlobalVector(CameraToken.ShaderPositionProperty, position);
-         // These names match CameraToken.ShaderMinProperty, ShaderMaxProperty and
-         // ShaderUseGlobalProperty.
          Shader.SetGlobalFloat(CameraToken.ShaderMinProperty, 1.5f);
          Shader.SetGlobalFloat(CameraToken.ShaderMaxProperty, 50);
          Shader.SetGlobalInt(CameraToken.ShaderUseGlobalProperty, 1);
@@ -68,7 +66,7 @@ namespace CubeJumper.Scripts.CameraEffects {
          fadePlaneProperties.SetFloat(CameraToken.ShaderAlphaProperty, pct);
          planeRender.SetPropertyBlock(fadePlaneProperties);
          // The global _Max shrinks from 50 to 6 as the plane's alpha rises from 0 to 1.
-         Shader.SetGlobalFloat(CameraToken.ShaderMaxProperty, Mathf.Lerp(50, 6, (float)pct));
+         Shader.SetGlobalFloat(CameraToken.ShaderMaxProperty, Mathf.Lerp(50, 6, pct));
       }
 
       protected override void OnComplete () {
@@ -76,10 +74,10 @@ namespace CubeJumper.Scripts.CameraEffects {
          FadePlane.gameObject.SetActive(false);
          DeathFadeCamera.gameObject.SetActive(false);
 
-         // Puts the cube back on layer 9 and the jumper on layer 10. This assumes those were their
-         // layers before the fade.
+         // Puts the cube back on layer 9 and the jumper on the Jumper layer. This assumes those were
+         // their layers before the fade.
          setPlayerToLayer(GameManagerController<CubeJumperGameManager>.Instance.Jumper.GetCurrentCube().transform, 9);
-         setPlayerToLayer(GameManagerController<CubeJumperGameManager>.Instance.Jumper.transform, 10);
+         setPlayerToLayer(GameManagerController<CubeJumperGameManager>.Instance.Jumper.transform, (int)Layer.Jumper);
       }
    }
 }

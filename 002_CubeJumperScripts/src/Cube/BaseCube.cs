@@ -88,9 +88,9 @@ namespace CubeJumper.Scripts.Cube
         {
             if (collisionObject != null && collisionObject.collider != null)
             {
-                // Layer 10 is treated as the jumper and layer 20 as a firework piece; a layer-10
-                // rascal takes the jumper branch.
-                if (collisionObject.gameObject.layer == 10)
+                // The Jumper layer is treated as the jumper and layer 20 as a firework piece; a
+                // rascal on the Jumper layer takes the jumper branch.
+                if (collisionObject.gameObject.layer == (int)Layer.Jumper)
                 {
                     OnCollisionWithJumper(collisionObject.collider.gameObject);
                 }

@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 
 namespace CubeJumper.Scripts.Cube
 {
@@ -56,7 +57,8 @@ namespace CubeJumper.Scripts.Cube
             propellerBody.isKinematic = false;
             propellerBody.AddForce(Vector3.up * 6, ForceMode.Impulse);
 
-            // The whole group falls last; its trigger hitting layer 16 ends the group.
+            // The whole group falls last; its trigger hitting the singularity plane's layer ends the
+            // group.
             var groupBody = GetComponent<Rigidbody>();
             groupBody.useGravity = true;
             groupBody.isKinematic = false;
@@ -64,7 +66,7 @@ namespace CubeJumper.Scripts.Cube
 
         private void OnTriggerEnter(Collider other)
         {
-            if (other.gameObject.layer == 16)
+            if (other.gameObject.layer == (int)Layer.BlackholeSingularityPlane)
             {
                 // This removes the group and adds the next one.
                 NeverEndingGroup.DestroyCubeGroup();

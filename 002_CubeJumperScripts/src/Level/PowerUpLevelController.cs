@@ -163,15 +163,15 @@ namespace CubeJumper.Scripts.Level
                 {
                     if (item.BottomRight != null && ( item.BottomRight.JumperCubeType == BaseCube.CubeType.ScoringCube || item.BottomRight.JumperCubeType == BaseCube.CubeType.NeverEnding))
                     {
-                        var rascalValue = 1;
+                        var jumperValue = (int)CubeOccupantType.Jumper;
                         // A cube qualifies only if it is empty, both bottom neighbours are Normal
-                        // or NeverEnding, and no neighbour has bit 1 set in Occupant. Missing top
+                        // or NeverEnding, and no neighbour holds the jumper. Missing top
                         // neighbours count as clear.
-                        if (item.Occupant <= 0 && (item.BottomLeft.Occupant & rascalValue) != rascalValue && (item.BottomRight.Occupant & rascalValue) != rascalValue)
+                        if (item.Occupant <= 0 && (item.BottomLeft.Occupant & jumperValue) != jumperValue && (item.BottomRight.Occupant & jumperValue) != jumperValue)
                         {
-                            if (item.TopLeft == null || (item.TopLeft != null && (item.TopLeft.Occupant & rascalValue) != rascalValue))
+                            if (item.TopLeft == null || (item.TopLeft != null && (item.TopLeft.Occupant & jumperValue) != jumperValue))
                             {
-                                if (item.TopRight == null || (item.TopRight != null && (item.TopRight.Occupant & rascalValue) != rascalValue))
+                                if (item.TopRight == null || (item.TopRight != null && (item.TopRight.Occupant & jumperValue) != jumperValue))
                                 {
                                     this.targetCubes.Add(item);
                                 }
@@ -246,8 +246,8 @@ namespace CubeJumper.Scripts.Level
                 {
                     var cube = group[j];
                     // Only bit 1 of Occupant survives; all other bits are cleared.
-                    var isJumperHereAndExploded = (cube.Occupant & 1) == 1;
-                    cube.Occupant = isJumperHereAndExploded ? 1 : 0;
+                    var isJumperHereAndExploded = (cube.Occupant & (int)CubeOccupantType.Jumper) == (int)CubeOccupantType.Jumper;
+                    cube.Occupant = isJumperHereAndExploded ? (int)CubeOccupantType.Jumper : (int)CubeOccupantType.None;
                     this.CheckIfBarrierNeedsToExplode(cube.TopRightBarrier);
                     this.CheckIfBarrierNeedsToExplode(cube.TopLeftBarrier);
                     this.CheckIfBarrierNeedsToExplode(cube.BottomRightBarrier);

@@ -3,6 +3,7 @@ using CubeJumper.Scripts.Blackhole;
 using CubeJumper.Scripts.Cube;
 using DormeNix.Common.GameManager;
 using UnityEngine;
+using CubeJumper.Scripts.Constants;
 using Random = UnityEngine.Random;
 
 namespace CubeJumper.Scripts.PowerUp
@@ -216,7 +217,7 @@ namespace CubeJumper.Scripts.PowerUp
 
             // Layer 10 is the collector; physics is frozen so the item stays put while Trigger
             // runs.
-            if (collision.gameObject.layer == 10)
+            if (collision.gameObject.layer == (int)Layer.Jumper)
             {
                 colliderComponent.enabled = false;
 

@@ -25,8 +25,8 @@ namespace CubeJumper.Scripts.Rascal
 
         public override bool CheckIfMoveCanBeMade(BaseCube targetCube)
         {
-            // Any set bit (16 resting, 128 leaving, 256 arriving) blocks the move, so only a fully
-            // clear cube is a valid target.
+            // Any set bit (Rascal resting, RascalStart leaving, RascalEnd arriving) blocks the move,
+            // so only a fully clear cube is a valid target.
             return targetCube.Occupant <= 0;
         }
 
@@ -43,10 +43,10 @@ namespace CubeJumper.Scripts.Rascal
                 neverEndingTarget = TargetCube as NeverEndingScoringCube;
             }
             
-            // Marks the start cube as being left (128) and the target as being arrived at (256),
-            // so other occupants treat both as taken during the jump.
-            StartCube.Occupant |= 128;
-            TargetCube.Occupant |= 256;
+            // Marks the start cube as being left (RascalStart) and the target as being arrived at
+            // (RascalEnd), so other occupants treat both as taken during the jump.
+            StartCube.Occupant |= (int)CubeOccupantType.RascalStart;
+            TargetCube.Occupant |= (int)CubeOccupantType.RascalEnd;
             originalPosition = transform.position;
             // The arc is aimed from the start cube to the target cube, not from the current
             // transform position.
@@ -85,14 +85,14 @@ namespace CubeJumper.Scripts.Rascal
         {
             // Clears only the bits this jump set, and only if they are still present, so XOR
             // cannot turn a bit back on.
-            if ((StartCube.Occupant & 128) == 128)
+            if ((StartCube.Occupant & (int)CubeOccupantType.RascalStart) == (int)CubeOccupantType.RascalStart)
             {
-                StartCube.Occupant ^= 128;
+                StartCube.Occupant ^= (int)CubeOccupantType.RascalStart;
             }
 
-            if ((TargetCube.Occupant & 256) == 256)
+            if ((TargetCube.Occupant & (int)CubeOccupantType.RascalEnd) == (int)CubeOccupantType.RascalEnd)
             {
-                TargetCube.Occupant ^= 256;
+                TargetCube.Occupant ^= (int)CubeOccupantType.RascalEnd;
             }
 
             base.OnComplete();

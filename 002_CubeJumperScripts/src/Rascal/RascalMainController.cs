@@ -113,7 +113,7 @@ namespace CubeJumper.Scripts.Rascal
             {
                 CurrentCubeIndex = index;
                 // Bit 16 marks the cube as having a resting rascal.
-                Group[CurrentCubeIndex].Occupant |= 16;
+                Group[CurrentCubeIndex].Occupant |= (int)CubeOccupantType.Rascal;
                 transform.parent = Group[currentCubeIndex].gameObject.transform;
             }
             else
@@ -151,15 +151,15 @@ namespace CubeJumper.Scripts.Rascal
                 // All three bits are cleared on both cubes, whatever stage the rascal was at, so
                 // no cube stays marked after the explosion.
                 ClearOccupant(startCube, 16);
-                ClearOccupant(startCube, 128);
-                ClearOccupant(startCube, 256);
+                ClearOccupant(startCube, (int)CubeOccupantType.RascalStart);
+                ClearOccupant(startCube, (int)CubeOccupantType.RascalEnd);
             }
 
             if (jumpBehaviour.TargetCube != null)
             {
                 ClearOccupant(jumpBehaviour.TargetCube, 16);
-                ClearOccupant(jumpBehaviour.TargetCube, 128);
-                ClearOccupant(jumpBehaviour.TargetCube, 256);
+                ClearOccupant(jumpBehaviour.TargetCube, (int)CubeOccupantType.RascalStart);
+                ClearOccupant(jumpBehaviour.TargetCube, (int)CubeOccupantType.RascalEnd);
             }
 
             explodeBehaviour.StartBehaviour();

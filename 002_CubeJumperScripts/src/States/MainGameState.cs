@@ -112,7 +112,7 @@ namespace CubeJumper.Scripts.States
         if (nextCube != null)
         {
           // Bit 2 of the occupant flags blocks the jump onto that cube.
-          if ((nextCube.Occupant & 2) != 2)
+          if ((nextCube.Occupant & (int)CubeOccupantType.Flipping) != (int)CubeOccupantType.Flipping)
           {
             switch (nextCube.JumperCubeType)
             {

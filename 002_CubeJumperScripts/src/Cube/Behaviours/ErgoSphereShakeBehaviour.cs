@@ -44,7 +44,7 @@ namespace CubeJumper.Scripts.Cube.Behaviours
             if (!main.HasBeenRippedAway)
             {
                 // Bit 2 of Occupant stops the shake while it is set.
-                if ((main.Occupant & 2) != 2)
+                if ((main.Occupant & (int)CubeOccupantType.Flipping) != (int)CubeOccupantType.Flipping)
                 {
                     var distance = Vector3.Distance(eventHorizonTransform.position, transform.position) -
                                    eventHorizonRadius;

@@ -79,7 +79,7 @@ namespace CubeJumper.Scripts.Cube.Behaviours
         /// </summary>
         private bool CheckIfConnectionIsStillAvailable()
         {
-            if ((Connection.Occupant & 1) != 1)
+            if ((Connection.Occupant & (int)CubeOccupantType.Jumper) != (int)CubeOccupantType.Jumper)
             {
                 ToggleNotificationBeacon(false);
                 enabled = false;
@@ -90,7 +90,7 @@ namespace CubeJumper.Scripts.Cube.Behaviours
 
         protected override void OnComplete()
         {
-            if ((Connection.Occupant & 1) == 1)
+            if ((Connection.Occupant & (int)CubeOccupantType.Jumper) == (int)CubeOccupantType.Jumper)
             {
                 // Restarts the on and off cycle while the cube is still occupied.
                 StartBehaviour();
