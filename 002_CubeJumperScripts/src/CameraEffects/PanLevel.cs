@@ -48,13 +48,11 @@ namespace CubeJumper.Scripts.CameraEffects
       /// <param name="pct"></param>
       protected override void TimedUpdate(float pct)
       {
-         float lerp = pct;
-
          // Moves the camera controller instance, not this object's own transform.
-         DormeNix.Common.CameraManager.CameraController<CubeJumperCameraController>.Instance.transform.rotation = Quaternion.Lerp(startRotation, endRotation, lerp);
+         DormeNix.Common.CameraManager.CameraController<CubeJumperCameraController>.Instance.transform.rotation = Quaternion.Lerp(startRotation, endRotation, pct);
          // CameraPanPath needs at least four points.
          DormeNix.Common.CameraManager.CameraController<CubeJumperCameraController>.Instance.transform.position =
-             DormeNix.Common.Math.Curves.Curve.Bezier(LevelXML.CameraPanPath[0], LevelXML.CameraPanPath[1], LevelXML.CameraPanPath[2], LevelXML.CameraPanPath[3], lerp);
+             DormeNix.Common.Math.Curves.Curve.Bezier(LevelXML.CameraPanPath[0], LevelXML.CameraPanPath[1], LevelXML.CameraPanPath[2], LevelXML.CameraPanPath[3], pct);
       }
 
       protected override void OnComplete()

@@ -137,7 +137,7 @@ namespace CubeJumper.Scripts.Cube
         {
             if (cube == null) return null;
 
-            var barrier = (GameObject)Instantiate(resource);
+            var barrier = Instantiate(resource);
             barrier.transform.parent = cube.transform;
             var position = cube.ActiveTarget.transform.position;
             // Keeps the lerp and direction horizontal; a target at y 2 and a void at y 0 still

@@ -222,9 +222,6 @@ namespace CubeJumper.Scripts.Jumper
         internal bool CheckIfJumperShouldDoBackflip()
         {
             var targetPosition = jumpBehaviour.TargetCube.ActiveTarget.transform.position;
-            // relativePos is not used; only the normalized direction below matters.
-            var relativePos = new Vector3(targetPosition.x, transform.position.y, targetPosition.z) - transform.position;
-
             var directionToTarget = (new Vector3(targetPosition.x, transform.position.y, targetPosition.z) - transform.position).normalized;
             var moveDir = Vector3.Dot(transform.forward, directionToTarget);
 

@@ -449,11 +449,10 @@ namespace CubeJumper.Scripts.Level
         {
             var resource = Resources.Load(CubeToken.TravelingPlatformPrefabPath) as GameObject;
             var obj = Instantiate(resource);
-            var setup = platformSetup;
             var controller = obj.GetComponent<TravelingPlatformController>();
             obj.GetComponent<TravelingPlatformTravelBehaviour>().Level = this;
-            controller.AddDestinations(setup.Paths, true);
-            foreach (var path in setup.Paths)
+            controller.AddDestinations(platformSetup.Paths, true);
+            foreach (var path in platformSetup.Paths)
             {
                 foreach (var platformTarget in path.Source.Targets)
                 {
@@ -496,11 +495,10 @@ namespace CubeJumper.Scripts.Level
         {
             var resource = Resources.Load(CubeToken.SpringboardPlatformPrefabPath) as GameObject;
             var obj = Instantiate(resource);
-            var setup = platformSetup;
-            obj.transform.position = setup.Position;
+            obj.transform.position = platformSetup.Position;
             var controller = obj.GetComponent<SpringboardPlatformController>();
             controller.TargetCubes = new List<BaseCube>();
-            foreach (var target in setup.Targets)
+            foreach (var target in platformSetup.Targets)
             {
                 var group = gameManager.GetCurrentCubeGroups().FirstOrDefault(g => g.name == target.Group);
                 if (group != null)

@@ -283,7 +283,7 @@ namespace CubeJumper.Scripts.Level
             }
 
             var bomber = Resources.Load(FloatingBomberToken.GameObjectName) as GameObject;
-            var bomberObject = GameObject.Instantiate(bomber) as GameObject;
+            var bomberObject = GameObject.Instantiate(bomber);
             bomberObject.name = FloatingBomberToken.GameObjectName;
             this.bomberSetup = new FloatingBomberSetup()
             {
@@ -338,7 +338,7 @@ namespace CubeJumper.Scripts.Level
 
         private NeverEndingCubeGroup CreateNewCubeGroup(int flightIndex)
         {
-            var obj = GameObject.Instantiate(flightPrefab) as GameObject;
+            var obj = GameObject.Instantiate(flightPrefab);
             obj.name = string.Format(flightNameFormat, flightIndex);
             var group = obj.GetComponent<NeverEndingCubeGroup>();
             group.FlightIndex = flightIndex;

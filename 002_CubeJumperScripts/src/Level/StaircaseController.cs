@@ -16,7 +16,7 @@ namespace CubeJumper.Scripts.Level
         public override void SetLevelDefinition<T>(T level)
         {
             base.SetLevelDefinition(level);
-            var staircaseLevel = (object)level as CubeJumper.Scripts.LevelXml.StaircaseLevel;
+            var staircaseLevel = level as CubeJumper.Scripts.LevelXml.StaircaseLevel;
             foreach (var item in staircaseLevel.RotationPlatforms)
             {
                 // Dispatches on the runtime type name. Types other than these two are ignored.

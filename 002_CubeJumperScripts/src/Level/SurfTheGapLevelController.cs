@@ -24,7 +24,7 @@ namespace CubeJumper.Scripts.Level
             // Reset before the base setup so progress from a previous run never carries over.
             this.surfingTripsCompleted = 0;
             base.SetLevelDefinition(level);
-            var surfTheGapLevel = (object)level as CubeJumper.Scripts.LevelXml.SurfTheGapLevel;
+            var surfTheGapLevel = level as CubeJumper.Scripts.LevelXml.SurfTheGapLevel;
 
             foreach (var item in surfTheGapLevel.TravelingPlatforms)
             {

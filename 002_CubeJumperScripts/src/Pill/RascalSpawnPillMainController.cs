@@ -98,7 +98,7 @@ namespace CubeJumper.Scripts.Pill
                 if (drawRascal)
                 {
                     var prefab = Resources.Load(RascalToken.RascalPrefabPath) as GameObject;
-                    var newRascal = (GameObject)Instantiate(prefab);
+                    var newRascal = Instantiate(prefab);
                     newRascal.name = RascalToken.GameObjectName;
                     hatched = true;
                     GameManagerController<CubeJumperGameManager>.Instance.CurrentLevel.AddCleanUpObject(newRascal);

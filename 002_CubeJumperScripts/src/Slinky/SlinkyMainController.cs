@@ -264,7 +264,7 @@ namespace CubeJumper.Scripts.Slinky
 
       GameObject feetResource = Resources.Load(SlinkyToken.FeetPrefabPath) as GameObject;
 
-      feet = Instantiate(feetResource) as GameObject;
+      feet = Instantiate(feetResource);
       feet.name = SlinkyToken.FeetPrefabPath;
 
       var renderer = feet.GetComponent<Renderer>();
@@ -285,7 +285,7 @@ namespace CubeJumper.Scripts.Slinky
       {
         GameObject spineResource = Resources.Load(SlinkyToken.SpinePrefabPath) as GameObject;
 
-        spine[s] = Instantiate(spineResource) as GameObject;
+        spine[s] = Instantiate(spineResource);
         spine[s].transform.position = position;
         spine[s].name = string.Format(SlinkyToken.SpineNameFormat, s);
         position.y += SlinkyToken.SpineSpacing;
@@ -342,7 +342,7 @@ namespace CubeJumper.Scripts.Slinky
       }
 
       GameObject handsResource = Resources.Load(SlinkyToken.HandsPrefabPath) as GameObject;
-      hands = Instantiate(handsResource) as GameObject;
+      hands = Instantiate(handsResource);
 
       Vector3 handsPosition = feet.transform.position;
 

@@ -76,7 +76,7 @@ namespace CubeJumper.Scripts.UI
             }
 
             // For example clickIndex 7 stores 0.7.
-            GameManagerController<CubeJumperGameManager>.Instance.UserSettings.SoundEffectsVolume = (float)clickIndex * 0.1f;
+            GameManagerController<CubeJumperGameManager>.Instance.UserSettings.SoundEffectsVolume = clickIndex * 0.1f;
 
             if (this.isInitializing == false)
             {
@@ -109,7 +109,7 @@ namespace CubeJumper.Scripts.UI
                 this.MusicBars[i].isOn = true;
             }
 
-            GameManagerController<CubeJumperGameManager>.Instance.UserSettings.MusicVolume = (float)clickIndex * 0.1f;
+            GameManagerController<CubeJumperGameManager>.Instance.UserSettings.MusicVolume = clickIndex * 0.1f;
             // Music volume is pushed at once so the change is heard live.
             GameManagerController<CubeJumperGameManager>.Instance.UpdateMusicVolume();
         }

@@ -47,7 +47,7 @@ namespace CubeJumper.Scripts.Cube.Behaviours
         {
             mainController.AssignTravelingPlatform();
             // Resets to gray before hiding, so the next run starts from a known color.
-            beaconPropertyBlock.SetColor("_Color", new Color32(190,190,190,255));;
+            beaconPropertyBlock.SetColor("_Color", new Color32(190,190,190,255));
             platformBeacon.SetPropertyBlock(beaconPropertyBlock);
             platformBeacon.enabled = false;
         }
