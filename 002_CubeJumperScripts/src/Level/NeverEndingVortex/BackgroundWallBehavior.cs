@@ -2,7 +2,7 @@ using CubeJumper.Scripts.Cube;
 using DormeNix.Common.GameManager;
 using UnityEngine;
 
-namespace Assets.Scripts.Level.NeverEndingVortex
+namespace CubeJumper.Scripts.Level.NeverEndingVortex
 {
     /// <summary>
     /// Has no members.
